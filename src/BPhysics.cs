@@ -1,0 +1,214 @@
+/// <summary>
+/// Replays timed course and engine orders: precomputes the resulting path on a BRigidBody and
+/// drives the real rigidbody from the same orders.
+/// </summary>
+[System.Serializable]
+public class BPhysics : UnityEngine.MonoBehaviour
+{
+    public UnityEngine.Transform pathRenderer;
+    protected UnityEngine.Transform pr;
+    protected BRigidBody rb;
+    protected Boo.Lang.Hash timeInstructions;
+    protected Boo.Lang.List positions;
+    protected Boo.Lang.List timeStamps;
+    protected Boo.Lang.List velocities;
+    protected Instruction myInstr;
+    protected double enginePower;
+    protected UnityEngine.Quaternion steerFrom;
+    protected double steerTime;
+    protected UnityEngine.Quaternion steerFromReal;
+    protected double steerTimeReal;
+
+    public BPhysics()
+    {
+        timeInstructions = new Boo.Lang.Hash();
+        positions = new Boo.Lang.List();
+        timeStamps = new Boo.Lang.List();
+        velocities = new Boo.Lang.List();
+        enginePower = 0.1;
+        steerFrom = UnityEngine.Quaternion.identity;
+        steerFromReal = UnityEngine.Quaternion.identity;
+    }
+
+    public void Start()
+    {
+        BPhysics a = this;
+        a.PrecalcPath(UnityEngine.Time.fixedTime);
+    }
+
+    public void RecalcPath()
+    {
+        BPhysics a = this;
+        a.PrecalcPath(UnityEngine.Time.fixedTime);
+    }
+
+    public void PrecalcPath(object startTime)
+    {
+        BPhysics a = this;
+        rb = new BRigidBody(((UnityEngine.Component)this).gameObject);
+        if ((UnityEngine.Object)pr == (UnityEngine.Object)null)
+            pr = (UnityEngine.Transform)UnityEngine.Object.Instantiate(pathRenderer, new UnityEngine.Vector3(0, 0, 0), UnityEngine.Quaternion.identity);
+        // Simulates 2000 fixed steps, e.g. 40 seconds at the default 0.02 step.
+        a.PrecalcSteps(2000, Boo.Lang.Runtime.RuntimeServices.UnboxDouble(startTime));
+    }
+
+    public void Update()
+    {
+        BPhysics a = this;
+        if (UnityEngine.Input.GetKey("k"))
+            a.PrecalcPath(UnityEngine.Time.fixedTime);
+    }
+
+    public UnityEngine.Quaternion qSub(UnityEngine.Quaternion q1, UnityEngine.Quaternion q2) =>
+        new UnityEngine.Quaternion { x = q1.x - q2.x, y = q1.y - q2.y, z = q1.z - q2.z, w = q1.w - q2.w };
+
+    public void PrecalcSteps(int steps, double startTime)
+    {
+        BPhysics s = this;
+        ShipInstructions inst = (ShipInstructions)((UnityEngine.Component)this).GetComponent(typeof(ShipInstructions));
+        Instruction lastInst = inst.GetInstruction(0);
+        UnityEngine.Vector3 lastPos = rb.position;
+        ((Boo.Lang.List<object>)positions).Clear();
+        ((Boo.Lang.List<object>)timeStamps).Clear();
+        ((Boo.Lang.List<object>)velocities).Clear();
+        steerFrom = rb.rotation;
+        steerTime = 0;
+        enginePower = lastInst.engineOutput;
+        steerTimeReal = 0;
+        double time = startTime;
+        int ignored;
+        int i = 0;
+        int iterations = steps;
+        int step = 1;
+        if (iterations < i)
+        {
+            step = -1;
+        }
+        while (i != iterations)
+        {
+            ignored = i;
+            i += step;
+            // Records the first and last step and otherwise only points more than 6 units from the
+            // last recorded one, keeping timestamps aligned with positions.
+            if (ignored == 0 || ignored == steps - 1 || 
+                    !((lastPos - rb.position).magnitude <= 6))
+            {
+                lastPos = rb.position;
+                ((Boo.Lang.List<object>)positions).Add(rb.position);
+                ((Boo.Lang.List<object>)timeStamps).Add(time);
+                ((Boo.Lang.List<object>)velocities).Add(rb.velocity);
+            }
+            rb.Step(UnityEngine.Time.fixedDeltaTime);
+            time += UnityEngine.Time.fixedDeltaTime;
+            Instruction inst1 = inst.FindClosest(time);
+            if (inst1 != null)
+            {
+                // Exact float equality, so the order's marker is moved only when a step lands
+                // precisely on its time.
+                if (inst1.timeStamp == time)
+                    ((UnityEngine.Component)inst1.widget).transform.position = rb.position;
+                // Switches only to an order later than the current one and not in the future;
+                // steering then restarts from the present rotation.
+                if (!(inst1.timeStamp <= lastInst.timeStamp) && !(inst1.timeStamp > time))
+                {
+                    steerTime = 0;
+                    steerFrom = rb.rotation;
+                    lastInst = inst1;
+                    enginePower = lastInst.engineOutput;
+                }
+            }
+            s.SteerToBPhysics(rb, lastInst.steerRate);
+            s.DriveToSteeringBPhysics(rb);
+        }
+        PathMesher pathRender;
+        pathRender = (PathMesher)((UnityEngine.Component)pr).GetComponent(typeof(PathMesher));
+        pathRender.ChangeMesh(positions, velocities);
+        NavPath nav = (NavPath)((UnityEngine.Component)this).GetComponent(typeof(NavPath));
+        nav.SetPositions(positions);
+        nav.SetTimeStamps(timeStamps);
+        nav.SetVelocities(velocities);
+    }
+
+    public void FixedUpdate()
+    {
+        BPhysics left = this;
+        ShipInstructions inst = (ShipInstructions)((UnityEngine.Component)this).GetComponent(typeof(ShipInstructions));
+        Instruction newInstr = inst.FindClosest(UnityEngine.Time.fixedTime);
+        // The live ship adopts an order only once its time has come, and never steps back to an
+        // earlier one.
+        if (newInstr != null && !(newInstr.timeStamp > UnityEngine.Time.fixedTime))
+            if (myInstr == null || !(myInstr.timeStamp >= newInstr.timeStamp))
+                myInstr = newInstr;
+        if (myInstr != null)
+        {
+            left.SteerTo(((UnityEngine.Component)this).rigidbody, myInstr.steerRate);
+            left.DriveToSteering(((UnityEngine.Component)this).rigidbody);
+        }
+    }
+
+    public UnityEngine.Vector3 ToSpeedForce(UnityEngine.Vector3 current, UnityEngine.Vector3 target, double mass)
+    {
+        UnityEngine.Vector3 result = (target - current) * (float)mass;
+        if (!(result.magnitude <= 1))
+            result.Normalize();
+        return result;
+    }
+
+    public UnityEngine.Vector3 ToFacingVelocity(UnityEngine.Vector3 current, UnityEngine.Quaternion rotation) =>
+        UnityEngine.Vector3.Dot(rotation * new UnityEngine.Vector3(0, 0, 1), current) * (rotation * new UnityEngine.Vector3(0, 0, 1));
+
+    public void DriveToSteeringBPhysics(BRigidBody rBody)
+    {
+        BPhysics left = this;
+        UnityEngine.Vector3 facing = left.ToFacingVelocity(rBody.velocity, rBody.rotation);
+        UnityEngine.Vector3 speedForce = left.ToSpeedForce(rBody.velocity, facing, rBody.mass);
+        // The speed force pulls velocity onto the facing axis, removing sideways slip, while
+        // engine power pushes along the facing.
+        rBody.AddForce(speedForce + rBody.rotation * new UnityEngine.Vector3(0, 0, (float)enginePower));
+    }
+
+    public void DriveToSteering(UnityEngine.Rigidbody rBody)
+    {
+        BPhysics left = this;
+        UnityEngine.Vector3 facing = left.ToFacingVelocity(rBody.velocity, rBody.rotation);
+        UnityEngine.Vector3 speedForce = left.ToSpeedForce(rBody.velocity, facing, rBody.mass);
+        rBody.AddForce(speedForce + rBody.rotation * new UnityEngine.Vector3(0, 0, (float)enginePower));
+    }
+
+    public UnityEngine.Vector3 SteeringTargetBPhysics(BRigidBody rBody, UnityEngine.Vector3 targetAV)
+    {
+        UnityEngine.Vector3 dAV = targetAV - rBody.angularVelocity;
+        UnityEngine.Vector3 torque = rBody.inertia.MultiplyVector(dAV);
+        UnityEngine.Vector3 gyroTorque = UnityEngine.Vector3.Cross(rBody.angularVelocity, rBody.inertia.MultiplyVector(rBody.angularVelocity));
+        return torque + gyroTorque;
+    }
+
+    public UnityEngine.Vector4 SteeringTarget(UnityEngine.Rigidbody rBody, UnityEngine.Vector3 targetAV)
+    {
+        UnityEngine.Vector3 dAV = targetAV - rBody.angularVelocity;
+        UnityEngine.Matrix4x4 inertia;
+        inertia = default(UnityEngine.Matrix4x4);
+        UnityEngine.Matrix4x4 matrix4x = inertia;
+        matrix4x[0, 0] = rBody.inertiaTensor.x;
+        matrix4x[1, 1] = rBody.inertiaTensor.y;
+        matrix4x[2, 2] = rBody.inertiaTensor.z;
+        matrix4x[3, 3] = 1f;
+        UnityEngine.Vector4 torque = matrix4x * (UnityEngine.Vector4)dAV;
+        UnityEngine.Vector3 gyroTorque = UnityEngine.Vector3.Cross(rBody.angularVelocity, (UnityEngine.Vector3)(matrix4x * (UnityEngine.Vector4)rBody.angularVelocity));
+        return torque + (UnityEngine.Vector4)gyroTorque;
+    }
+
+    public void SteerToBPhysics(BRigidBody rBody, UnityEngine.Vector3 targetR)
+    {
+        rBody.rotation = UnityEngine.Quaternion.Slerp(steerFrom, UnityEngine.Quaternion.Euler(targetR), (float)steerTime);
+        steerTime += 0.0010;
+    }
+
+    public void SteerTo(UnityEngine.Rigidbody rBody, UnityEngine.Vector3 targetR)
+    {
+        // steerFromReal and steerTimeReal are never reset here, so the live ship always slerps
+        // from identity with a growing t, unlike the simulated path.
+        rBody.rotation = UnityEngine.Quaternion.Slerp(steerFromReal, UnityEngine.Quaternion.Euler(targetR), (float)steerTimeReal);
+        steerTimeReal += 0.0010;
+    }
+}

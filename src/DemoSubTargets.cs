@@ -1,0 +1,54 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Boo.Lang.Runtime;
+
+[Serializable]
+public class DemoSubTargets : MonoBehaviour {
+    public void Start() {
+        // Needs a parent transform; Damageables are added only when that parent has a VidDamage.
+        var bVid = ((VidDamage)(((Transform)transform.parent)).GetComponent(typeof(VidDamage)));
+        if (bVid) {
+            var tr = transform;
+            System.Collections.IEnumerator enumerator = tr.GetEnumerator();
+            while (enumerator.MoveNext()) {
+                var t = (UnityEngine.Transform)enumerator.Current;
+                var dmg = ((Damageable)(t).gameObject.AddComponent(typeof(Damageable)));
+                dmg.SetMaster(bVid);
+            }
+        }
+    }
+    public void SubTargetAdd(object category) {
+        var tr = transform;
+        System.Collections.IEnumerator enumerator = tr.GetEnumerator();
+        while (enumerator.MoveNext()) {
+            var t = (UnityEngine.Transform)enumerator.Current;
+            ((Targets)Targets.Instance()).AddTarget(((string)category), t, null);
+        }
+    }
+    public void Update() {
+    }
+    public void Deactivation() {
+        var tr = transform;
+        System.Collections.IEnumerator enumerator = tr.GetEnumerator();
+        while (enumerator.MoveNext()) {
+            var t = (UnityEngine.Transform)enumerator.Current;
+            UnityEngine.Object.Destroy(((UnityEngine.Object)(t).gameObject));
+        }
+    }
+    public void FatalEventRegister(VidDamage vd) {
+        // The child objects are destroyed when VidDamage calls back.
+        vd.Register(new CompilerGenerated.cn(Deactivation));
+    }
+    public void SubTargetCollect(Boo.Lang.ICallable collectFn) {
+        var tr = transform;
+        System.Collections.IEnumerator enumerator = tr.GetEnumerator();
+        while (enumerator.MoveNext()) {
+            var t = (UnityEngine.Transform)enumerator.Current;
+            collectFn.Call(new object[] {
+                        t
+                    });
+        }
+    }
+}

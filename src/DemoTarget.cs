@@ -1,0 +1,34 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Boo.Lang.Runtime;
+
+[Serializable]
+public class DemoTarget : MonoBehaviour {
+    public void Start() {
+    }
+    public void Update() {
+    }
+    /// <summary>
+    /// Detaches every child as a free, gravity-less rigid body; children are unparented in a second
+    /// loop so that the first loop's enumeration stays intact.
+    /// </summary>
+    public void _OnCollisionEnter(UnityEngine.Collision collision) {
+        var tr = transform;
+        System.Collections.IEnumerator enumerator = tr.GetEnumerator();
+        while (enumerator.MoveNext()) {
+            var t = (UnityEngine.Transform)enumerator.Current;
+            (t).gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
+            t.gameObject.rigidbody.useGravity = !true;
+            t.gameObject.rigidbody.mass = 33.33F;
+            t.gameObject.rigidbody.drag = 0F;
+        }
+        tr = transform;
+        enumerator = tr.GetEnumerator();
+        while (enumerator.MoveNext()) {
+            var t2 = (UnityEngine.Transform)enumerator.Current;
+            t2.parent = null;
+        }
+    }
+}

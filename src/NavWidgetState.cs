@@ -1,0 +1,5 @@
+using System;
+
+
+[Serializable]
+public enum NavWidgetState {hidden,revealing}

@@ -1,0 +1,5 @@
+using System;
+
+
+[Serializable]
+public enum Spacer {zero,small,big}

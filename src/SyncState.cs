@@ -1,0 +1,5 @@
+using System;
+
+
+[Serializable]
+public enum SyncState {NoSyncRequired, EWarSize, EWarHidden, MissileType}

@@ -1,0 +1,4 @@
+using System;
+
+[Serializable]
+public enum WeaponTypes {FlakHeadMissile,WarHeadMissile,LaserHeadMissile,Plasma}

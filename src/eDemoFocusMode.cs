@@ -1,0 +1,5 @@
+using System;
+
+
+[Serializable]
+public enum eDemoFocusMode {followMissile,targetShip}

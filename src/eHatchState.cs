@@ -1,0 +1,4 @@
+using System;
+
+[Serializable]
+public enum eHatchState {Moving,Closed, Open}

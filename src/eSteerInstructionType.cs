@@ -1,0 +1,5 @@
+using System;
+
+
+[Serializable]
+public enum eSteerInstructionType {torque,accelerate,nop }
