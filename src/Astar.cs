@@ -8,6 +8,10 @@ the Astar algorithm posted on the Wikipedia page:
 http://en.wikipedia.org/wiki/A*
 */
 
+public delegate float Heuristic(AstarNode current, AstarNode goal);
+public delegate AstarNode[] Neighbourer(AstarNode node);
+public delegate float Coster(AstarNode current, AstarNode neighbour);
+
 public class Astar : UnityEngine.Object {
 
 	[NonSerialized]

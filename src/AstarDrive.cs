@@ -71,7 +71,7 @@ public class RouteState : AstarNode
 /// <summary>
 /// Wraps a plain delegate so it can be stored and called as an ICallable.
 /// </summary>
-internal class ActionCallable : ICallable
+public class ActionCallable : ICallable
 {
 	private readonly System.Action action;
 

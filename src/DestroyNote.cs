@@ -2,6 +2,8 @@ using System;
 using UnityEngine;
 using Boo.Lang.Runtime;
 
+public delegate void odAction();
+
 [Serializable]
 public partial class DestroyNote : MonoBehaviour {
     public void Start() {

@@ -7,7 +7,6 @@ using System.Linq;
 
 
 
-public enum eSteerInstructionType { torque, accelerate }
 
 
 [System.Serializable]

@@ -80,8 +80,8 @@ public class GridCursor : MonoBehaviour {
     }
 
     public void RegisterWithGUI() {
-        GUIMaster.Instance.RegisterOnBusy(OnGUIBusy);
-        GUIMaster.Instance.RegisterOnBail(OnGUIBail);
+        GUIMaster.Instance.RegisterOnBusy(new CompilerGenerated.cn(OnGUIBusy));
+        GUIMaster.Instance.RegisterOnBail(new CompilerGenerated.cn(OnGUIBail));
     }
 
     /// <summary>
@@ -110,4 +110,19 @@ public class GridCursor : MonoBehaviour {
         }
     }
 
+}
+
+/// <summary>
+/// Copies of a vector with one coordinate replaced.
+/// </summary>
+public static class Vector3Extensions {
+    public static Vector3 WithX(this Vector3 v, float x) {
+        v.x = x;
+        return v;
+    }
+
+    public static Vector3 WithZ(this Vector3 v, float z) {
+        v.z = z;
+        return v;
+    }
 }

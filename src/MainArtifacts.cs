@@ -50,7 +50,7 @@ public class MainArtifacts : MonoBehaviour {
 	protected int hotIndex;
 	
 	public void Awake(){
-		Selector.syncGUI = SyncButtons;
+		Selector.syncGUI = new CallableAction<Transform>(SyncButtons);
 	}
 	
 	// Use this for initialization

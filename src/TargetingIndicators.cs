@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 using Boo.Lang;
+using Boo.Lang.Runtime;
 
 /// <summary>
 /// Wraps a one-argument Action as a Boo ICallable and ignores any argument after the first.

@@ -75,9 +75,9 @@ public class TurretGun : MonoBehaviour {
     active = false;
   }
   public void FatalEventRegister (VidDamage vd) {
-    vd.Register (delegate() {
+    vd.Register (new CompilerGenerated.cn(delegate() {
       Deactivation ();
-    });
+    }));
     
   }
 }

@@ -63,9 +63,11 @@ public class bNode
       indexer.Add(rawNext);
     }
 
-    weights[current] = RecalcWeights(weights[current] as Hashtable, i);
+    // weights keeps the counts; only the normalized copy goes to Output.
+    if(weights[current] == null)
+      weights[current] = new Hashtable();
 
-    Output(weights[current] as Hashtable);
+    Output(RecalcWeights(weights[current] as Hashtable, i));
 
     current = (int)i;
   }
