@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 public class Host
@@ -14,12 +15,25 @@ public class Host
 	/// <summary>Where the screen goes at each dump and at the end.</summary>
 	public Action<string> screen = s => { };
 
-	/// <summary>Resets the engine and loads the scene.</summary>
+	/// <summary>Starts the game anew, as a new process would, and loads the scene.</summary>
 	public Host(string scene)
 	{
 		Scenes.Register();
 		Engine.Reset();
+		ResetStatics();
 		Engine.LoadScene(scene);
+	}
+
+	/// <summary>The scripts' static fields back to their first values.</summary>
+	static void ResetStatics()
+	{
+		foreach (Type t in typeof(Temp).Assembly.GetTypes())
+		{
+			if (t.IsGenericTypeDefinition) continue;
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
+			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+		}
 	}
 
 	/// <summary>Reads an input file's text: one event a line, '#' starts a comment.</summary>

@@ -2,12 +2,14 @@
 // the scripts expect. Objects are built inactive, then activated, as a scene loads.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
 	static readonly Dictionary<string, Action> all = new Dictionary<string, Action>
 	{
+		{ "tactical", Tactical },
 		{ "lab:Temp", () => Activate(Make("Temp", null, typeof(Temp))) },
 	};
 
@@ -18,15 +20,34 @@ public static class Scenes
 		foreach (KeyValuePair<string, Action> s in all) Engine.RegisterScene(s.Key, s.Value);
 	}
 
-	/// <summary>An inactive object with the components, under the parent.</summary>
+	/// <summary>An object with the components, under the parent; a root starts inactive.</summary>
 	static GameObject Make(string name, GameObject parent, params Type[] components)
 	{
 		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		if (parent != null) go.transform.parent = parent.transform;
+		if (parent == null) go.SetActive(false);
+		else go.transform.parent = parent.transform;
 		foreach (Type t in components) go.AddComponent(t);
 		return go;
 	}
+
+	static GameObject Make(string name, GameObject parent, Vector3 localPosition, params Type[] components)
+	{
+		GameObject go = Make(name, parent, components);
+		go.transform.localPosition = localPosition;
+		return go;
+	}
+
+	static T Get<T>(GameObject go) where T : Component { return go.GetComponent<T>(); }
+
+	/// <summary>A blank placeholder texture with a size.</summary>
+	static Texture Tex(string name, int width = 64, int height = 64)
+	{
+		return new Texture { name = name, width = width, height = height };
+	}
+
+	static Texture[] Texs(params string[] names) { return names.Select(n => Tex(n)).ToArray(); }
+
+	static Transform Prefab(GameObject go) { return Engine.Prefab(go).transform; }
 
 	static void Activate(params GameObject[] roots)
 	{

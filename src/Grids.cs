@@ -40,7 +40,18 @@ public class Grids : MonoBehaviour {
         grids[activeGrid].Activate();
 	}
 
+    /// <summary>
+    /// Makes level i the active grid: it fades in and every other level fades out.
+    /// </summary>
     public void Activate(int i) {
+        activeGrid = i;
+        for(int n=0; n<grids.Length; ++n)
+        {
+            if(n == activeGrid)
+                grids[n].Activate();
+            else
+                grids[n].Deactivate();
+        }
     }
 
 	// Update is called once per frame

@@ -2,9 +2,6 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The engine stand-in is one static world: tests run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class TempTests
 {
 	/// <summary>Job 40: the transition percentages Temp prints for the repeating A B A A A B input.</summary>

@@ -106,7 +106,7 @@ namespace UnityEngine
 	public class LineRenderer : Renderer
 	{
 		public bool useWorldSpace = true;
-		internal Vector3[] points = new Vector3[0];
+		internal Vector3[] points = new Vector3[2];
 
 		public void SetVertexCount(int count) { System.Array.Resize(ref points, count); }
 		public void SetPosition(int index, Vector3 position) { points[index] = position; }
@@ -141,11 +141,13 @@ namespace UnityEngine
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 
-		string IDescribed.Describe() { return "audio:" + volume.ToString("F2") + (isPlaying ? " playing" : ""); }
+		string IDescribed.Describe() { return "audio:" + volume.ToString("F2") + (isPlaying ? " playing" : "") + (enabled ? "" : " off"); }
 	}
 
-	public class AudioListener : Behaviour
+	public class AudioListener : Behaviour, IDescribed
 	{
+		string IDescribed.Describe() { return "listener:" + volume.ToString("F2"); }
+
 		/// <summary>The master volume.</summary>
 		public static float volume = 1;
 	}

@@ -83,6 +83,7 @@ namespace UnityEngine
 			coroutines.Clear();
 			invokes.Clear();
 			doomed.Clear();
+			Physics.Clear();
 		}
 
 		/// <summary>Takes the hierarchy out of the running scene: its scripts never run; Instantiate copies it.</summary>
@@ -282,7 +283,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>SendMessage and its kin: every script on the objects that has the method, disabled ones too.</summary>
-		internal static void Send(IEnumerable<GameObject> targets, string method, object value)
+		internal static void Send(IEnumerable<GameObject> targets, string method, object value, bool requireReceiver = true)
 		{
 			bool received = false;
 			foreach (GameObject go in targets.ToArray())
@@ -291,7 +292,7 @@ namespace UnityEngine
 				foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToArray())
 					if (b) received |= Call(b, method, value, true);
 			}
-			if (!received) Log("Error: SendMessage " + method + " has no receiver!");
+			if (!received && requireReceiver) Log("Error: SendMessage " + method + " has no receiver!");
 		}
 
 		// ---- instantiate and destroy ----
@@ -406,6 +407,7 @@ namespace UnityEngine
 		public static string Screen()
 		{
 			StringBuilder s = new StringBuilder();
+			s.AppendLine("frame " + frame + " time " + Time.time.ToString("F2") + " timeScale " + Time.timeScale);
 			foreach (GameObject go in objects.Where(g => !g.destroyed && g.activeInHierarchy && g.transform.parent == null))
 				Describe(go.transform, "", s);
 			s.AppendLine("GUI:");
@@ -418,6 +420,8 @@ namespace UnityEngine
 			if (!t.gameObject.activeInHierarchy) return;
 			path += "/" + t.name;
 			s.Append(path).Append(" ").Append(t.position);
+			if (t.rotation != Quaternion.identity) s.Append(" rot").Append(t.eulerAngles);
+			if (t.localScale != Vector3.one) s.Append(" scale").Append(t.localScale);
 			foreach (Component c in t.gameObject.components)
 			{
 				string d = c is IDescribed ? ((IDescribed)c).Describe() : null;

@@ -6,8 +6,10 @@ using System.Linq;
 namespace UnityEngine
 {
 	/// <summary>Moves by velocity, angular velocity, forces and drag each physics step; no gravity.</summary>
-	public class Rigidbody : Component
+	public class Rigidbody : Component, IDescribed
 	{
+		string IDescribed.Describe() { return isKinematic ? "kinematic" : velocity == Vector3.zero ? null : "v" + velocity; }
+
 		public Vector3 velocity, angularVelocity;
 		public Vector3 inertiaTensor = Vector3.one;
 		public float mass = 1, drag, angularDrag = 0.05f;
@@ -41,29 +43,119 @@ namespace UnityEngine
 		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 	}
 
-	public class Collider : Component
+	public class Collider : Component, IDescribed
 	{
+		string IDescribed.Describe() { return enabled ? null : "collider off"; }
+
 		public bool enabled = true;
 		public bool isTrigger;
 
+		/// <summary>The world box around the collider.</summary>
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
-		public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
+		internal Rigidbody attachedRigidbody
+		{
+			get
+			{
+				for (Transform t = transform; t != null; t = t.parent)
+					if (t.GetComponent<Rigidbody>() != null) return t.GetComponent<Rigidbody>();
+				return null;
+			}
+		}
+
+		/// <summary>Where the ray first meets this collider within maxDistance.</summary>
+		public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Cast(ray, 0, maxDistance, out hit); }
+
+		internal virtual bool Cast(Ray ray, float radius, float maxDistance, out RaycastHit hit)
 		{
 			hit = new RaycastHit();
 			return false;
+		}
+
+		internal bool Hit(Ray ray, float distance, Vector3 normal, float maxDistance, out RaycastHit hit)
+		{
+			hit = new RaycastHit { point = ray.GetPoint(distance), normal = normal, distance = distance, collider = this };
+			return distance >= 0 && distance <= maxDistance;
 		}
 	}
 
 	public class BoxCollider : Collider
 	{
 		public Vector3 center, size = Vector3.one;
+
+		public override Bounds bounds
+		{
+			get
+			{
+				Vector3 e = size * 0.5f, s = transform.lossyScale;
+				e = new Vector3(Mathf.Abs(e.x * s.x), Mathf.Abs(e.y * s.y), Mathf.Abs(e.z * s.z));
+				Quaternion r = transform.rotation;
+				Vector3 ax = r * new Vector3(e.x, 0, 0), ay = r * new Vector3(0, e.y, 0), az = r * new Vector3(0, 0, e.z);
+				Vector3 ext = new Vector3(
+					Mathf.Abs(ax.x) + Mathf.Abs(ay.x) + Mathf.Abs(az.x),
+					Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y),
+					Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
+				return new Bounds(transform.TransformPoint(center), ext * 2);
+			}
+		}
+
+		/// <summary>Slab test in the box's own axes; radius grows the box for sphere casts.</summary>
+		internal override bool Cast(Ray ray, float radius, float maxDistance, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			Vector3 s = transform.lossyScale;
+			Quaternion inv = Quaternion.Inverse(transform.rotation);
+			Vector3 o = inv * (ray.origin - transform.TransformPoint(center));
+			Vector3 d = inv * ray.direction;
+			Vector3 half = new Vector3(Mathf.Abs(size.x * s.x) * 0.5f + radius, Mathf.Abs(size.y * s.y) * 0.5f + radius, Mathf.Abs(size.z * s.z) * 0.5f + radius);
+			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+			int axis = 0;
+			for (int i = 0; i < 3; i++)
+			{
+				if (Mathf.Abs(d[i]) < 1e-8f)
+				{
+					if (Mathf.Abs(o[i]) > half[i]) return false;
+					continue;
+				}
+				float t1 = (-half[i] - o[i]) / d[i], t2 = (half[i] - o[i]) / d[i];
+				if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+				if (t1 > tmin) { tmin = t1; axis = i; }
+				tmax = Mathf.Min(tmax, t2);
+				if (tmin > tmax) return false;
+			}
+			if (tmax < 0) return false;
+			Vector3 n = Vector3.zero;
+			n[axis] = d[axis] > 0 ? -1 : 1;
+			return Hit(ray, Mathf.Max(tmin, 0), transform.rotation * n, maxDistance, out hit);
+		}
 	}
 
 	public class SphereCollider : Collider
 	{
 		public Vector3 center;
 		public float radius = 0.5f;
+
+		float WorldRadius
+		{
+			get { Vector3 s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); }
+		}
+
+		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.one * WorldRadius * 2); } }
+
+		internal override bool Cast(Ray ray, float castRadius, float maxDistance, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			Vector3 c = transform.TransformPoint(center);
+			float r = WorldRadius + castRadius;
+			Vector3 oc = ray.origin - c;
+			float b = Vector3.Dot(oc, ray.direction), q = oc.sqrMagnitude - r * r;
+			float disc = b * b - q;
+			if (disc < 0) return false;
+			float t = -b - Mathf.Sqrt(disc);
+			if (t < 0) t = q <= 0 ? 0 : -b + Mathf.Sqrt(disc);
+			if (t < 0) return false;
+			return Hit(ray, t, (ray.GetPoint(t) - c).normalized, maxDistance, out hit);
+		}
 	}
 
 	public enum JointDriveMode { None, Position, Velocity, PositionAndVelocity }
@@ -111,20 +203,42 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, Mathf.Infinity); }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, out hit, maxDistance, -1); }
+		/// <summary>Every layer but Ignore Raycast (2).</summary>
+		const int defaultLayers = ~(1 << 2);
+		static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
 
+		static IEnumerable<Collider> Colliders(int layerMask)
+		{
+			return Engine.Live().Where(g => ((1 << g.layer) & layerMask) != 0).SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToArray();
+		}
+
+		static IEnumerable<RaycastHit> Hits(Ray ray, float radius, float maxDistance, int layerMask)
+		{
+			foreach (Collider c in Colliders(layerMask))
+			{
+				RaycastHit hit;
+				if (c.Cast(ray, radius, maxDistance, out hit)) yield return hit;
+			}
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, Mathf.Infinity); }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, out hit, maxDistance, defaultLayers); }
+
+		/// <summary>The nearest hit on the enabled colliders of the layers in the mask.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
 		{
-			hit = new RaycastHit();
-			return false;
+			RaycastHit[] hits = Hits(ray, 0, maxDistance, layerMask).OrderBy(h => h.distance).Take(1).ToArray();
+			hit = hits.FirstOrDefault();
+			return hits.Length > 0;
 		}
 
 		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction)
 		{
-			return new RaycastHit[0];
+			return Hits(new Ray(origin, direction), radius, Mathf.Infinity, defaultLayers).OrderBy(h => h.distance).ToArray();
 		}
 
+		/// <summary>Moves the bodies, then sends OnCollisionEnter, or OnTriggerEnter and OnTriggerExit
+		/// where either is a trigger, to colliders whose bounds began or stopped overlapping.</summary>
 		internal static void Step(float dt)
 		{
 			foreach (GameObject go in Engine.Live())
@@ -132,6 +246,53 @@ namespace UnityEngine
 				Rigidbody rb = go.GetComponent<Rigidbody>();
 				if (rb != null) rb.Step(dt);
 			}
+			Collider[] all = Colliders(-1).ToArray();
+			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
+			for (int i = 0; i < all.Length; i++)
+			{
+				for (int j = i + 1; j < all.Length; j++)
+				{
+					Collider a = all[i], b = all[j];
+					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					if ((ra == null && rb == null) || ra == rb || !a.bounds.Intersects(b.bounds)) continue;
+					KeyValuePair<Collider, Collider> pair = new KeyValuePair<Collider, Collider>(a, b);
+					now.Add(pair);
+					if (!touching.Contains(pair)) Contact(a, b, a.isTrigger || b.isTrigger ? "OnTriggerEnter" : "OnCollisionEnter");
+				}
+			}
+			foreach (KeyValuePair<Collider, Collider> pair in touching)
+				if (!now.Contains(pair) && pair.Key && pair.Value && pair.Key.enabled && pair.Value.enabled && (pair.Key.isTrigger || pair.Value.isTrigger))
+					Contact(pair.Key, pair.Value, "OnTriggerExit");
+			touching.Clear();
+			touching.UnionWith(now);
 		}
+
+		static void Contact(Collider a, Collider b, string message)
+		{
+			bool trigger = message != "OnCollisionEnter";
+			Send(a, b, message, trigger ? (object)b : Collision(a, b));
+			Send(b, a, message, trigger ? (object)a : Collision(b, a));
+		}
+
+		static Collision Collision(Collider self, Collider other)
+		{
+			Rigidbody body = other.attachedRigidbody;
+			Vector3 p = (self.bounds.center + other.bounds.center) * 0.5f;
+			return new Collision
+			{
+				transform = body != null ? body.transform : other.transform,
+				contacts = new[] { new ContactPoint { point = p, normal = (self.bounds.center - other.bounds.center).normalized } }
+			};
+		}
+
+		static void Send(Collider self, Collider other, string message, object value)
+		{
+			List<GameObject> to = new List<GameObject> { self.gameObject };
+			Rigidbody body = self.attachedRigidbody;
+			if (body != null && body.gameObject != self.gameObject) to.Add(body.gameObject);
+			Engine.Send(to, message, value, false);
+		}
+
+		internal static void Clear() { touching.Clear(); }
 	}
 }
