@@ -25,7 +25,11 @@ public static partial class Scenes
 	{
 		GameObject go = new GameObject(name);
 		if (parent == null) go.SetActive(false);
-		else go.transform.parent = parent.transform;
+		else
+		{
+			go.transform.parent = parent.transform;
+			go.transform.localPosition = Vector3.zero;
+		}
 		foreach (Type t in components) go.AddComponent(t);
 		return go;
 	}

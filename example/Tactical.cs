@@ -23,10 +23,13 @@ public static partial class Scenes
 		Get<DeliveryBox>(box).color2 = Color.red;
 		Transform deliveryBoxPrefab = Prefab(box);
 		Transform reticulePrefab = Prefab(Make("Reticule", null, typeof(Reticule), typeof(LineRenderer)));
+		Transform explosion = Prefab(Make("Explosion", null, typeof(Nuke), typeof(Light)));
+		Transform missile = Missile("Missile", explosion);
+		Weapons weapons = new Weapons { missile = missile };
 		Transform[] shipPrefabs =
 		{
-			Prefab(Ship("Frigate", null, Vector3.zero, "Ship1", "Ship2", pathRenderer, selectionPrefab, reticulePrefab)),
-			Prefab(Ship("Destroyer", null, Vector3.zero, "Ship1", "Ship2", pathRenderer, selectionPrefab, reticulePrefab)),
+			Prefab(Ship("Frigate", null, Vector3.zero, "Ship1", "Ship2", pathRenderer, selectionPrefab, reticulePrefab, weapons, 0)),
+			Prefab(Ship("Destroyer", null, Vector3.zero, "Ship1", "Ship2", pathRenderer, selectionPrefab, reticulePrefab, weapons, 0)),
 		};
 
 		GameObject grids = Make("Grids", null, typeof(Grids));
@@ -40,8 +43,8 @@ public static partial class Scenes
 
 		GameObject ships = Make("Ships", null);
 		ships.tag = "GroupRoot";
-		Ship("ShipA", ships, new Vector3(0, 0, 0), "Ship1", "Ship2", pathRenderer, selectionPrefab, reticulePrefab);
-		Ship("ShipB", ships, new Vector3(20, 0, 10), "Ship2", "Ship1", pathRenderer, selectionPrefab, reticulePrefab);
+		Ship("ShipA", ships, new Vector3(0, 0, 0), "Ship1", "Ship2", pathRenderer, selectionPrefab, reticulePrefab, weapons, 0);
+		Ship("ShipB", ships, new Vector3(20, 0, 10), "Ship2", "Ship1", pathRenderer, selectionPrefab, reticulePrefab, weapons, 180);
 
 		GameObject rig = Make("CameraRig", null, typeof(VideoMainInterface));
 		VideoMainInterface vmi = Get<VideoMainInterface>(rig);
@@ -99,12 +102,36 @@ public static partial class Scenes
 		};
 	}
 
-	/// <summary>A ship of the category, with its autopilot, targeting, orders and a hatch.</summary>
+	/// <summary>The prefabs a ship's weapons launch.</summary>
+	class Weapons
+	{
+		public Transform missile;
+	}
+
+	/// <summary>A homing missile: it arms, seeks, explodes on contact and leaves its trail to fade.</summary>
+	static Transform Missile(string name, Transform explosion)
+	{
+		GameObject m = Make(name, null, typeof(Rigidbody), typeof(SphereCollider), typeof(Missile), typeof(Paints));
+		Get<Rigidbody>(m).inertiaTensor = Vector3.one * 0.001f;
+		Get<SphereCollider>(m).radius = 0.3f;
+		Get<Missile>(m).inaccuracy = 2;
+		Missile script = Get<Missile>(m);
+		script.thruster = Make("Thruster", m, typeof(Light)).transform;
+		script.thruster.gameObject.SetActive(false);
+		Get<TrailRenderer>(Make("Trail", m, typeof(TrailRenderer))).time = 1;
+		script.explosionPrefab = explosion;
+		script.destructEffect = explosion;
+		return Prefab(m);
+	}
+
+	/// <summary>A ship of the category, with its autopilot, targeting, orders, damage, and a hatch over a
+	/// missile tube turned by tubeYaw.</summary>
 	static GameObject Ship(string name, GameObject parent, Vector3 position, string category, string opponent,
-		Transform pathRenderer, Transform selectionPrefab, Transform reticulePrefab)
+		Transform pathRenderer, Transform selectionPrefab, Transform reticulePrefab, Weapons weapons, float tubeYaw)
 	{
 		GameObject ship = Make(name, parent, position, typeof(Rigidbody), typeof(BoxCollider), typeof(GuiInfo), typeof(DemoShip),
-			typeof(Selector), typeof(AutoSteer), typeof(PathGui), typeof(TargetList), typeof(OrderInterpreter), typeof(MeshRenderer));
+			typeof(Selector), typeof(AutoSteer), typeof(PathGui), typeof(TargetList), typeof(OrderInterpreter), typeof(MeshRenderer),
+			typeof(VidDamage));
 		Get<BoxCollider>(ship).size = new Vector3(2, 1, 4);
 		Get<GuiInfo>(ship).radius = 3;
 		Get<GuiInfo>(ship).iconTexture = Tex("icon-" + name, 32, 32);
@@ -118,7 +145,14 @@ public static partial class Scenes
 		Get<TargetList>(ship).opponent = opponent;
 		Get<TargetList>(ship).reticulePrefab = reticulePrefab;
 		Get<TargetList>(ship).layerMask = -1;
+		Get<VidDamage>(ship).meshNodes = new[] { ship.transform };
+		Get<VidDamage>(ship).textures = Texs("lightmap-0", "lightmap-1", "lightmap-2", "lightmap-3");
+		Get<MeshRenderer>(ship).material.SetTexture("_LightMap", Tex("lightmap-clean"));
 		Make("Hatch", ship, new Vector3(0, 0.5f, 0), typeof(Hatch));
+		GameObject tube = Make("Tube", ship, new Vector3(0, 0.3f, 0), typeof(MissileTube));
+		tube.transform.localRotation = Quaternion.Euler(0, tubeYaw, 0);
+		Get<MissileTube>(tube).missileType = weapons.missile;
+		Make("Hull", Make("SubTargets", ship, typeof(DemoSubTargets)));
 		return ship;
 	}
 }

@@ -124,4 +124,19 @@ public class TacticalTests
 		Assert.True(Vector3.Distance(first, cursor.position) > 10);
 		Assert.Equal(3, cursor.localScale.x);
 	}
+
+	/// <summary>Job 19: the battle music rises while a missile flies and falls back when it is gone.</summary>
+	[Fact]
+	public void BattleMusicFollowsTheMissiles()
+	{
+		Host host = Play.Scene("tactical", "salvo.txt").Play(330);
+		AudioSource music = Play.Find("ActionMusic").GetComponent<AudioSource>();
+		Assert.Equal(0, music.volume);
+		host.Play(70);
+		Assert.Single(Targets.Instance().GetTargets("Missile"));
+		Assert.Equal(1 - 1 / 1.1f, music.volume, 3);
+		host.Play(500);
+		Assert.Empty(Targets.Instance().GetTargets("Missile"));
+		Assert.Equal(0, music.volume);
+	}
 }

@@ -31,6 +31,8 @@ namespace UnityEngine
 				Vector3 local = Quaternion.Inverse(rotation) * torque;
 				Vector3 spin = new Vector3(Div(local.x, inertiaTensor.x), Div(local.y, inertiaTensor.y), Div(local.z, inertiaTensor.z));
 				if (!freezeRotation) angularVelocity += rotation * spin * dt;
+				ConfigurableJoint joint = GetComponent<ConfigurableJoint>();
+				if (joint != null && joint.rotationDriveMode == RotationDriveMode.Slerp) angularVelocity = joint.Drive(this, dt);
 				velocity *= Mathf.Clamp01(1 - drag * dt);
 				angularVelocity *= Mathf.Clamp01(1 - angularDrag * dt);
 				position += velocity * dt;
@@ -174,11 +176,45 @@ namespace UnityEngine
 		public JointDrive slerpDrive;
 		public Quaternion targetRotation = Quaternion.identity;
 		public Vector3 targetVelocity;
+
+		/// <summary>The slerp drive: a damped spring turns the body toward the inverse of targetRotation,
+		/// its torque capped by maximumForce. Returns the new angular velocity.</summary>
+		internal Vector3 Drive(Rigidbody body, float dt)
+		{
+			Quaternion delta = Quaternion.Inverse(targetRotation) * Quaternion.Inverse(body.rotation);
+			if (delta.w < 0) delta = new Quaternion(-delta.x, -delta.y, -delta.z, -delta.w);
+			Vector3 axis = new Vector3(delta.x, delta.y, delta.z);
+			float angle = 2 * Mathf.Acos(Mathf.Clamp(delta.w, -1, 1));
+			Vector3 spring = axis.sqrMagnitude < 1e-12f ? Vector3.zero : axis.normalized * angle * slerpDrive.positionSpring;
+			Vector3 t = body.inertiaTensor;
+			float inertia = Mathf.Max(t.x, Mathf.Max(t.y, t.z));
+			// Damping is taken implicitly, so a stiff drive on a light body stays stable.
+			Vector3 w = (body.angularVelocity + spring / inertia * dt) / (1 + slerpDrive.positionDamper / inertia * dt);
+			return body.angularVelocity + Vector3.ClampMagnitude(w - body.angularVelocity, slerpDrive.maximumForce / inertia * dt);
+		}
 	}
 
+	/// <summary>Holds its body's pose relative to connectedBody, as it was at the first physics step.</summary>
 	public class FixedJoint : Component
 	{
 		public Rigidbody connectedBody;
+		bool held;
+		Vector3 localPosition;
+		Quaternion localRotation;
+
+		internal void Hold()
+		{
+			if (connectedBody == null) return;
+			Transform c = connectedBody.transform;
+			if (!held)
+			{
+				localPosition = Quaternion.Inverse(c.rotation) * (transform.position - c.position);
+				localRotation = Quaternion.Inverse(c.rotation) * transform.rotation;
+				held = true;
+			}
+			transform.position = c.position + c.rotation * localPosition;
+			transform.rotation = c.rotation * localRotation;
+		}
 	}
 
 	public struct RaycastHit
@@ -245,6 +281,11 @@ namespace UnityEngine
 			{
 				Rigidbody rb = go.GetComponent<Rigidbody>();
 				if (rb != null) rb.Step(dt);
+			}
+			foreach (GameObject go in Engine.Live())
+			{
+				FixedJoint joint = go.GetComponent<FixedJoint>();
+				if (joint != null) joint.Hold();
 			}
 			Collider[] all = Colliders(-1).ToArray();
 			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
