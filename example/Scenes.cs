@@ -53,6 +53,23 @@ public static partial class Scenes
 
 	static Transform Prefab(GameObject go) { return Engine.Prefab(go).transform; }
 
+	/// <summary>What takes a ship's place at its maximum damage: explosions, then the wreck whose
+	/// parts fly apart.</summary>
+	static Transform Destruct(Transform explosion)
+	{
+		GameObject d = Make("Destruct", null, typeof(DestructionScript));
+		GameObject explosions = Make("Explosions", d);
+		Make("Blast", explosions, typeof(Light), typeof(CatastrophicLightScript)).SetActive(false);
+		GameObject wreck = Make("Wreck", d, typeof(DestroyedShipScript));
+		wreck.SetActive(false);
+		for (int i = 0; i < 2; i++)
+			Make("Part", wreck, new Vector3(i * 2 - 1, 0, 0), typeof(Rigidbody), typeof(MeshRenderer)).GetComponent<Rigidbody>().mass = 10;
+		Get<DestroyedShipScript>(wreck).meshNodes = wreck.GetComponentsInChildren(typeof(MeshRenderer)).Select(r => r.transform).ToArray();
+		Get<DestructionScript>(d).explosions = explosions.transform;
+		Get<DestructionScript>(d).replacement = wreck.transform;
+		return Prefab(d);
+	}
+
 	static void Activate(params GameObject[] roots)
 	{
 		foreach (GameObject go in roots) go.SetActive(true);

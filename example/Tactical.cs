@@ -24,8 +24,23 @@ public static partial class Scenes
 		Transform deliveryBoxPrefab = Prefab(box);
 		Transform reticulePrefab = Prefab(Make("Reticule", null, typeof(Reticule), typeof(LineRenderer)));
 		Transform explosion = Prefab(Make("Explosion", null, typeof(Nuke), typeof(Light)));
-		Transform missile = Missile("Missile", explosion);
-		Weapons weapons = new Weapons { missile = missile };
+		GameObject flak = Make("Flak", null, typeof(Flak));
+		Make("Burst", flak, typeof(ParticleSystem));
+		GameObject burn = Make("BurnEffect", null, typeof(ParticleHierachy), typeof(ParticleSystem));
+		Make("Sparks", burn, typeof(ParticleSystem));
+		GameObject order = Make("Order", null, typeof(Order), typeof(FireOrderMarker), typeof(SphereCollider));
+		Get<SphereCollider>(order).isTrigger = true;
+		Make("Ring", order, typeof(MeshRenderer));
+		Weapons weapons = new Weapons
+		{
+			missile = Missile("Missile", explosion, null),
+			laserMissile = Missile("LaserMissile", explosion, typeof(LaserHead)),
+			flakMissile = Missile("FlakMissile", Prefab(flak), typeof(FlakMissile)),
+			burnEffect = Prefab(burn),
+			order = Prefab(order),
+			destruct = Destruct(explosion),
+		};
+
 		Transform[] shipPrefabs =
 		{
 			Prefab(Ship("Frigate", null, Vector3.zero, "Ship1", "Ship2", pathRenderer, selectionPrefab, reticulePrefab, weapons, 0)),
@@ -41,6 +56,9 @@ public static partial class Scenes
 		Get<Targets>(targets).models = new Transform[0];
 		GameObject missiles = Make("Missiles", null, typeof(Missiles));
 
+		// The new ships of the HUD's bar, built above, carry no EWAR field, which would hold their
+		// delivery box.
+		weapons.ewarSizes = new[] { 6f, 10f, 16f };
 		GameObject ships = Make("Ships", null);
 		ships.tag = "GroupRoot";
 		Ship("ShipA", ships, new Vector3(0, 0, 0), "Ship1", "Ship2", pathRenderer, selectionPrefab, reticulePrefab, weapons, 0);
@@ -68,6 +86,8 @@ public static partial class Scenes
 			Icon("Missile type", new Vector2(0, 0), Spacer.small, SyncState.MissileType,
 				IconFunction.WarHeadMissiles, IconFunction.LaserHeadMissiles, IconFunction.FlakHeadMissiles),
 			Icon("Pause", new Vector2(0, 0), Spacer.small, SyncState.NoSyncRequired, IconFunction.Pause, IconFunction.Play),
+			Icon("EWAR size", new Vector2(0, 0), Spacer.small, SyncState.EWarSize,
+				IconFunction.EwarSize1, IconFunction.EwarSize2, IconFunction.EwarSize3, IconFunction.EwarOff),
 		};
 		artifacts.labelRect = new Rect(10, 100, 200, 20);
 		artifacts.optionsIcon = Tex("options");
@@ -90,8 +110,21 @@ public static partial class Scenes
 		newShips.deliveryBoxPrefab = deliveryBoxPrefab;
 		newShips.shipRoot = ships.transform;
 
-		Activate(grids, cursor, targets, missiles, ships, rig, gui);
+		GameObject defence = Make("DefenceDrone", null, new Vector3(-15, 0, 10), typeof(DefenceDrone));
+		Make("DragRing", defence, typeof(DragRing), typeof(CircleMesher), typeof(MeshFilter), typeof(MeshRenderer));
+		for (int i = 0; i < 3; i++)
+			Make("DroneBody", defence, Quaternion.Euler(0, i * 120, 0) * new Vector3(0, 0, 2), typeof(DroneBody), typeof(MeshRenderer));
+		GameObject drone = Make("Drone", null, new Vector3(-10, 0, -5), typeof(Drone), typeof(Selector), typeof(SphereCollider), typeof(LineRenderer));
+		Get<Drone>(drone).category = "Ship1";
+		Get<Drone>(drone).speed = 3;
+		Get<Drone>(drone).destination = Make("DroneDestination", drone, typeof(MeshRenderer)).transform;
+		Get<Selector>(drone).selectionPrefab = Prefab(Make("DroneMarker", null, typeof(SelectionMarker), typeof(LineRenderer)));
+
+		Activate(grids, cursor, targets, missiles, ships, rig, gui, defence, drone);
 	}
+
+	/// <summary>The layer that ray casts pass through by default.</summary>
+	const int IgnoreRaycast = 2;
 
 	static IconEntry Icon(string text, Vector2 position, Spacer spacer, SyncState sync, params IconFunction[] roles)
 	{
@@ -105,22 +138,44 @@ public static partial class Scenes
 	/// <summary>The prefabs a ship's weapons launch.</summary>
 	class Weapons
 	{
-		public Transform missile;
+
+		public Transform missile, laserMissile, flakMissile, burnEffect, order, destruct;
+		/// <summary>The EWAR disk's sizes; none gives a ship without a disk.</summary>
+		public float[] ewarSizes;
 	}
 
-	/// <summary>A homing missile: it arms, seeks, explodes on contact and leaves its trail to fade.</summary>
-	static Transform Missile(string name, Transform explosion)
+	/// <summary>A homing missile: it arms, seeks, explodes on contact and leaves its trail to fade. A
+	/// laser head fires a beam in range; a flak missile wanders and bursts into the destruct effect.</summary>
+	static Transform Missile(string name, Transform destruct, Type head)
 	{
-		GameObject m = Make(name, null, typeof(Rigidbody), typeof(SphereCollider), typeof(Missile), typeof(Paints));
+		bool flak = head == typeof(FlakMissile);
+		GameObject m = Make(name, null, typeof(Rigidbody), typeof(SphereCollider), flak ? head : typeof(Missile), typeof(Paints));
 		Get<Rigidbody>(m).inertiaTensor = Vector3.one * 0.001f;
 		Get<SphereCollider>(m).radius = 0.3f;
-		Get<Missile>(m).inaccuracy = 2;
-		Missile script = Get<Missile>(m);
-		script.thruster = Make("Thruster", m, typeof(Light)).transform;
-		script.thruster.gameObject.SetActive(false);
+		GameObject thruster = Make("Thruster", m, typeof(Light));
+		thruster.SetActive(false);
 		Get<TrailRenderer>(Make("Trail", m, typeof(TrailRenderer))).time = 1;
-		script.explosionPrefab = explosion;
-		script.destructEffect = explosion;
+		if (flak)
+		{
+			FlakMissile f = Get<FlakMissile>(m);
+			f.thruster = thruster.transform;
+			f.explosionPrefab = f.destructEffect = destruct;
+			f.lifeSpan = 8;
+			return Prefab(m);
+		}
+		Missile script = Get<Missile>(m);
+		script.inaccuracy = 2;
+		script.thruster = thruster.transform;
+		script.explosionPrefab = script.destructEffect = destruct;
+		GameObject detarget = Make("DetargetEffect", m, typeof(DetargetEffectScript), typeof(MeshRenderer));
+		detarget.SetActive(false);
+		script.detargetEffect = detarget.transform;
+		if (head != null)
+		{
+			m.AddComponent(head);
+			m.AddComponent<LineRenderer>().enabled = false;
+			Get<LaserHead>(m).layerMask = -1;
+		}
 		return Prefab(m);
 	}
 
@@ -144,14 +199,35 @@ public static partial class Scenes
 		Get<PathGui>(ship).opponent = opponent;
 		Get<TargetList>(ship).opponent = opponent;
 		Get<TargetList>(ship).reticulePrefab = reticulePrefab;
-		Get<TargetList>(ship).layerMask = -1;
+		Get<TargetList>(ship).layerMask = ~(1 << IgnoreRaycast);
 		Get<VidDamage>(ship).meshNodes = new[] { ship.transform };
+		Get<VidDamage>(ship).maxDamage = 3;
+		Get<VidDamage>(ship).destructPrefab = weapons.destruct;
 		Get<VidDamage>(ship).textures = Texs("lightmap-0", "lightmap-1", "lightmap-2", "lightmap-3");
 		Get<MeshRenderer>(ship).material.SetTexture("_LightMap", Tex("lightmap-clean"));
 		Make("Hatch", ship, new Vector3(0, 0.5f, 0), typeof(Hatch));
-		GameObject tube = Make("Tube", ship, new Vector3(0, 0.3f, 0), typeof(MissileTube));
-		tube.transform.localRotation = Quaternion.Euler(0, tubeYaw, 0);
-		Get<MissileTube>(tube).missileType = weapons.missile;
+		foreach (float x in new[] { -0.5f, 0.5f })
+		{
+			GameObject tube = Make("Tube", ship, new Vector3(x, 0.3f, 0), typeof(MissileTube));
+			tube.transform.localRotation = Quaternion.Euler(0, tubeYaw, 0);
+			Get<MissileTube>(tube).missileType = weapons.missile;
+			Get<MissileTube>(tube).laserMissilePrefab = weapons.laserMissile;
+			Get<MissileTube>(tube).flakMissilePrefab = weapons.flakMissile;
+		}
+		GameObject cannon = Make("PlasmaCannon", ship, new Vector3(0, 0.6f, 0), typeof(PlasmaCannon), typeof(LineRenderer));
+		cannon.transform.localRotation = Quaternion.Euler(0, tubeYaw, 0);
+		Get<LineRenderer>(cannon).enabled = false;
+		Get<PlasmaCannon>(cannon).burnEffectPrefab = weapons.burnEffect;
+		Get<PlasmaCannon>(cannon).color = Color.blue;
+		if (weapons.ewarSizes != null)
+		{
+			GameObject disk = Make("EwarDisk", ship, typeof(EwarDisk), typeof(MeshRenderer));
+			Get<EwarDisk>(disk).sizes = weapons.ewarSizes;
+			GameObject field = Make("Field", disk, typeof(SphereCollider), typeof(MissileEWarDetarget));
+			Get<SphereCollider>(field).isTrigger = true;
+			field.layer = IgnoreRaycast;
+		}
+		Get<PathGui>(ship).orderPrefab = weapons.order;
 		Make("Hull", Make("SubTargets", ship, typeof(DemoSubTargets)));
 		return ship;
 	}

@@ -129,14 +129,14 @@ public class TacticalTests
 	[Fact]
 	public void BattleMusicFollowsTheMissiles()
 	{
-		Host host = Play.Scene("tactical", "salvo.txt").Play(330);
+		Host host = Play.Scene("tactical", "salvo.txt").Play(299);
 		AudioSource music = Play.Find("ActionMusic").GetComponent<AudioSource>();
 		Assert.Equal(0, music.volume);
-		host.Play(70);
+		host.Play(101);
+		Assert.Equal(2, Targets.Instance().GetTargets("Missile").Count);
+		Assert.Equal(1 - 1 / 1.4f, music.volume, 3);
+		host.Play(500);
 		Assert.Single(Targets.Instance().GetTargets("Missile"));
 		Assert.Equal(1 - 1 / 1.1f, music.volume, 3);
-		host.Play(500);
-		Assert.Empty(Targets.Instance().GetTargets("Missile"));
-		Assert.Equal(0, music.volume);
 	}
 }

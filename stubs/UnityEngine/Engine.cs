@@ -339,17 +339,27 @@ namespace UnityEngine
 			return copy;
 		}
 
+		/// <summary>Copies what the engine serializes: public fields and, on engine components, all
+		/// their fields; references into the copied hierarchy point at the copies.</summary>
 		static void CopyFields(object from, object to, Dictionary<Object, Object> map)
 		{
-			for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component) && t != typeof(Transform); t = t.BaseType)
+			for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component) && t != typeof(Transform) && t != typeof(object); t = t.BaseType)
 			{
 				bool engine = t.Assembly == typeof(Engine).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					bool serialized = engine || (f.IsPublic && !f.IsNotSerialized);
-					if (serialized && !f.IsInitOnly) f.SetValue(to, MapValue(f.GetValue(from), map));
-				}
+					if (!f.IsInitOnly && (engine || (f.IsPublic && !f.IsNotSerialized && Serialized(f.FieldType))))
+						f.SetValue(to, MapValue(f.GetValue(from), map));
 			}
+		}
+
+		/// <summary>Plain values, engine values and objects, arrays and lists of them, and the game's
+		/// own [Serializable] classes.</summary>
+		static bool Serialized(Type t)
+		{
+			if (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsArray) return Serialized(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serialized(t.GetGenericArguments()[0]);
+			return t.IsClass && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly;
 		}
 
 		static object MapValue(object v, Dictionary<Object, Object> map)
@@ -368,13 +378,16 @@ namespace UnityEngine
 				if (a.Rank == 1) for (int i = 0; i < a.Length; i++) r.SetValue(MapValue(a.GetValue(i), map), i);
 				return r;
 			}
-			if (v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
+			if (v is IList)
 			{
 				IList l = (IList)Activator.CreateInstance(v.GetType());
 				foreach (object e in (IList)v) l.Add(MapValue(e, map));
 				return l;
 			}
-			return v;
+			object copy = v.GetType().GetConstructor(System.Type.EmptyTypes) != null ? Activator.CreateInstance(v.GetType())
+				: System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(v.GetType());
+			CopyFields(v, copy, map);
+			return copy;
 		}
 
 		internal static void ScheduleDestroy(Object o, float delay) { doomed.Add(new KeyValuePair<Object, float>(o, Time.time + delay)); }

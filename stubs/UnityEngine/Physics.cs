@@ -125,7 +125,8 @@ namespace UnityEngine
 				tmax = Mathf.Min(tmax, t2);
 				if (tmin > tmax) return false;
 			}
-			if (tmax < 0) return false;
+			// A ray that starts inside the collider does not hit it, as in the engine.
+			if (tmax < 0 || (tmin < 0 && radius == 0)) return false;
 			Vector3 n = Vector3.zero;
 			n[axis] = d[axis] > 0 ? -1 : 1;
 			return Hit(ray, Mathf.Max(tmin, 0), transform.rotation * n, maxDistance, out hit);
@@ -154,6 +155,7 @@ namespace UnityEngine
 			float disc = b * b - q;
 			if (disc < 0) return false;
 			float t = -b - Mathf.Sqrt(disc);
+			if (q <= 0 && castRadius == 0) return false;
 			if (t < 0) t = q <= 0 ? 0 : -b + Mathf.Sqrt(disc);
 			if (t < 0) return false;
 			return Hit(ray, t, (ray.GetPoint(t) - c).normalized, maxDistance, out hit);
