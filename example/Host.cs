@@ -56,7 +56,7 @@ public class Host
 			string[] a = arg.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 			switch (w[1])
 			{
-				case "mouse": At(f, () => Engine.SetMouse(Num(a[0]), Num(a[1]))); break;
+				case "mouse": At(f, () => Mouse(Num(a[0]), Num(a[1]))); break;
 				case "down": At(f, () => Engine.PressButton(int.Parse(a[0]))); break;
 				case "up": At(f, () => Engine.ReleaseButton(int.Parse(a[0]))); break;
 				case "click": Click(f, int.Parse(a[0])); break;
@@ -73,6 +73,14 @@ public class Host
 			}
 		}
 		return this;
+	}
+
+	/// <summary>Moves the mouse; the "Mouse X" and "Mouse Y" axes take the move, as the engine scales it.</summary>
+	static void Mouse(float x, float y)
+	{
+		Engine.SetAxis("Mouse X", (x - UnityEngine.Input.mousePosition.x) * 0.1f);
+		Engine.SetAxis("Mouse Y", (y - UnityEngine.Input.mousePosition.y) * 0.1f);
+		Engine.SetMouse(x, y);
 	}
 
 	static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }

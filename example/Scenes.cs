@@ -10,6 +10,8 @@ public static partial class Scenes
 	static readonly Dictionary<string, Action> all = new Dictionary<string, Action>
 	{
 		{ "tactical", Tactical },
+		{ "demo", Demo },
+		{ "splash", Splash },
 		{ "lab:Temp", () => Activate(Make("Temp", null, typeof(Temp))) },
 	};
 
@@ -55,16 +57,27 @@ public static partial class Scenes
 
 	/// <summary>What takes a ship's place at its maximum damage: explosions, then the wreck whose
 	/// parts fly apart.</summary>
-	static Transform Destruct(Transform explosion)
+	static Transform Destruct()
 	{
 		GameObject d = Make("Destruct", null, typeof(DestructionScript));
 		GameObject explosions = Make("Explosions", d);
 		Make("Blast", explosions, typeof(Light), typeof(CatastrophicLightScript)).SetActive(false);
+		Make("Debris", explosions, typeof(ParticleSystem), typeof(LaserHeadExplosion)).SetActive(false);
 		GameObject wreck = Make("Wreck", d, typeof(DestroyedShipScript));
 		wreck.SetActive(false);
+		Transform[] parts = new Transform[2];
 		for (int i = 0; i < 2; i++)
-			Make("Part", wreck, new Vector3(i * 2 - 1, 0, 0), typeof(Rigidbody), typeof(MeshRenderer)).GetComponent<Rigidbody>().mass = 10;
-		Get<DestroyedShipScript>(wreck).meshNodes = wreck.GetComponentsInChildren(typeof(MeshRenderer)).Select(r => r.transform).ToArray();
+		{
+			GameObject part = Make("Part", wreck, new Vector3(i * 2 - 1, 0, 0), typeof(Rigidbody), typeof(MeshRenderer));
+			parts[i] = part.transform;
+			Get<Rigidbody>(part).mass = 10;
+			Get<MeshRenderer>(part).material.SetTexture("_LightMap", Tex("wreck-clean"));
+			Get<MeshRenderer>(part).material.SetFloat("_GlowPower", 9);
+		}
+		DestroyedShipScript script = Get<DestroyedShipScript>(wreck);
+		script.meshNodes = parts;
+		script.lightmap = Tex("wreck-lightmap");
+		script.glowmap = Tex("wreck-glowmap");
 		Get<DestructionScript>(d).explosions = explosions.transform;
 		Get<DestructionScript>(d).replacement = wreck.transform;
 		return Prefab(d);

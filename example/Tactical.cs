@@ -38,7 +38,7 @@ public static partial class Scenes
 			flakMissile = Missile("FlakMissile", Prefab(flak), typeof(FlakMissile)),
 			burnEffect = Prefab(burn),
 			order = Prefab(order),
-			destruct = Destruct(explosion),
+			destruct = Destruct(),
 		};
 
 		Transform[] shipPrefabs =
@@ -174,7 +174,7 @@ public static partial class Scenes
 		{
 			m.AddComponent(head);
 			m.AddComponent<LineRenderer>().enabled = false;
-			Get<LaserHead>(m).layerMask = -1;
+			Get<LaserHead>(m).layerMask = ~(1 << IgnoreRaycast);
 		}
 		return Prefab(m);
 	}

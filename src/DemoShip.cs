@@ -45,6 +45,13 @@ public class DemoShip : MonoBehaviour {
         hatchState = eHatchState.Closed;
     }
     
+    /// <summary>
+    /// The demo's broadcasts send the categories alone; they fire the standard missiles.
+    /// </summary>
+    public void DemoLaunchMissiles(object targetCategories) {
+        DemoLaunchMissiles(targetCategories, WeaponTypes.WarHeadMissile);
+    }
+
     public void DemoLaunchMissiles(object targetCategories, WeaponTypes launchType) {
         // One-second cooldown between salvos, set by SnapCount.
         if (!(snapCount <= 0)) {

@@ -4,25 +4,19 @@ using Xunit;
 
 public class CombatTests
 {
-	/// <summary>How many objects stand at the path on the screen.</summary>
-	static int Count(string path)
-	{
-		return Engine.Screen().Split('\n').Count(l => l.StartsWith(path + " "));
-	}
-
 	/// <summary>Job 4: an order held open gets its role from the HUD, a quick one keeps the default and a
 	/// right-click removes it; the ship performs the first when it passes it.</summary>
 	[Fact]
 	public void FireOrdersArePlacedSetRemovedAndPerformed()
 	{
 		Host host = Play.Scene("tactical", "fireorder.txt").Play(80);
-		Assert.Equal(2, Count("/Order(Clone)"));
+		Assert.Equal(2, Play.Count("/Order(Clone)"));
 		Assert.Contains("order-MoveUp", Play.Line("/Order(Clone)/Ring"));
 		host.Play(20);
-		Assert.Equal(1, Count("/Order(Clone)"));
+		Assert.Equal(1, Play.Count("/Order(Clone)"));
 		Assert.Equal(0, Play.Find("ShipA").GetComponent<AutoSteer>().target.y);
 		host.Play(600);
-		Assert.Equal(0, Count("/Order(Clone)"));
+		Assert.Equal(0, Play.Count("/Order(Clone)"));
 		Assert.Equal(3, Play.Find("ShipA").GetComponent<AutoSteer>().target.y);
 	}
 
@@ -32,19 +26,19 @@ public class CombatTests
 	public void TargetsAreMarkedClearedAndDropOutWhenDestroyed()
 	{
 		Host host = Play.Scene("tactical", "targeting.txt").Play(30);
-		Assert.Equal(1, Count("/Reticule(Clone)"));
+		Assert.Equal(1, Play.Count("/Reticule(Clone)"));
 		Assert.Single(Targets.Instance().GetTargets("Ship2"));
 		host.Play(20);
-		Assert.Equal(0, Count("/Reticule(Clone)"));
+		Assert.Equal(0, Play.Count("/Reticule(Clone)"));
 		host.Play(30);
-		Assert.Equal(0, Count("/Reticule(Clone)"));
+		Assert.Equal(0, Play.Count("/Reticule(Clone)"));
 		host.Play(620);
-		Assert.Equal(1, Count("/Reticule(Clone)"));
+		Assert.Equal(1, Play.Count("/Reticule(Clone)"));
 		host.Play(800);
 		Assert.Null(Play.Find("ShipB"));
-		Assert.Equal(0, Count("/Reticule(Clone)"));
+		Assert.Equal(0, Play.Count("/Reticule(Clone)"));
 		Assert.Empty(Targets.Instance().GetTargets("Ship2"));
-		Assert.Equal(2, Count("/Destruct(Clone)/Wreck/Part"));
+		Assert.Equal(2, Play.Count("/Destruct(Clone)/Wreck/Part"));
 	}
 
 	/// <summary>Job 6: m with the hatch closed opens it; m again launches a missile from each tube, and
@@ -55,11 +49,11 @@ public class CombatTests
 		Host host = Play.Scene("tactical", "salvo.txt").Play(30);
 		Assert.Equal(eHatchState.Moving, Play.Find("ShipA").GetComponent<DemoShip>().hatchState);
 		host.Play(370);
-		Assert.Equal(2, Count("/Missiles/Missile(Clone)"));
+		Assert.Equal(2, Play.Count("/Missiles/Missile(Clone)"));
 		Assert.Contains("lightmap-clean", Play.Line("/Ships/ShipB"));
 		host.Play(500);
 		Assert.Contains("lightmap-1", Play.Line("/Ships/ShipB"));
-		Assert.Equal(1, Count("/Explosion(Clone)"));
+		Assert.Equal(1, Play.Count("/Explosion(Clone)"));
 	}
 
 	/// <summary>m with no target in any tube's arc launches nothing and breaks nothing.</summary>
@@ -72,6 +66,20 @@ public class CombatTests
 		Play.NoExceptions();
 	}
 
+	/// <summary>Job 7: a laser-head missile in range of ShipB fires its beam at it, damages it and
+	/// self-destructs.</summary>
+	[Fact]
+	public void LaserHeadFiresItsBeamAndSelfDestructs()
+	{
+		Host host = Play.Scene("tactical", "laserhead.txt").Play(600);
+		Assert.Equal(WeaponTypes.LaserHeadMissile, Play.Find("ShipA").GetComponent<TargetList>().missileType);
+		Assert.Contains(Engine.Screen().Split('\n'), l => l.StartsWith("/Missiles/LaserMissile(Clone) ") && l.EndsWith("(20.0, 0.0, 10.0)"));
+		Assert.Contains("lightmap-0", Play.Line("/Ships/ShipB"));
+		host.Play(20);
+		Assert.Equal(1, Play.Count("/Missiles/LaserMissile(Clone)"));
+		Assert.Equal(1, Play.Count("/Explosion(Clone)"));
+	}
+
 	/// <summary>Job 8: flak chosen on the icon bar launches a flak missile from each tube; they wander off
 	/// and burst at the end of their life.</summary>
 	[Fact]
@@ -79,9 +87,9 @@ public class CombatTests
 	{
 		Host host = Play.Scene("tactical", "flak.txt").Play(400);
 		Assert.Equal(WeaponTypes.FlakHeadMissile, Play.Find("ShipA").GetComponent<TargetList>().missileType);
-		Assert.Equal(2, Count("/FlakMissile(Clone)"));
+		Assert.Equal(2, Play.Count("/FlakMissile(Clone)"));
 		host.Play(500);
-		Assert.Equal(0, Count("/FlakMissile(Clone)"));
+		Assert.Equal(0, Play.Count("/FlakMissile(Clone)"));
 		Assert.Contains("lightmap-clean", Play.Line("/Ships/ShipB"));
 	}
 

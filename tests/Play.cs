@@ -25,5 +25,11 @@ static class Play
 		return Engine.Screen().Split('\n').FirstOrDefault(l => l.StartsWith(path + " ")) ?? "";
 	}
 
+	/// <summary>How many objects stand at the path on the screen.</summary>
+	public static int Count(string path)
+	{
+		return Engine.Screen().Split('\n').Count(l => l.StartsWith(path + " "));
+	}
+
 	public static void NoExceptions() { Assert.DoesNotContain(Engine.log, l => l.Contains("Exception")); }
 }

@@ -67,7 +67,7 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material[] sharedMaterials = new Material[0];
-		bool ownMaterials;
+		[System.NonSerialized] bool ownMaterials;
 
 		/// <summary>The renderer's own copies of its materials, made on first use, as the engine does.</summary>
 		public Material[] materials
@@ -171,7 +171,7 @@ namespace UnityEngine
 		public void Emit(int count) { for (int i = 0; i < count; i++) births.Add(Time.time); }
 		public void Stop() { enableEmission = false; }
 
-		string IDescribed.Describe() { return "particles:" + particleCount; }
+		string IDescribed.Describe() { return "particles:" + particleCount + (enableEmission ? "" : " emission off"); }
 	}
 
 	public class ParticleEmitter : Component
@@ -179,8 +179,10 @@ namespace UnityEngine
 		public bool useWorldSpace;
 	}
 
-	public class GUITexture : Behaviour
+	public class GUITexture : Behaviour, IDescribed
 	{
+		string IDescribed.Describe() { return enabled ? "guitexture alpha:" + color.a.ToString("F2") : "guitexture off"; }
+
 		public Rect pixelInset;
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 	}

@@ -24,7 +24,7 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Timer> invokes = new List<Timer>();
 		static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
-		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
 		static readonly List<string> sceneOrder = new List<string>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 
@@ -59,7 +59,7 @@ namespace UnityEngine
 			ClearScene();
 			Resources.prefabs.Clear();
 			loadedScene = name;
-			Application.loadedLevel = sceneOrder.IndexOf(name);
+			Application.loadedLevel = sceneOrder.FindIndex(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase));
 			build();
 		}
 
@@ -67,6 +67,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			ClearScene();
+			Object.lastId = 0;
 			frame = 0;
 			Time.time = Time.fixedTime = Time.realtimeSinceStartup = 0;
 			Time.timeScale = 1;
@@ -120,6 +121,7 @@ namespace UnityEngine
 		static void ClearInput()
 		{
 			Input.held.Clear();
+			Input.mousePosition = Vector3.zero;
 			Array.Clear(Input.buttons, 0, 3);
 			EndFrameInput();
 		}
@@ -340,14 +342,14 @@ namespace UnityEngine
 		}
 
 		/// <summary>Copies what the engine serializes: public fields and, on engine components, all
-		/// their fields; references into the copied hierarchy point at the copies.</summary>
+		/// their fields but their running state; references into the copied hierarchy point at the copies.</summary>
 		static void CopyFields(object from, object to, Dictionary<Object, Object> map)
 		{
 			for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component) && t != typeof(Transform) && t != typeof(object); t = t.BaseType)
 			{
 				bool engine = t.Assembly == typeof(Engine).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsInitOnly && (engine || (f.IsPublic && !f.IsNotSerialized && Serialized(f.FieldType))))
+					if (!f.IsInitOnly && !Attribute.IsDefined(f, typeof(NonSerializedAttribute)) && (engine || (f.IsPublic && Serialized(f.FieldType))))
 						f.SetValue(to, MapValue(f.GetValue(from), map));
 			}
 		}
@@ -359,7 +361,7 @@ namespace UnityEngine
 			if (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
 			if (t.IsArray) return Serialized(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serialized(t.GetGenericArguments()[0]);
-			return t.IsClass && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly;
+			return t.IsClass && Attribute.IsDefined(t, typeof(SerializableAttribute)) && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly;
 		}
 
 		static object MapValue(object v, Dictionary<Object, Object> map)

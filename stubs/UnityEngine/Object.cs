@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		static int lastId;
+		internal static int lastId;
 		readonly int id = ++lastId;
 		internal bool destroyed;
 		string objectName;

@@ -200,9 +200,9 @@ namespace UnityEngine
 	public class FixedJoint : Component
 	{
 		public Rigidbody connectedBody;
-		bool held;
-		Vector3 localPosition;
-		Quaternion localRotation;
+		[System.NonSerialized] bool held;
+		[System.NonSerialized] Vector3 localPosition;
+		[System.NonSerialized] Quaternion localRotation;
 
 		internal void Hold()
 		{
@@ -290,14 +290,16 @@ namespace UnityEngine
 				if (joint != null) joint.Hold();
 			}
 			Collider[] all = Colliders(-1).ToArray();
+			Bounds[] bounds = all.Select(c => c.bounds).ToArray();
+			Rigidbody[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
 			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
 			for (int i = 0; i < all.Length; i++)
 			{
 				for (int j = i + 1; j < all.Length; j++)
 				{
+					Rigidbody ra = bodies[i], rb = bodies[j];
+					if ((ra == null && rb == null) || ra == rb || Joined(ra, rb) || !bounds[i].Intersects(bounds[j])) continue;
 					Collider a = all[i], b = all[j];
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-					if ((ra == null && rb == null) || ra == rb || !a.bounds.Intersects(b.bounds)) continue;
 					KeyValuePair<Collider, Collider> pair = new KeyValuePair<Collider, Collider>(a, b);
 					now.Add(pair);
 					if (!touching.Contains(pair)) Contact(a, b, a.isTrigger || b.isTrigger ? "OnTriggerEnter" : "OnCollisionEnter");
@@ -308,6 +310,14 @@ namespace UnityEngine
 					Contact(pair.Key, pair.Value, "OnTriggerExit");
 			touching.Clear();
 			touching.UnionWith(now);
+		}
+
+		/// <summary>Bodies joined by a fixed joint do not collide, as joints default to.</summary>
+		static bool Joined(Rigidbody a, Rigidbody b)
+		{
+			if (a == null || b == null) return false;
+			FixedJoint ja = a.GetComponent<FixedJoint>(), jb = b.GetComponent<FixedJoint>();
+			return (ja != null && ja.connectedBody == b) || (jb != null && jb.connectedBody == a);
 		}
 
 		static void Contact(Collider a, Collider b, string message)
