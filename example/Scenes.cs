@@ -12,6 +12,7 @@ public static partial class Scenes
 		{ "tactical", Tactical },
 		{ "demo", Demo },
 		{ "splash", Splash },
+		{ "network", Network },
 		{ "lab:Temp", () => Activate(Make("Temp", null, typeof(Temp))) },
 	};
 
@@ -83,8 +84,5 @@ public static partial class Scenes
 		return Prefab(d);
 	}
 
-	static void Activate(params GameObject[] roots)
-	{
-		foreach (GameObject go in roots) go.SetActive(true);
-	}
+	static void Activate(params GameObject[] roots) { Engine.Activate(roots); }
 }

@@ -183,9 +183,14 @@ public class Missile : MonoBehaviour
         Kill(explosion);
     }
     
+    /// <summary>
+    /// Turns the missile, and the joint's hold, toward the salvo's position before it starts.
+    /// </summary>
     public void SeekPosition(Salvo salvo)
     {
         positionTarget = salvo.target.GetPosition();
+        transform.rotation = Quaternion.LookRotation(positionTarget - transform.position);
+        TurnAlong(positionTarget - transform.position);
     }
     
     /// <summary>

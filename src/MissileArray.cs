@@ -15,10 +15,12 @@ public class MissileArray : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Every child that has a LaunchMissile method receives the target.
+    /// Every child that has a LaunchMissile method receives one salvo aimed at the target.
     /// </summary>
-    public void LaunchSalvo(Transform target)
+    public void LaunchSalvo(Target target)
     {
-        gameObject.BroadcastMessage("LaunchMissile", target);
+        Salvo salvo = SalvoManager.Instance().CreateSalvo();
+        salvo.target = target;
+        gameObject.BroadcastMessage("LaunchMissile", salvo);
     }
 }

@@ -36,7 +36,7 @@ public class MissileTube : MonoBehaviour
 	    
 	}
 
-    public void IgniteMissile(Transform _missileType)
+    public Transform IgniteMissile(Transform _missileType)
     {
         // The extra 90 degree yaw aims the missile's forward along the tube's right axis, the same
         // axis DemoLaunch uses when it checks targets.
@@ -53,6 +53,17 @@ public class MissileTube : MonoBehaviour
         {
             o.rigidbody.velocity = rigidbodyOwner.rigidbody.velocity;
         }
+        return o;
+    }
+
+    /// <summary>
+    /// Launches a missile that joins the salvo and seeks its position.
+    /// </summary>
+    public void LaunchMissile(Salvo salvo)
+    {
+        Transform missile = IgniteMissile(missileType);
+        salvo.AddMissile(missile);
+        ((Missile)missile.GetComponent(typeof(Missile))).SeekPosition(salvo);
     }
 
     /// <summary>

@@ -29,6 +29,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 
 		public static readonly List<string> log = new List<string>();
+		static readonly Dictionary<MonoBehaviour, string> exceptions = new Dictionary<MonoBehaviour, string>();
 		/// <summary>Where each log line goes as it is written, besides the list.</summary>
 		public static Action<string> output;
 		public static int frame { get; private set; }
@@ -84,7 +85,16 @@ namespace UnityEngine
 			coroutines.Clear();
 			invokes.Clear();
 			doomed.Clear();
+			exceptions.Clear();
 			Physics.Clear();
+		}
+
+		/// <summary>Activates the roots of a loaded scene, then wakes them: every object is active before
+		/// any Awake runs.</summary>
+		public static void Activate(params GameObject[] roots)
+		{
+			foreach (GameObject go in roots) go.activeSelf = true;
+			foreach (GameObject go in roots) if (go.activeInHierarchy) AwakeHierarchy(go);
 		}
 
 		/// <summary>Takes the hierarchy out of the running scene: its scripts never run; Instantiate copies it.</summary>
@@ -211,7 +221,12 @@ namespace UnityEngine
 		static void CallAll(string method)
 		{
 			foreach (MonoBehaviour b in Behaviours().ToArray())
-				if (Runs(b) && b.started) Call(b, method, null, false);
+			{
+				if (!Runs(b) || !b.started) continue;
+				// Each script's OnGUI lays out from the top-left corner of the screen.
+				if (method == "OnGUI") GUI.BeginScript();
+				Call(b, method, null, false);
+			}
 		}
 
 		internal static void AwakeHierarchy(GameObject go)
@@ -279,7 +294,13 @@ namespace UnityEngine
 			catch (Exception e)
 			{
 				if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-				Log("Exception in " + b.GetType().Name + " on " + b.name + ": " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+				string stack = string.Join("\n", (e.StackTrace ?? "").Split('\n').Where(l => !l.Contains("System.Reflection") && !l.Contains("InvokeStub_")));
+				string text = "Exception in " + b.GetType().Name + " on " + b.name + ": " + e.GetType().Name + ": " + e.Message + "\n" + stack;
+				// The same exception from the same script again is not logged anew, as the engine's
+				// console collapses repeats.
+				string last;
+				if (!exceptions.TryGetValue(b, out last) || last != text) Log(text);
+				exceptions[b] = text;
 				return false;
 			}
 		}

@@ -17,9 +17,10 @@ namespace UnityEngine
 		internal static Rect layoutArea;
 		internal static float layoutY;
 
-		internal static void BeginFrame()
+		internal static void BeginFrame() { drawn.Clear(); }
+
+		internal static void BeginScript()
 		{
-			drawn.Clear();
 			origins.Clear();
 			origin = Vector2.zero;
 			layoutArea = new Rect(0, 0, Screen.width, Screen.height);

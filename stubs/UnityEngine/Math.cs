@@ -91,10 +91,19 @@ namespace UnityEngine
 			if (angle > 1e-6f)
 			{
 				Vector3 axis = Cross(current, target);
-				if (axis.sqrMagnitude < 1e-12f) axis = Cross(current, Mathf.Abs(dir.y) < 0.9f ? up : right);
+				if (axis.sqrMagnitude < 1e-12f) axis = Perpendicular(dir);
 				dir = Quaternion.AngleAxis(Mathf.Min(angle, maxRadians) * Mathf.Rad2Deg, axis) * dir;
 			}
 			return dir * m;
+		}
+
+		/// <summary>An axis square to v, as near to up as it can be: opposite vectors turn about it, level
+		/// ones as a yaw.</summary>
+		internal static Vector3 Perpendicular(Vector3 v)
+		{
+			v = v.normalized;
+			Vector3 axis = up - v * Dot(up, v);
+			return axis.sqrMagnitude > 1e-6f ? axis : right;
 		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
@@ -216,7 +225,7 @@ namespace UnityEngine
 			if (axis.sqrMagnitude < 1e-12f)
 			{
 				if (angle < 90) return identity;
-				axis = Vector3.Cross(from, Mathf.Abs(from.normalized.y) < 0.9f ? Vector3.up : Vector3.right);
+				axis = Vector3.Perpendicular(from);
 			}
 			return AngleAxis(angle, axis);
 		}

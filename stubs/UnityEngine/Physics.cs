@@ -33,6 +33,7 @@ namespace UnityEngine
 				if (!freezeRotation) angularVelocity += rotation * spin * dt;
 				ConfigurableJoint joint = GetComponent<ConfigurableJoint>();
 				if (joint != null && joint.rotationDriveMode == RotationDriveMode.Slerp) angularVelocity = joint.Drive(this, dt);
+				if (joint != null && joint.zDrive.mode != JointDriveMode.None) velocity = joint.DriveVelocity(this, dt);
 				velocity *= Mathf.Clamp01(1 - drag * dt);
 				angularVelocity *= Mathf.Clamp01(1 - angularDrag * dt);
 				position += velocity * dt;
@@ -175,7 +176,7 @@ namespace UnityEngine
 	{
 		public bool configuredInWorldSpace;
 		public RotationDriveMode rotationDriveMode;
-		public JointDrive slerpDrive;
+		public JointDrive slerpDrive, zDrive;
 		public Quaternion targetRotation = Quaternion.identity;
 		public Vector3 targetVelocity;
 
@@ -193,6 +194,15 @@ namespace UnityEngine
 			// Damping is taken implicitly, so a stiff drive on a light body stays stable.
 			Vector3 w = (body.angularVelocity + spring / inertia * dt) / (1 + slerpDrive.positionDamper / inertia * dt);
 			return body.angularVelocity + Vector3.ClampMagnitude(w - body.angularVelocity, slerpDrive.maximumForce / inertia * dt);
+		}
+
+		/// <summary>The z drive: the body's speed along its own z axis moves toward the negated
+		/// targetVelocity.z, as the engine's joints take it, by at most maximumForce.</summary>
+		internal Vector3 DriveVelocity(Rigidbody body, float dt)
+		{
+			Vector3 local = Quaternion.Inverse(body.rotation) * body.velocity;
+			local.z = Mathf.MoveTowards(local.z, -targetVelocity.z, zDrive.maximumForce / body.mass * dt);
+			return body.rotation * local;
 		}
 	}
 

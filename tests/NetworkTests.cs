@@ -1,0 +1,59 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class NetworkTests
+{
+	/// <summary>Job 27: Start Server starts the stand-in server on the typed port; a port that is not a
+	/// number is reported and the scene goes on; a right-click on the ground spawns a networked ship.</summary>
+	[Fact]
+	public void ServerStartsOnTheTypedPortAndReportsABadOne()
+	{
+		Host host = Play.Scene("network", "network.txt").Play(30);
+		Assert.Contains(Engine.log, l => l.StartsWith("[23] Network.InitializeServer connections=32 port=26000"));
+		host.Play(20);
+		Assert.Contains(Engine.log, l => l.StartsWith("[43] Exception in Server on Networking: FormatException"));
+		Assert.Contains("textfield \"abc\"", Engine.Screen());
+		host.Play(10);
+		Transform ship = Play.Find("Ships").transform.Find("NetShip(Clone)");
+		Assert.True(Vector3.Distance(ship.position, new Vector3(12, 0, -11.7f)) < 0.5f);
+	}
+
+	/// <summary>Job 28: released clicks add waypoints that the followers fly to; a dragged spline marker
+	/// reshapes the spline; w and q move and turn the camera.</summary>
+	[Fact]
+	public void ClickControlAddsWaypointsFollowersFlyAndMarkersReshape()
+	{
+		Host host = Play.Scene("network", "control.txt").Play(60);
+		Mesh spline = Play.Find("PathRenderer(Clone)").GetComponent<MeshFilter>().mesh;
+		Vector3 before = spline.vertices[300];
+		host.Play(8);
+		Assert.Equal(6, Play.Count("/ControlMarker(Clone)"));
+		Assert.Contains("(15.0, 0.0, 30.1)", string.Join(" ", Engine.Screen().Split('\n').Where(l => l.StartsWith("/ControlMarker(Clone) "))));
+		Assert.NotEqual(before, Play.Find("PathRenderer(Clone)").GetComponent<MeshFilter>().mesh.vertices[300]);
+		Assert.True(Play.Line("/Ships/Steerer").Split(") (").Length > 10);
+		host.Play(62);
+		Transform camera = Play.Find("MainCamera").transform;
+		Assert.True(camera.position.z > 0);
+		Assert.Equal(15, camera.eulerAngles.y, 0);
+		host.Play(770);
+		Assert.True(Vector3.Distance(Play.Find("Steerer").transform.position, new Vector3(10, 0, -15)) < 0.5f);
+		Assert.True(Vector3.Distance(Play.Find("RBFollower").transform.position, new Vector3(-10, 0, 15)) < 3);
+		Assert.True(Play.Find("Follower").transform.position.z > 15);
+	}
+
+	/// <summary>Job 29: a right-click with the Launcher selected launches one missile from each tube as one
+	/// salvo, aimed at the clicked point.</summary>
+	[Fact]
+	public void RightClickLaunchesASalvoAtThePoint()
+	{
+		Host host = Play.Scene("network", "salvo-network.txt").Play(30);
+		Vector3 point = new Vector3(20, 0, 20);
+		Transform[] missiles = Play.Find("Missiles").transform.Cast<Transform>().ToArray();
+		Assert.Equal(2, missiles.Length);
+		Assert.All(missiles, m => Assert.True(Vector3.Angle(m.rigidbody.velocity, point - m.position) < 2));
+		host.Play(470);
+		Assert.Equal(0, Play.Find("Missiles").transform.childCount);
+		Assert.Equal(2, Play.Count("/Explosion(Clone) (20.0, 0.1, 16.5)"));
+	}
+}
