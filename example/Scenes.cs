@@ -14,6 +14,13 @@ public static partial class Scenes
 		{ "splash", Splash },
 		{ "network", Network },
 		{ "lab:Temp", () => Activate(Make("Temp", null, typeof(Temp))) },
+		{ "lab:AstarDrive", () => Lab(typeof(AstarDrive), null) },
+		{ "lab:BPhysics", () => Lab(typeof(BPhysics), BPhysicsLab, typeof(BoxCollider), typeof(ShipInstructions), typeof(NavPath), typeof(ShipWidget)) },
+		{ "lab:GeneticSteer", () => Lab(typeof(GeneticSteer), null) },
+		{ "lab:GeneticSteerII", () => Lab(typeof(GeneticSteerII), null) },
+		{ "lab:SteeringComplex", () => Lab(typeof(SteeringComplex), null, typeof(PathGui), typeof(BoxCollider)) },
+		{ "lab:Neurons", () => Lab(typeof(Neurons), null) },
+		{ "lab:Recind_AutoSteer", () => Lab(typeof(Recind_AutoSteer), null) },
 	};
 
 	public static IEnumerable<string> Names { get { return all.Keys; } }

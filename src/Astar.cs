@@ -71,7 +71,8 @@ public class Astar : UnityEngine.Object {
 			if (current == goal)
 			{
 				UnityEngine.Debug.Log("Path found");
-				path = reconstruct_path(came_from, goal);
+				// The chain is keyed by the node that met the goal, not by goal itself.
+				path = reconstruct_path(came_from, current);
 				yield break;
 			}
 			

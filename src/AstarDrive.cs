@@ -59,12 +59,25 @@ public class RouteState : AstarNode
 	/// Treats states within 1.1 units of position and under 1.01 of velocity as equal; angle and
 	/// spin are ignored.
 	/// </summary>
-	public static bool op_Equality(RouteState lhs, RouteState rhs)
+	public static bool operator ==(RouteState lhs, RouteState rhs)
 	{
 		return !(
 					Vector3.Distance(lhs.position, rhs.position) >= 1.1  ||
 					Vector3.Distance(lhs.velocity, rhs.velocity) >= 1.01
 				);
+	}
+
+	public static bool operator !=(RouteState lhs, RouteState rhs)
+	{
+		return !(lhs == rhs);
+	}
+
+	/// <summary>
+	/// Hashtables and AstarNode's == match states through this tolerance.
+	/// </summary>
+	public override bool Equals(object o)
+	{
+		return o is RouteState && this == (RouteState)o;
 	}
 }
 

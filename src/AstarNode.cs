@@ -7,4 +7,17 @@ public class AstarNode
 	{
 		return 0;
 	}
+
+	/// <summary>
+	/// Nodes compare by their own Equals, so a subclass's tolerance applies to the search.
+	/// </summary>
+	public static bool operator ==(AstarNode lhs, AstarNode rhs)
+	{
+		return Equals(lhs, rhs);
+	}
+
+	public static bool operator !=(AstarNode lhs, AstarNode rhs)
+	{
+		return !Equals(lhs, rhs);
+	}
 }

@@ -30,6 +30,14 @@ public class NavWidget : MonoBehaviour
     {
         
     }
+
+    /// <summary>
+    /// Starts the reveal; NavPath and ShipWidget send it when they open the widget.
+    /// </summary>
+    public void Activate()
+    {
+        stateFunction = new Action(Revealing);
+    }
     
     public void Revealing()
     {

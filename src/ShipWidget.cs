@@ -16,8 +16,10 @@ public class ShipWidget : SpaceWidget
 
   public override void Update()
   {
+    // The base clears clicked on the release, so the press is read before it.
+    bool pressed = clicked;
     base.Update();
-    if(clicked && Input.GetMouseButtonUp(0))
+    if(pressed && Input.GetMouseButtonUp(0))
     {
       OpenGadgies();
     }

@@ -287,42 +287,54 @@ namespace UnityEngine
 		public override string ToString() { return string.Format("({0:F2}, {1:F2}, {2:F2}, {3:F2})", x, y, z, w); }
 	}
 
-	/// <summary>A 4x4 matrix indexed [row, column].</summary>
+	/// <summary>A 4x4 matrix indexed [row, column], a value like the engine's.</summary>
 	public struct Matrix4x4
 	{
-		float[] m;
-
-		float[] M { get { return m ?? (m = new float[16]); } }
+		float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
 
 		public float this[int row, int column]
 		{
-			get { return M[row * 4 + column]; }
-			set { M[row * 4 + column] = value; }
+			get
+			{
+				switch (row * 4 + column)
+				{
+					case 0: return m00; case 1: return m01; case 2: return m02; case 3: return m03;
+					case 4: return m10; case 5: return m11; case 6: return m12; case 7: return m13;
+					case 8: return m20; case 9: return m21; case 10: return m22; case 11: return m23;
+					case 12: return m30; case 13: return m31; case 14: return m32; case 15: return m33;
+					default: throw new IndexOutOfRangeException();
+				}
+			}
+			set
+			{
+				switch (row * 4 + column)
+				{
+					case 0: m00 = value; break; case 1: m01 = value; break; case 2: m02 = value; break; case 3: m03 = value; break;
+					case 4: m10 = value; break; case 5: m11 = value; break; case 6: m12 = value; break; case 7: m13 = value; break;
+					case 8: m20 = value; break; case 9: m21 = value; break; case 10: m22 = value; break; case 11: m23 = value; break;
+					case 12: m30 = value; break; case 13: m31 = value; break; case 14: m32 = value; break; case 15: m33 = value; break;
+					default: throw new IndexOutOfRangeException();
+				}
+			}
 		}
 
 		public static Matrix4x4 identity
 		{
-			get
-			{
-				Matrix4x4 r = new Matrix4x4();
-				for (int i = 0; i < 4; i++) r[i, i] = 1;
-				return r;
-			}
+			get { return new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 }; }
 		}
 
 		public Vector3 MultiplyVector(Vector3 v)
 		{
-			return new Vector3(
-				this[0, 0] * v.x + this[0, 1] * v.y + this[0, 2] * v.z,
-				this[1, 0] * v.x + this[1, 1] * v.y + this[1, 2] * v.z,
-				this[2, 0] * v.x + this[2, 1] * v.y + this[2, 2] * v.z);
+			return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
 		}
 
 		public static Vector4 operator *(Matrix4x4 a, Vector4 v)
 		{
-			float[] r = new float[4];
-			for (int i = 0; i < 4; i++) r[i] = a[i, 0] * v.x + a[i, 1] * v.y + a[i, 2] * v.z + a[i, 3] * v.w;
-			return new Vector4(r[0], r[1], r[2], r[3]);
+			return new Vector4(
+				a.m00 * v.x + a.m01 * v.y + a.m02 * v.z + a.m03 * v.w,
+				a.m10 * v.x + a.m11 * v.y + a.m12 * v.z + a.m13 * v.w,
+				a.m20 * v.x + a.m21 * v.y + a.m22 * v.z + a.m23 * v.w,
+				a.m30 * v.x + a.m31 * v.y + a.m32 * v.z + a.m33 * v.w);
 		}
 
 		/// <summary>Gauss-Jordan inverse; a singular matrix gives zeros.</summary>
