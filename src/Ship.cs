@@ -106,6 +106,13 @@ public class Ship : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// Receives the hatches that MissileHatch.Start announces upward.
+	/// </summary>
+	public void RegisterHatch(Transform hatch) {
+		hatches.Add(hatch.GetComponent(typeof(MissileHatch)));
+	}
+
 	public void OpenHatches() {
 		foreach(MissileHatch m in hatches ) {
 			m.Open();
