@@ -37,7 +37,7 @@ public class ShipyardTests
 		Play.Scene("shipyard").Play(2);
 		Transform ship = Play.Find("Ships").transform.Find("Ship");
 		Assert.Equal(new Vector3(0, 1.5f, 4), ship.Find("Bridge").localPosition);
-		Assert.Equal(180, ship.Find("Engine").localEulerAngles.y, 1);
+		Assert.Equal(180, ship.Find("Engine").eulerAngles.y, 1);
 		Assert.Equal(new Vector3(0, 0, -5), ship.Find("Engine/EngineModel(Clone)").position);
 		Assert.NotNull(ship.Find("Hull/HullModel(Clone)"));
 		Transform missing = ship.Find("Turret_04");

@@ -25,7 +25,6 @@ namespace UnityEngine
 
 		public bool HasProperty(string property) { return values.ContainsKey(property); }
 		public void SetFloat(string property, float value) { values[property] = value; }
-		public float GetFloat(string property) { return values.TryGetValue(property, out object v) && v is float f ? f : 0; }
 		public void SetColor(string property, Color value) { values[property] = value; }
 		public void SetTexture(string property, Texture value) { values[property] = value; }
 		public Texture GetTexture(string property) { return values.TryGetValue(property, out object v) ? v as Texture : null; }
@@ -66,7 +65,7 @@ namespace UnityEngine
 	public class Renderer : Component, IDescribed
 	{
 		public bool enabled = true;
-		public Material[] sharedMaterials = new Material[0];
+		internal Material[] sharedMaterials = new Material[0];
 		[System.NonSerialized] bool ownMaterials;
 
 		/// <summary>The renderer's own copies of its materials, made on first use, as the engine does.</summary>
@@ -105,7 +104,6 @@ namespace UnityEngine
 
 	public class LineRenderer : Renderer
 	{
-		public bool useWorldSpace = true;
 		internal Vector3[] points = new Vector3[2];
 
 		public void SetVertexCount(int count) { System.Array.Resize(ref points, count); }

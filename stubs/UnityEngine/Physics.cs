@@ -77,7 +77,7 @@ namespace UnityEngine
 
 		internal bool Hit(Ray ray, float distance, Vector3 normal, float maxDistance, out RaycastHit hit)
 		{
-			hit = new RaycastHit { point = ray.GetPoint(distance), normal = normal, distance = distance, collider = this };
+			hit = new RaycastHit { point = ray.GetPoint(distance), distance = distance, collider = this };
 			return distance >= 0 && distance <= maxDistance;
 		}
 	}
@@ -231,7 +231,7 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Vector3 point, normal;
+		public Vector3 point;
 		public float distance;
 		public Collider collider;
 
