@@ -65,7 +65,7 @@ public class DemoTests
 		GameObject gui = Play.Find("DemoGui");
 		Assert.False(gui.GetComponent<DemoGui>().enabled);
 		Assert.InRange(gui.GetComponent<GUITexture>().color.a, 0.5f, 0.99f);
-		Assert.True(Play.Find("DemoMusic").GetComponent<AudioSource>().isPlaying);
+		Assert.Contains("playing", Play.Line("/DemoMusic"));
 		host.Play(240);
 		Assert.True(gui.GetComponent<DemoGui>().enabled);
 		Assert.False(gui.GetComponent<GUITexture>().enabled);

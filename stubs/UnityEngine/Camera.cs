@@ -29,7 +29,7 @@ namespace UnityEngine
 			return new Ray(transform.position, transform.rotation * local);
 		}
 
-		public Vector3 WorldToScreenPoint(Vector3 p)
+		internal Vector3 WorldToScreenPoint(Vector3 p)
 		{
 			Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
 			float k = local.z == 0 ? 0 : Focal / local.z;

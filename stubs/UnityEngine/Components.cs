@@ -92,7 +92,9 @@ namespace UnityEngine
 			set { sharedMaterials = new[] { value }; ownMaterials = true; }
 		}
 
-		public virtual string Describe()
+		string IDescribed.Describe() { return Describe(); }
+
+		internal virtual string Describe()
 		{
 			string d = enabled ? "" : "renderer off";
 			if (ownMaterials) d += " materials:" + string.Join(" ", sharedMaterials.Select(m => m == null ? "null" : m.ToString()));
@@ -109,7 +111,7 @@ namespace UnityEngine
 		public void SetVertexCount(int count) { System.Array.Resize(ref points, count); }
 		public void SetPosition(int index, Vector3 position) { points[index] = position; }
 
-		public override string Describe() { return (base.Describe() + " line:" + string.Join(" ", points.Select(p => p.ToString()))).Trim(); }
+		internal override string Describe() { return (base.Describe() + " line:" + string.Join(" ", points.Select(p => p.ToString()))).Trim(); }
 	}
 
 	public class TrailRenderer : Renderer
@@ -134,7 +136,7 @@ namespace UnityEngine
 	public class AudioSource : Behaviour, IDescribed
 	{
 		public float volume = 1, pitch = 1;
-		public bool isPlaying;
+		internal bool isPlaying;
 
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }

@@ -376,7 +376,7 @@ namespace UnityEngine
 		public static float Sin(float v) { return (float)Math.Sin(v); }
 		public static float Cos(float v) { return (float)Math.Cos(v); }
 		public static float Asin(float v) { return (float)Math.Asin(v); }
-		public static float Acos(float v) { return (float)Math.Acos(v); }
+		internal static float Acos(float v) { return (float)Math.Acos(v); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Floor(float v) { return (float)Math.Floor(v); }
 		public static int FloorToInt(float v) { return (int)Math.Floor(v); }
@@ -461,15 +461,15 @@ namespace UnityEngine
 
 	public struct Bounds
 	{
-		public Vector3 center, extents;
+		internal Vector3 center, extents;
 
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+		internal Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
 
 		public Vector3 size { get { return extents * 2; } set { extents = value * 0.5f; } }
-		public Vector3 min { get { return center - extents; } }
-		public Vector3 max { get { return center + extents; } }
+		internal Vector3 min { get { return center - extents; } }
+		internal Vector3 max { get { return center + extents; } }
 
-		public bool Intersects(Bounds o)
+		internal bool Intersects(Bounds o)
 		{
 			return min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
 		}

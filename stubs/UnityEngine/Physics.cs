@@ -84,7 +84,8 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center, size = Vector3.one;
+		internal Vector3 center;
+		public Vector3 size = Vector3.one;
 
 		public override Bounds bounds
 		{
@@ -136,7 +137,7 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center;
+		internal Vector3 center;
 		public float radius = 0.5f;
 
 		float WorldRadius
