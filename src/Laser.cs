@@ -35,6 +35,8 @@ public class Laser		 : MonoBehaviour {
 		// Points older than range 5 are skipped by moving the ring start; none are removed.
 		if ((laserPoints[laserStart] as LaserPoint).range> 5)
 			laserStart	 += 1;
+		if (laserStart >= laserPoints.Count)
+			laserStart	 = 0;
 		var n	 = laserStart;
 		var first	 = true;
 		var positions	 = new List();

@@ -81,8 +81,6 @@ public class bNode
     if(w == null)
       w = new Hashtable();
 
-    // Counts are read from w, so passing back a normalized table would truncate its fractions to 0
-    // before adding 1.
     object c = w[n];
     int occur = 0;
     if(c != null)

@@ -56,7 +56,8 @@ public class ShipyardTests
 		Assert.Equal(new Vector3(20, 0, 40), Play.Find("Cruiser(Clone)").transform.position);
 	}
 
-	/// <summary>Job 38: the beam's mesh grows as its points travel out.</summary>
+	/// <summary>Job 38: the beam's mesh grows as its points travel out, and goes on once the ring
+	/// start has passed all 100 points (frame 612).</summary>
 	[Fact]
 	public void LaserBeamGrows()
 	{
@@ -66,6 +67,9 @@ public class ShipyardTests
 		host.Play(50);
 		Assert.True(beam.mesh.vertices.Length > first);
 		Assert.True(beam.mesh.vertices.Max(v => v.x) > 5);
+		host.Play(640);
+		Assert.Equal(200, beam.mesh.vertices.Length);
+		Play.NoExceptions();
 	}
 
 	/// <summary>Job 41: the child positions are listed on screen; the shield burn point follows the mouse;
