@@ -44,6 +44,7 @@ public static partial class Scenes
 		{
 			go.transform.parent = parent.transform;
 			go.transform.localPosition = Vector3.zero;
+			go.transform.localScale = Vector3.one;
 		}
 		foreach (Type t in components) go.AddComponent(t);
 		return go;

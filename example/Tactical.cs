@@ -206,9 +206,10 @@ public static partial class Scenes
 		Get<VidDamage>(ship).textures = Texs("lightmap-0", "lightmap-1", "lightmap-2", "lightmap-3");
 		Get<MeshRenderer>(ship).material.SetTexture("_LightMap", Tex("lightmap-clean"));
 		Make("Hatch", ship, new Vector3(0, 0.5f, 0), typeof(Hatch));
-		foreach (float x in new[] { -0.5f, 0.5f })
+		// The tubes fire along their right axis, so they stand side by side across it.
+		foreach (float z in new[] { -0.5f, 0.5f })
 		{
-			GameObject tube = Make("Tube", ship, new Vector3(x, 0.3f, 0), typeof(MissileTube));
+			GameObject tube = Make("Tube", ship, new Vector3(0, 0.3f, z), typeof(MissileTube));
 			tube.transform.localRotation = Quaternion.Euler(0, tubeYaw, 0);
 			Get<MissileTube>(tube).missileType = weapons.missile;
 			Get<MissileTube>(tube).laserMissilePrefab = weapons.laserMissile;

@@ -34,6 +34,8 @@ public class CombatTests
 		Assert.Equal(0, Play.Count("/Reticule(Clone)"));
 		host.Play(620);
 		Assert.Equal(1, Play.Count("/Reticule(Clone)"));
+		// The salvos are still on their way: no missile has met another near ShipA.
+		Assert.Equal(0, Play.Count("/Explosion(Clone)"));
 		host.Play(800);
 		Assert.Null(Play.Find("ShipB"));
 		Assert.Equal(0, Play.Count("/Reticule(Clone)"));

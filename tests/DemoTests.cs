@@ -36,7 +36,7 @@ public class DemoTests
 	}
 
 	/// <summary>Job 21: the camera eases to the new target, a drag orbits it, the wheel zooms it out and o
-	/// writes the screen to a screenshot file.</summary>
+	/// captures a screenshot under the file name DemoCamera numbers.</summary>
 	[Fact]
 	public void OrbitCameraEasesOrbitsZoomsAndCapturesTheScreen()
 	{
@@ -49,7 +49,7 @@ public class DemoTests
 		Assert.True(camera.eulerAngles.y > 5);
 		Assert.True(Vector3.Distance(camera.position, Play.Find("Ship1").transform.position) > 30);
 		host.Play(10);
-		Assert.StartsWith("frame 760", File.ReadAllText("DemoScreenshot0.png"));
+		Assert.Contains("[760] Application.CaptureScreenshot DemoScreenshot0.png", Engine.log);
 		File.Delete("DemoScreenshot0.png");
 	}
 
@@ -72,7 +72,8 @@ public class DemoTests
 		Assert.Contains("texture \"button-SwitchShips\"", Engine.Screen());
 	}
 
-	/// <summary>Job 23: fifty asteroids are spawned around the origin and listed under Asteroid.</summary>
+	/// <summary>Job 23: fifty asteroids of sizes 1 to 2 are spawned around the origin and listed under
+	/// Asteroid.</summary>
 	[Fact]
 	public void AsteroidFieldIsSpawnedAndRegistered()
 	{
@@ -84,7 +85,9 @@ public class DemoTests
 			Assert.Equal(Play.Find("Targets").transform, rock.parent);
 			Assert.NotNull(rock.GetComponent<DemoTarget>());
 			Assert.InRange(rock.position.magnitude, 29f, 61f);
+			Assert.InRange(rock.lossyScale.x, 1f, 2f);
 		});
+		Assert.Contains(Targets.Instance().GetTargets("Asteroid").Cast<Transform>(), r => r.lossyScale.x > 1.5f);
 		Assert.Null(Play.Find("Asteroid(Clone)"));
 	}
 
@@ -126,7 +129,7 @@ public class DemoTests
 	}
 
 	/// <summary>Job 13: s switches the shields off in pairs after a flicker and on again; a missile hit
-	/// burns a shield at the impact point, the burn fades, and damage passes to the ship.</summary>
+	/// burns a shield at the impact point (the damage it passes to the ship is job 12's test).</summary>
 	[Fact]
 	public void ShieldsSwitchInPairsAndBurnWhenHit()
 	{
@@ -142,7 +145,6 @@ public class DemoTests
 
 		host = Play.Scene("demo", "battle.txt").Play(1000);
 		Assert.Contains("_BurnPointX=12.4", Play.Line("/Fleet/Ship2/Shields/Shield (12.5, 0.0, -3.0)"));
-		Assert.Contains("lightmap-0", Play.Line("/Fleet/Ship2"));
 	}
 
 	/// <summary>Job 39: the planet spins, the sun faces the camera, billboards copy its orientation, the

@@ -4,13 +4,15 @@ using Xunit;
 
 public class NetworkTests
 {
-	/// <summary>Job 27: Start Server starts the stand-in server on the typed port; a port that is not a
-	/// number is reported and the scene goes on; a right-click on the ground spawns a networked ship.</summary>
+	/// <summary>Job 27: Start Server starts the stand-in server on the typed port, and the Connect button
+	/// under it takes no part of that click; a port that is not a number is reported and the scene goes
+	/// on; a right-click on the ground spawns a networked ship.</summary>
 	[Fact]
 	public void ServerStartsOnTheTypedPortAndReportsABadOne()
 	{
 		Host host = Play.Scene("network", "network.txt").Play(30);
 		Assert.Contains(Engine.log, l => l.StartsWith("[23] Network.InitializeServer connections=32 port=26000"));
+		Assert.DoesNotContain(Engine.log, l => l.Contains("Network.Connect"));
 		host.Play(20);
 		Assert.Contains(Engine.log, l => l.StartsWith("[43] Exception in Server on Networking: FormatException"));
 		Assert.Contains("textfield \"abc\"", Engine.Screen());

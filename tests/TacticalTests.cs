@@ -51,12 +51,13 @@ public class TacticalTests
 		Assert.True(Mathf.Abs(p.y) < 0.1f);
 	}
 
-	/// <summary>A click on an empty spot selects nothing and breaks nothing.</summary>
+	/// <summary>A click on an empty spot hits no ship, so the selection stays, and breaks nothing.</summary>
 	[Fact]
-	public void ClickOnEmptySpaceSelectsNothing()
+	public void ClickOnEmptySpaceKeepsTheSelection()
 	{
-		Host host = Play.Scene("tactical").Input("5 mouse 900 100\n6 click 0\n").Play(20);
-		Assert.Null(Selector.selected);
+		Host host = Play.Scene("tactical").Input("5 clickon ShipA\n10 mouse 900 100\n11 click 0\n").Play(20);
+		Assert.Equal(Play.Find("ShipA").transform, Selector.selected);
+		Assert.True(Play.Find("ShipA").GetComponent<Selector>().selectionEntity.gameObject.active);
 		Play.NoExceptions();
 	}
 

@@ -1,12 +1,11 @@
 // A small replacement of the Boo runtime library's lists: only the members the game's scripts call.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace Boo.Lang
 {
 	/// <summary>A growable list whose negative indexes count from the end.</summary>
-	public class List<T> : IList<T>, IList
+	public class List<T> : IList<T>
 	{
 		protected readonly System.Collections.Generic.List<T> items = new System.Collections.Generic.List<T>();
 
@@ -19,9 +18,6 @@ namespace Boo.Lang
 
 		public int Count { get { return items.Count; } }
 		public bool IsReadOnly { get { return false; } }
-		bool IList.IsFixedSize { get { return false; } }
-		bool ICollection.IsSynchronized { get { return false; } }
-		object ICollection.SyncRoot { get { return this; } }
 
 		int Normalize(int index) { return index < 0 ? index + items.Count : index; }
 
@@ -31,14 +27,7 @@ namespace Boo.Lang
 			set { items[Normalize(index)] = value; }
 		}
 
-		object IList.this[int index]
-		{
-			get { return this[index]; }
-			set { this[index] = (T)value; }
-		}
-
 		public void Add(T item) { items.Add(item); }
-		int IList.Add(object item) { items.Add((T)item); return items.Count - 1; }
 
 		public List<T> AddUnique(T item)
 		{
@@ -53,17 +42,12 @@ namespace Boo.Lang
 		}
 
 		public bool Remove(T item) { return items.Remove(item); }
-		void IList.Remove(object item) { items.Remove((T)item); }
 		public void Clear() { items.Clear(); }
 		public bool Contains(T item) { return items.Contains(item); }
-		bool IList.Contains(object item) { return item is T t && items.Contains(t); }
 		public int IndexOf(T item) { return items.IndexOf(item); }
-		int IList.IndexOf(object item) { return item is T t ? items.IndexOf(t) : -1; }
 		public void Insert(int index, T item) { items.Insert(Normalize(index), item); }
-		void IList.Insert(int index, object item) { Insert(index, (T)item); }
 		public void RemoveAt(int index) { items.RemoveAt(Normalize(index)); }
 		public void CopyTo(T[] array, int index) { items.CopyTo(array, index); }
-		void ICollection.CopyTo(Array array, int index) { ((ICollection)items).CopyTo(array, index); }
 
 		/// <summary>Sorts in place with the default comparer and returns the list.</summary>
 		public List<T> Sort()

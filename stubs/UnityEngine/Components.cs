@@ -89,7 +89,6 @@ namespace UnityEngine
 				if (sharedMaterials.Length == 0) sharedMaterials = new[] { new Material() };
 				return materials[0];
 			}
-			set { sharedMaterials = new[] { value }; ownMaterials = true; }
 		}
 
 		string IDescribed.Describe() { return Describe(); }

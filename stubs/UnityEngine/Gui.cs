@@ -17,7 +17,10 @@ namespace UnityEngine
 		internal static Rect layoutArea;
 		internal static float layoutY;
 
-		internal static void BeginFrame() { drawn.Clear(); }
+		/// <summary>Set once a control has taken this frame's click, as the engine uses the event up.</summary>
+		static bool clickUsed;
+
+		internal static void BeginFrame() { drawn.Clear(); clickUsed = false; }
 
 		internal static void BeginScript()
 		{
@@ -40,8 +43,12 @@ namespace UnityEngine
 			drawn.Add(kind + (text == null ? "" : " \"" + text + "\"") + " " + screenRect);
 		}
 
-		/// <summary>A click: the left button released inside the rectangle.</summary>
-		internal static bool Clicked(Rect screenRect) { return Input.GetMouseButtonUp(0) && MouseIn(screenRect); }
+		/// <summary>A click: the left button released inside the rectangle; the first control to take it uses it up.</summary>
+		internal static bool Clicked(Rect screenRect)
+		{
+			if (clickUsed || !Input.GetMouseButtonUp(0) || !MouseIn(screenRect)) return false;
+			return clickUsed = true;
+		}
 
 		public static void DrawTexture(Rect position, Texture image, ScaleMode mode, bool alphaBlend, float aspect)
 		{

@@ -191,7 +191,7 @@ namespace UnityEngine
 
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+		public string tag { get { return gameObject.tag; } }
 
 		public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
 		public Renderer renderer { get { return gameObject.renderer; } }
@@ -215,7 +215,6 @@ namespace UnityEngine
 		public void SendMessage(string method, object value) { gameObject.SendMessage(method, value); }
 		public void BroadcastMessage(string method) { gameObject.BroadcastMessage(method); }
 		public void BroadcastMessage(string method, object value) { gameObject.BroadcastMessage(method, value); }
-		public void SendMessageUpwards(string method, object value) { gameObject.SendMessageUpwards(method, value); }
 	}
 
 	public class Behaviour : Component

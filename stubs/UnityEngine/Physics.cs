@@ -84,7 +84,6 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		internal Vector3 center;
 		public Vector3 size = Vector3.one;
 
 		public override Bounds bounds
@@ -99,7 +98,7 @@ namespace UnityEngine
 					Mathf.Abs(ax.x) + Mathf.Abs(ay.x) + Mathf.Abs(az.x),
 					Mathf.Abs(ax.y) + Mathf.Abs(ay.y) + Mathf.Abs(az.y),
 					Mathf.Abs(ax.z) + Mathf.Abs(ay.z) + Mathf.Abs(az.z));
-				return new Bounds(transform.TransformPoint(center), ext * 2);
+				return new Bounds(transform.position, ext * 2);
 			}
 		}
 
@@ -109,7 +108,7 @@ namespace UnityEngine
 			hit = new RaycastHit();
 			Vector3 s = transform.lossyScale;
 			Quaternion inv = Quaternion.Inverse(transform.rotation);
-			Vector3 o = inv * (ray.origin - transform.TransformPoint(center));
+			Vector3 o = inv * (ray.origin - transform.position);
 			Vector3 d = inv * ray.direction;
 			Vector3 half = new Vector3(Mathf.Abs(size.x * s.x) * 0.5f + radius, Mathf.Abs(size.y * s.y) * 0.5f + radius, Mathf.Abs(size.z * s.z) * 0.5f + radius);
 			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
@@ -137,7 +136,6 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		internal Vector3 center;
 		public float radius = 0.5f;
 
 		float WorldRadius
@@ -145,12 +143,12 @@ namespace UnityEngine
 			get { Vector3 s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); }
 		}
 
-		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.one * WorldRadius * 2); } }
+		public override Bounds bounds { get { return new Bounds(transform.position, Vector3.one * WorldRadius * 2); } }
 
 		internal override bool Cast(Ray ray, float castRadius, float maxDistance, out RaycastHit hit)
 		{
 			hit = new RaycastHit();
-			Vector3 c = transform.TransformPoint(center);
+			Vector3 c = transform.position;
 			float r = WorldRadius + castRadius;
 			Vector3 oc = ray.origin - c;
 			float b = Vector3.Dot(oc, ray.direction), q = oc.sqrMagnitude - r * r;

@@ -18,14 +18,17 @@ namespace UnityEngine
 			get { return parentTransform; }
 			set
 			{
-				// Keeps the world pose, as the engine does.
+				// Keeps the world pose and scale, as the engine does.
 				Vector3 p = position;
 				Quaternion r = rotation;
+				Vector3 s = lossyScale;
 				if (parentTransform != null) parentTransform.children.Remove(this);
 				parentTransform = value;
 				if (value != null) value.children.Add(this);
 				position = p;
 				rotation = r;
+				Vector3 ps = value == null ? Vector3.one : value.lossyScale;
+				localScale = new Vector3(Div(s.x, ps.x), Div(s.y, ps.y), Div(s.z, ps.z));
 				if (value != null && value.gameObject.activeInHierarchy && gameObject.activeInHierarchy) Engine.AwakeHierarchy(gameObject);
 			}
 		}
@@ -62,7 +65,7 @@ namespace UnityEngine
 			set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
@@ -97,7 +100,6 @@ namespace UnityEngine
 		{
 			if (target != position) rotation = Quaternion.LookRotation(target - position, worldUp);
 		}
-		public void LookAt(Transform target) { LookAt(target.position); }
 
 		/// <summary>The descendant at the slash-separated path of child names.</summary>
 		public Transform Find(string path)
