@@ -23,7 +23,7 @@ namespace UnityEngine
 		static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Timer> invokes = new List<Timer>();
-		static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
+		static readonly List<Object> doomed = new List<Object>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
 		static readonly List<string> sceneOrder = new List<string>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
@@ -187,10 +187,10 @@ namespace UnityEngine
 			CallAll("LateUpdate");
 			GUI.BeginFrame();
 			CallAll("OnGUI");
-			foreach (KeyValuePair<Object, float> d in doomed.Where(d => d.Value <= Time.time).ToArray())
+			foreach (Object d in doomed.ToArray())
 			{
 				doomed.Remove(d);
-				DestroyNow(d.Key);
+				DestroyNow(d);
 			}
 			EndFrameInput();
 			object level = Application.levelToLoad;
@@ -413,7 +413,7 @@ namespace UnityEngine
 			return copy;
 		}
 
-		internal static void ScheduleDestroy(Object o, float delay) { doomed.Add(new KeyValuePair<Object, float>(o, Time.time + delay)); }
+		internal static void ScheduleDestroy(Object o) { doomed.Add(o); }
 
 		static void DestroyNow(Object o)
 		{

@@ -34,8 +34,7 @@ namespace UnityEngine
 		public override int GetHashCode() { return id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-		public static void Destroy(Object o) { Destroy(o, 0); }
-		public static void Destroy(Object o, float delay) { if (!IsNull(o)) Engine.ScheduleDestroy(o, delay); }
+		public static void Destroy(Object o) { if (!IsNull(o)) Engine.ScheduleDestroy(o); }
 
 		public static Object Instantiate(Object original) { return Engine.Instantiate(original, null); }
 

@@ -16,7 +16,6 @@ namespace UnityEngine
 		public bool useGravity, isKinematic, freezeRotation;
 		Vector3 force, torque;
 
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		public void AddForce(Vector3 f) { force += f; }
@@ -36,7 +35,7 @@ namespace UnityEngine
 				if (joint != null && joint.zDrive.mode != JointDriveMode.None) velocity = joint.DriveVelocity(this, dt);
 				velocity *= Mathf.Clamp01(1 - drag * dt);
 				angularVelocity *= Mathf.Clamp01(1 - angularDrag * dt);
-				position += velocity * dt;
+				transform.position += velocity * dt;
 				float w = angularVelocity.magnitude;
 				if (w > 0 && !freezeRotation) rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, angularVelocity) * rotation;
 			}
@@ -244,7 +243,6 @@ namespace UnityEngine
 
 	public class Collision
 	{
-		public Transform transform;
 		public ContactPoint[] contacts = new ContactPoint[0];
 	}
 
@@ -338,11 +336,9 @@ namespace UnityEngine
 
 		static Collision Collision(Collider self, Collider other)
 		{
-			Rigidbody body = other.attachedRigidbody;
 			Vector3 p = (self.bounds.center + other.bounds.center) * 0.5f;
 			return new Collision
 			{
-				transform = body != null ? body.transform : other.transform,
 				contacts = new[] { new ContactPoint { point = p, normal = (self.bounds.center - other.bounds.center).normalized } }
 			};
 		}
