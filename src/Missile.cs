@@ -338,11 +338,9 @@ public class Missile : MonoBehaviour
         StartCoroutine(_DetargetCoroutine());
     }
 
-    /// <summary>
-    /// Uses the script cached by _DetargetCoroutine, so it is only set once a burn has happened.
-    /// </summary>
     public void Retarget()
     {
+        detargetEffectScript = (DetargetEffectScript)detargetEffect.gameObject.GetComponent(typeof(DetargetEffectScript));
         detargetEffectScript.Retarget();
     }
 

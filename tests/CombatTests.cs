@@ -108,7 +108,8 @@ public class CombatTests
 	}
 
 	/// <summary>Job 14: the EWAR icon resizes the selected ship's disk, switches it off and on again, e
-	/// hides the disks, and a missile in the enemy field loses its lock.</summary>
+	/// hides the disks, and a missile in the enemy field loses its lock; one that leaves it unburnt
+	/// hides its detarget effect again.</summary>
 	[Fact]
 	public void EwarDisksResizeHideAndDetargetMissiles()
 	{
@@ -124,6 +125,10 @@ public class CombatTests
 		Assert.False(diskA.renderer.enabled);
 		host.Play(730);
 		Assert.Contains(Engine.Screen().Split('\n'), l => l.StartsWith("/Missiles/Missile(Clone)/DetargetEffect "));
+		host.Play(1000);
+		Play.NoExceptions();
+		Assert.Equal(1, Play.Count("/Missiles/Missile(Clone)/DetargetEffect"));
+		Assert.Contains("_Color=RGBA(1.000, 0.000", Play.Line("/Missiles/Missile(Clone)/DetargetEffect"));
 	}
 
 	/// <summary>Job 37: dragging the ring widens it and the drone bodies follow; Shift+click sends the
