@@ -232,12 +232,12 @@ public class AstarDrive : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Velocity is not restored here, so each move starts from whatever velocity the body was left
-	/// with.
+	/// Puts the body back in the state's position, velocity, spin and heading.
 	/// </summary>
 	public void InitFromRouteState(RouteState routeState)
 	{
 		rb.position = routeState.GetPosition();
+		rb.velocity = routeState.velocity;
 		rb.angularVelocity.y = (float)routeState.r;
 		rb.rotation = Quaternion.Euler(0, (float)routeState.GetAngle(), 0);
 	}

@@ -353,7 +353,7 @@ public class AutoSteer : UnityEngine.MonoBehaviour
             turnsign = 1;
             if (!(UnityEngine.Vector3.Cross(v, local1).y >= 0))
                 turnsign = -1;
-            vx = UnityEngine.Vector3.Cross(v, local1);
+            vx = UnityEngine.Vector3.Cross(v, local1.normalized);
             // Atan2 of the cross y and dot gives the signed heading error in radians, up to ±π;
             // dividing by π and scaling by turningSpeed sets the target yaw rate, e.g. a 90° error
             // with 0.01 gives 0.005.

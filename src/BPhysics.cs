@@ -135,10 +135,14 @@ public class BPhysics : UnityEngine.MonoBehaviour
         ShipInstructions inst = (ShipInstructions)((UnityEngine.Component)this).GetComponent(typeof(ShipInstructions));
         Instruction newInstr = inst.FindClosest(UnityEngine.Time.fixedTime);
         // The live ship adopts an order only once its time has come, and never steps back to an
-        // earlier one.
+        // earlier one; steering then restarts from the present rotation, as in PrecalcSteps.
         if (newInstr != null && !(newInstr.timeStamp > UnityEngine.Time.fixedTime))
             if (myInstr == null || !(myInstr.timeStamp >= newInstr.timeStamp))
+            {
                 myInstr = newInstr;
+                steerTimeReal = 0;
+                steerFromReal = ((UnityEngine.Component)this).rigidbody.rotation;
+            }
         if (myInstr != null)
         {
             left.SteerTo(((UnityEngine.Component)this).rigidbody, myInstr.steerRate);
@@ -206,8 +210,7 @@ public class BPhysics : UnityEngine.MonoBehaviour
 
     public void SteerTo(UnityEngine.Rigidbody rBody, UnityEngine.Vector3 targetR)
     {
-        // steerFromReal and steerTimeReal are never reset here, so the live ship always slerps
-        // from identity with a growing t, unlike the simulated path.
+        // steerFromReal and steerTimeReal are reset when FixedUpdate adopts a new order.
         rBody.rotation = UnityEngine.Quaternion.Slerp(steerFromReal, UnityEngine.Quaternion.Euler(targetR), (float)steerTimeReal);
         steerTimeReal += 0.0010;
     }

@@ -61,8 +61,8 @@ public class DemoCamera : MonoBehaviour {
         this.target = newTarget;
         this.oldAdjustPosition = this.adjustPosition;
         // Works out the surface offset for the new target as if the camera kept its current offset
-        // from the old target.
-        this.newAdjustPosition = (Vector3)this.AdjustedTargetPosition((((position - oldTargetPosition) + newTarget.position)), (newTarget.position), newTarget);
+        // from the old target; when the cast misses, the last offset stays, as in SphereMove.
+        this.newAdjustPosition = (Vector3)(this.AdjustedTargetPosition((((position - oldTargetPosition) + newTarget.position)), (newTarget.position), newTarget) ?? this.newAdjustPosition);
     }
     
     public Transform GetTarget() {

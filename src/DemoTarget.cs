@@ -12,7 +12,7 @@ public class DemoTarget : MonoBehaviour {
     }
     /// <summary>
     /// Detaches every child as a free, gravity-less rigid body; children are unparented in a second
-    /// loop so that the first loop's enumeration stays intact.
+    /// loop over a copy of the children, so that no enumeration runs over a changing hierarchy.
     /// </summary>
     public void _OnCollisionEnter(UnityEngine.Collision collision) {
         var tr = transform;
@@ -25,7 +25,7 @@ public class DemoTarget : MonoBehaviour {
             t.gameObject.rigidbody.drag = 0F;
         }
         tr = transform;
-        enumerator = tr.GetEnumerator();
+        enumerator = new Boo.Lang.List(tr).GetEnumerator();
         while (enumerator.MoveNext()) {
             var t2 = (UnityEngine.Transform)enumerator.Current;
             t2.parent = null;

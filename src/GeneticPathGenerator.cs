@@ -202,7 +202,7 @@ public class GeneticPathGenerator  {
 		// Distance is truncated to whole units, so a closer point within the same unit does not
 		// update the score.
 		int distance = Mathf.Max(0,(int)(((destBody.position- rb.position).magnitude)-0.01));
-	    if(score[0] > distance){
+	    if(score[0] > distance*1000){
 		    score[0] = (float)(distance*1000);
 		    score[1] = (float)Mathf.Max((int)(((double)(destBody.velocity - rb.velocity).magnitude)-(double)0), 0)*10000;
 		    score[2] = (float)(Math.Pow(rb.angularVelocity.y, 2) * 10000);

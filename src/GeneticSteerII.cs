@@ -131,7 +131,7 @@ public class GeneticSteerII		 : MonoBehaviour {
 		int distanceToTarget	 = Mathf.Max(0, (int)((target-rb.position).magnitude - 0.01));
 		// Score entries only update when the craft gets strictly closer, so they record the state
 		// at the closest approach.
-		if(score[0] <= distanceToTarget)
+		if(score[0] <= distanceToTarget*1000.0)
 			return score;
 		score[0]	 = (float)(distanceToTarget*1000.0);
 		score[1]	 = (float)(Mathf.Max((int)((targetVelocity - rb.velocity).magnitude - 0.01), 0)*1000.0);

@@ -7,7 +7,8 @@ public class Hatch		 : MonoBehaviour {
 	protected Quaternion targetRotation	 = Quaternion.Euler(0, 0, 90*-1); // Eulers get weird. (>90 becomes negative)
 	protected bool hinging	 = false;
 	/// <summary>
-	/// -1 maps to closedRotation and 1 to openRotation through the Slerp below.
+	/// -1 (shut) maps to openRotation, the rest pose, and 1 (open) to closedRotation, the roll that
+	/// targetRotation names, through the Slerp below.
 	/// </summary>
 	protected float doorPos	 = -1; // [-1,1]
 	protected float endPoint;

@@ -300,7 +300,7 @@ public class MainArtifacts : MonoBehaviour {
 				if (o.GetEWarVisible())
 					states[ci] = 0;
 				else
-					states[ci] = 0;
+					states[ci] = 1;
 			}
 			if (ss == SyncState.MissileType){
 				WeaponTypes wt = o.GetMissileType();

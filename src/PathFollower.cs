@@ -109,7 +109,8 @@ public class PathFollower : UnityEngine.MonoBehaviour {
 	}
 	
 	public void Update() {
-		this.transform.position = this.Step(this.transform.position);
+		if (markers.Count > 0)
+			this.transform.position = this.Step(this.transform.position);
 	}
 		
 	public void DrawCircle( UnityEngine.Vector3 p, float r ) {

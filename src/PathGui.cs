@@ -105,11 +105,9 @@ public class PathGui : MonoBehaviour
             var p2 = (Vector3)positions[nearestIndex];
             
             pathDirection = p2 - p1;
-            // Projects the cursor onto the segment direction. pathPosition scales the unnormalised
-            // p2-p1 by l, so the result matches the true projection only when the segment length
-            // is 1.
+            // Projects the cursor onto the line through p1 and p2.
             var l = Vector3.Dot((p2 - p1).normalized, position - p1);
-            pathPosition = (p2- p1) * l + p1;
+            pathPosition = (p2- p1).normalized * l + p1;
             validPathPosition = true;
             
             VideoMainInterface.Instance.ActivateFirePotential(pathPosition, true);
@@ -186,7 +184,7 @@ public class PathGui : MonoBehaviour
         
             pathDirection = p2 - p1;
             var l = Vector3.Dot(pathDirection.normalized, ignite.position - p1);
-            pathPosition = pathDirection * l + p1;
+            pathPosition = pathDirection.normalized * l + p1;
 
             ignite.position = pathPosition;
             ignite.rotation = Quaternion.LookRotation(Vector3.up, pathDirection);

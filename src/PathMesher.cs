@@ -33,7 +33,7 @@ public class PathMesher : MonoBehaviour
             newVertices = new Vector3[dividers * 2];
             newUV = new Vector2[dividers * 2];
             newColours = new Color[dividers * 2];
-            newTriangles = new int[(dividers-1) * 2 * 3];
+            newTriangles = new int[Mathf.Max(dividers-1, 0) * 2 * 3];
             newNormals = new Vector3[dividers * 2];
         }
 

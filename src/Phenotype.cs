@@ -86,10 +86,10 @@ public class Phenotype {
 			if(ToEvaluate[i]) {
 				int connectionA = Genes[i, 1];
 				int connectionB = Genes[i, 2];
-				// Connections are NodeOutput slots that include the input offset, yet they mark
-				// ToEvaluate by node index, so the marked set is shifted by I.
-				ToEvaluate[connectionA] = true;
-				ToEvaluate[connectionB] = true;
+				// Connections are NodeOutput slots that include the input offset; slots below I are
+				// inputs, the others mark their node.
+				if(connectionA >= I) ToEvaluate[connectionA - I] = true;
+				if(connectionB >= I) ToEvaluate[connectionB - I] = true;
 			}
 		}
 	}

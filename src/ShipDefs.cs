@@ -86,7 +86,7 @@ public class ShipDefs : MonoBehaviour
         instance = InstantiateInstance(extendInstance);
       }
 
-      if(root)
+      if(root && instance)
   			instance.transform.parent = root;
 			
 			foreach(XmlNode node in element.ChildNodes)
@@ -99,8 +99,10 @@ public class ShipDefs : MonoBehaviour
 				}
 			}
 			// The matrix is applied after the children are parented, and it sets local values, so
-			// children keep their own offsets relative to this node.
-			ReadMatrix(element, instance);
+			// children keep their own offsets relative to this node. With neither type nor instance
+			// the element makes nothing and null is returned.
+			if(instance)
+				ReadMatrix(element, instance);
 			return instance;
 		}
 		return null as GameObject;

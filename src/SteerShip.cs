@@ -27,12 +27,13 @@ public class SteerShip : MonoBehaviour
 
   /// <summary>
   /// Clears the samples and re-simulates from the ship's current position and stored velocity, so
-  /// earlier points are recomputed too.
+  /// earlier points are recomputed too; the ship starts again at the first new sample.
   /// </summary>
   public void AddVisibleControlPoint(Vector3 p)
   {
     controlPoints.Add(p);
     subPoints.Clear();
+    currentPosition = 0;
 
     Calc();
     Plot();

@@ -47,9 +47,9 @@ public class Targets : MonoBehaviour{
 			trans.rotation = Quaternion.Euler(Random.value * 360, Random.value * 360, Random.value*360);
 			
 			
-			// The spawned children become the asteroids, reparented under this object; the emptied
-			// spawn root is destroyed afterwards.
-			foreach (Transform child in trans.transform) {
+			// The spawned children become the asteroids, reparented under this object from a copy of
+			// the child list; the emptied spawn root is destroyed afterwards.
+			foreach (Transform child in new List(trans.transform)) {
 				child.parent = transform;	
 				child.gameObject.AddComponent(typeof(DemoTarget));
 				child.gameObject.AddComponent(typeof(Rigidbody));

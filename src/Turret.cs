@@ -30,7 +30,7 @@ public class Turret : MonoBehaviour {
     
     // Check whether the given missiles identify us as a target
     public bool HasUsAsTarget (Missile m) {
-    foreach(string c in m.targetCategories) {      if (c == category || Targets.Instance () != null) return true;    }
+    foreach(string c in m.targetCategories) {      if (c == category && Targets.Instance () != null) return true;    }
     return false;    
   }
     

@@ -171,8 +171,9 @@ public class HermiteSpline		 : MonoBehaviour {
 				// 80 samples per segment with t in [0,1); the final control point itself is never
 				// added.
 				var t	 = (float)i/step;
-				// Passes points p0 and p1 directly as tangents, not their differences.
-				drawPoints.Add(HermiteInt(t, p2, p0, p3, p1));
+				// Catmull-Rom tangents, as CalcControlPoint gives: half the chord between each end's
+				// neighbours.
+				drawPoints.Add(HermiteInt(t, p2, (p3 - p0) * 0.5f, p3, (p1 - p2) * 0.5f));
 			}
 		}
 	}

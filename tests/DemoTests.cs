@@ -53,6 +53,16 @@ public class DemoTests
 		File.Delete("DemoScreenshot0.png");
 	}
 
+	/// <summary>Job 21: f right after a launch follows a missile whose collider is not yet armed, so the
+	/// camera's sphere cast misses it; the camera keeps its offset and eases to the missile.</summary>
+	[Fact]
+	public void CameraFollowsAnUnarmedMissile()
+	{
+		Play.Scene("demo").Input("300 key m\n330 key f\n").Play(340);
+		Assert.NotNull(Play.Find("MainCamera").GetComponent<DemoCamera>().GetTarget().GetComponent<Missile>());
+		Play.NoExceptions();
+	}
+
 	/// <summary>Job 22: any key in the splash loads the demo; the splash texture fades out, hands over to
 	/// the demo buttons, and the music plays.</summary>
 	[Fact]

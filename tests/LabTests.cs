@@ -16,18 +16,21 @@ public class LabTests
 	static int PathVertices() { return Play.Find("PathRenderer(Clone)").GetComponent<MeshFilter>().mesh.vertices.Length; }
 
 	/// <summary>Job 30: the A* search matches the goal within the states' tolerance and draws the path
-	/// from the start to (100, 0, 100).</summary>
+	/// from the start to (100, 0, 100). Each move starts from its parent state, so a turn keeps the
+	/// parent's speed.</summary>
 	[Fact]
 	public void AstarFindsAndDrawsThePathToTheGoal()
 	{
-		Host host = Play.Scene("lab:AstarDrive").Play(9650);
+		Host host = Play.Scene("lab:AstarDrive").Play(9490);
 		Assert.Empty(Astar.path);
 		host.Play(2);
-		Assert.Contains("[9651] Path found", Engine.log);
+		Assert.Contains("[9491] Path found", Engine.log);
 		RouteState[] path = Astar.path.Cast<RouteState>().ToArray();
 		Assert.True(Vector3.Distance(path[0].position, new Vector3(100, 0, 100)) < 1.1f);
 		Assert.Equal(Vector3.zero, path[path.Length - 1].position);
 		Assert.Equal(path.Length * 2, PathVertices());
+		RouteState moving = new RouteState(Vector3.zero, 0, 0, new Vector3(0, 0, 10));
+		Assert.Equal(10, Play.Find("Ship").GetComponent<AstarDrive>().GetNeighbours(moving)[0].velocity.magnitude, 3);
 	}
 
 	/// <summary>Job 31: opening the widgets gives the order power and redraws the path; dragging the needle
@@ -68,6 +71,10 @@ public class LabTests
 	{
 		Play.Scene("lab:GeneticSteerII").Play(15);
 		Assert.Equal(8000, PathVertices());
+		// A closest approach of 5 units is kept while the craft stands farther off, at its start.
+		GeneticSteerII steer = Play.Find("Ship").GetComponent<GeneticSteerII>();
+		steer.Init();
+		Assert.Equal(5000, steer.ScoreIt(null, new float[] { 5000, 0, 0, 0 }, 1)[0]);
 	}
 
 	/// <summary>Job 34: a click on the ship and one on the ground start the worker thread; when it ends the
@@ -86,6 +93,10 @@ public class LabTests
 		}
 		Assert.Equal(8000, mesh.mesh.vertices.Length);
 		Assert.Equal(4000, Play.Find("Ship").GetComponent<PathGui>().positions.Count);
+		// A closest approach of 1 unit is kept while the body stands farther off, at its start.
+		GeneticPathGenerator gpg = (GeneticPathGenerator)Field(Play.Find("Ship").GetComponent<SteeringComplex>(), "gpg");
+		gpg.InitCircuit();
+		Assert.Equal(1000, gpg.ScoreIt(null, new float[] { 1000, 0, 0, 0 }, 1)[0]);
 	}
 
 	/// <summary>Job 35: each generation flies every network and draws a path; the networks' weights evolve.</summary>
@@ -114,5 +125,12 @@ public class LabTests
 		Assert.Equal(9, pop.Count(p => p.generation == 1));
 		Assert.True(pop[0].score > 0);
 		Assert.Equal(10, Time.timeScale);
+		// Every node that an evaluated node reads is evaluated too; slots below I are the inputs.
+		bool[] evaluate = (bool[])Field(pop[0], "ToEvaluate");
+		int[,] genes = (int[,])Field(pop[0], "Genes");
+		int inputs = (int)Field(pop[0], "I");
+		for (int n = 0; n < evaluate.Length; n++)
+			for (int c = 1; evaluate[n] && c < 3; c++)
+				Assert.True(genes[n, c] < inputs || evaluate[genes[n, c] - inputs]);
 	}
 }

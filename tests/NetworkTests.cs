@@ -21,8 +21,9 @@ public class NetworkTests
 		Assert.True(Vector3.Distance(ship.position, new Vector3(12, 0, -11.7f)) < 0.5f);
 	}
 
-	/// <summary>Job 28: released clicks add waypoints that the followers fly to; a dragged spline marker
-	/// reshapes the spline; w and q move and turn the camera.</summary>
+	/// <summary>Job 28: released clicks add waypoints that the followers fly to, and a follower waits for its
+	/// first; a dragged spline marker reshapes the spline, which turns smoothly through its control
+	/// points; w and q move and turn the camera; a waypoint added after arrival is flown to.</summary>
 	[Fact]
 	public void ClickControlAddsWaypointsFollowersFlyAndMarkersReshape()
 	{
@@ -32,7 +33,12 @@ public class NetworkTests
 		host.Play(8);
 		Assert.Equal(6, Play.Count("/ControlMarker(Clone)"));
 		Assert.Contains("(15.0, 0.0, 30.1)", string.Join(" ", Engine.Screen().Split('\n').Where(l => l.StartsWith("/ControlMarker(Clone) "))));
-		Assert.NotEqual(before, Play.Find("PathRenderer(Clone)").GetComponent<MeshFilter>().mesh.vertices[300]);
+		Vector3[] v = Play.Find("PathRenderer(Clone)").GetComponent<MeshFilter>().mesh.vertices;
+		Assert.NotEqual(before, v[300]);
+		// 80 samples a segment: the heading into each inner control point carries on out of it.
+		System.Func<int, Vector3> centre = i => (v[2 * i] + v[2 * i + 1]) / 2;
+		foreach (int k in new[] { 80, 160 })
+			Assert.InRange(Vector3.Angle(centre(k) - centre(k - 1), centre(k + 1) - centre(k)), 0, 10);
 		Assert.True(Play.Line("/Ships/Steerer").Split(") (").Length > 10);
 		host.Play(62);
 		Transform camera = Play.Find("MainCamera").transform;
@@ -42,6 +48,16 @@ public class NetworkTests
 		Assert.True(Vector3.Distance(Play.Find("Steerer").transform.position, new Vector3(10, 0, -15)) < 0.5f);
 		Assert.True(Vector3.Distance(Play.Find("RBFollower").transform.position, new Vector3(-10, 0, 15)) < 3);
 		Assert.True(Play.Find("Follower").transform.position.z > 15);
+		Play.NoExceptions();
+		// The recomputed line runs from where the ship stands and is flown from its first sample on.
+		Play.Find("Steerer").BroadcastMessage("AddVisibleControlPoint", new Vector3(12, 0, -15));
+		host.Play(10);
+		Vector3[] line = Play.Line("/Ships/Steerer").Split("line:")[1].Split(") (").Take(10)
+			.Select(s => s.Trim('(', ')', ' ').Split(", ").Select(c => float.Parse(c, System.Globalization.CultureInfo.InvariantCulture)).ToArray())
+			.Select(c => new Vector3(c[0], c[1], c[2])).ToArray();
+		Assert.Contains(line, p => Vector3.Distance(p, Play.Find("Steerer").transform.position) < 0.5f);
+		host.Play(290);
+		Assert.True(Vector3.Distance(Play.Find("Steerer").transform.position, new Vector3(12, 0, -15)) < 0.5f);
 	}
 
 	/// <summary>Job 29: a right-click with the Launcher selected launches one missile from each tube as one

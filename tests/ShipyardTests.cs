@@ -44,6 +44,12 @@ public class ShipyardTests
 		Assert.Equal(new Vector3(2.5f, 1, 0), missing.localPosition);
 		Assert.Equal(0, missing.childCount);
 		Play.NoExceptions();
+		// A Transform with neither type nor instance makes nothing, and the rest is still built.
+		System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
+		xml.LoadXml("<Transform type=\"Frame\"><Transform TransX=\"100\"/><Transform type=\"Mast\"/></Transform>");
+		GameObject frame = Play.Find("ShipDefs").GetComponent<ShipDefs>().ProcessElement(xml.DocumentElement, null);
+		Assert.Equal(1, frame.transform.childCount);
+		Assert.NotNull(frame.transform.Find("Mast"));
 	}
 
 	/// <summary>Job 26: the prefabs are lined up along x, spacing apart, from the line-up's position.</summary>

@@ -51,6 +51,16 @@ public class TacticalTests
 		Assert.True(Mathf.Abs(p.y) < 0.1f);
 	}
 
+	/// <summary>A goal almost dead ahead asks for a small turn: the autopilot's heading error is the angle to
+	/// the goal, so the ship turns gently and has not swung past the goal's bearing 100 frames on.</summary>
+	[Fact]
+	public void SmallHeadingErrorTurnsGently()
+	{
+		Play.Scene("tactical").Input("10 clickon ShipA\n20 mouse 560 600\n25 hold LeftShift 5\n26 click 0\n").Play(100);
+		Vector3 goal = Play.Find("ShipA").GetComponent<AutoSteer>().target;
+		Assert.InRange(Play.Find("ShipA").transform.eulerAngles.y, 0.5f, Mathf.Atan2(goal.x, goal.z) * Mathf.Rad2Deg);
+	}
+
 	/// <summary>A click on an empty spot hits no ship, so the selection stays, and breaks nothing.</summary>
 	[Fact]
 	public void ClickOnEmptySpaceKeepsTheSelection()
