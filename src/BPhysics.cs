@@ -75,6 +75,7 @@ public class BPhysics : UnityEngine.MonoBehaviour
         steerTime = 0;
         enginePower = lastInst.engineOutput;
         steerTimeReal = 0;
+        steerFromReal = ((UnityEngine.Component)this).rigidbody.rotation;
         double time = startTime;
         int ignored;
         int i = 0;
@@ -103,9 +104,8 @@ public class BPhysics : UnityEngine.MonoBehaviour
             Instruction inst1 = inst.FindClosest(time);
             if (inst1 != null)
             {
-                // Exact float equality, so the order's marker is moved only when a step lands
-                // precisely on its time.
-                if (inst1.timeStamp == time)
+                // The order's marker is moved to the step nearest its time.
+                if (inst.Dist(inst1.timeStamp, time) < UnityEngine.Time.fixedDeltaTime / 2)
                     ((UnityEngine.Component)inst1.widget).transform.position = rb.position;
                 // Switches only to an order later than the current one and not in the future;
                 // steering then restarts from the present rotation.
@@ -210,7 +210,8 @@ public class BPhysics : UnityEngine.MonoBehaviour
 
     public void SteerTo(UnityEngine.Rigidbody rBody, UnityEngine.Vector3 targetR)
     {
-        // steerFromReal and steerTimeReal are reset when FixedUpdate adopts a new order.
+        // steerFromReal and steerTimeReal are reset when FixedUpdate adopts a new order and when
+        // the path is recalculated.
         rBody.rotation = UnityEngine.Quaternion.Slerp(steerFromReal, UnityEngine.Quaternion.Euler(targetR), (float)steerTimeReal);
         steerTimeReal += 0.0010;
     }

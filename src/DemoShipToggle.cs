@@ -105,7 +105,7 @@ public class DemoShipToggle : MonoBehaviour {
             // Random.value may be 1, so count-1 keeps the index valid.
             count = Mathf.Clamp((count - 1), 0, count);
             var cam = ((DemoCamera)(cameraNode).GetComponent(typeof(DemoCamera)));
-            cam.SetTarget(((UnityEngine.Transform)elements[((int)(UnityEngine.Random.value * count))]));
+            cam.SetTarget(((UnityEngine.Transform)elements[Mathf.Min((int)(UnityEngine.Random.value * elements.Count), count)]));
         }
     }
     public void ModeUpdate() {

@@ -164,7 +164,7 @@ using System.Collections;
 				// About one frame in a hundred re-aims the joint, giving a wandering path.
 				if (Random.value < 0.01f){
 				Vector3 delta = (Vector3.zero) - transform.position;
-				Quaternion nfq = Quaternion.LookRotation(positionTarget);
+				Quaternion nfq = Quaternion.LookRotation(delta + positionTarget);
 				nfq = Quaternion.Inverse(nfq);
 				
 				print(nfq);
@@ -198,7 +198,7 @@ using System.Collections;
 		/// </summary>
 		public void Kill(Transform np){
 		
-			foreach (Transform child in transform){
+			foreach (Transform child in new Boo.Lang.List(transform)){
 				TrailRenderer tr = (TrailRenderer)child.GetComponent(typeof(TrailRenderer));
 				if (tr){
 					ParticleSystem ps = (ParticleSystem)child.GetComponent(typeof(ParticleSystem));

@@ -65,7 +65,7 @@ public class GridCursor : MonoBehaviour {
         this.renderer.material.SetColor("_Origin", new Color(pos.x, pos.y, pos.z, 1));
 
         if(Input.GetKey(KeyCode.LeftShift)) {
-            radiating = true;
+            SetRadiate(true);
         }
         else {
             SetRadiate(false);

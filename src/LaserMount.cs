@@ -90,7 +90,10 @@ public class LaserMount : MonoBehaviour {
                 }
             }
             if(target)
+            {
+                target.GetComponent<Paints>().count++;
                 StartCoroutine(Laze());
+            }
         }
     }
 

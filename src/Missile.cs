@@ -282,7 +282,7 @@ public class Missile : MonoBehaviour
     public void Kill(Transform np)
     {
 
-        var children = transform.GetEnumerator();
+        var children = new Boo.Lang.List(transform).GetEnumerator();
         while(children.MoveNext())
         {
             var o = children.Current;

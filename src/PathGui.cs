@@ -166,11 +166,11 @@ public class PathGui : MonoBehaviour
     public void RepositionIgnites()
     {
         // For each marker, p1 becomes the latest nearer point and p2 the one before it. If the
-        // very first point is nearest, p2 stays at zero.
+        // very first point is nearest, p2 is the second point.
         foreach(Transform ignite in igniteMarkers) {
         
             var nearestDistance = Mathf.Infinity;
-            var p1 = new Vector3();
+            var p1 = positions.Count > 1 ? (Vector3)positions[1] : new Vector3();
             var p2 = new Vector3();
 
             foreach(Vector3 p in positions) {

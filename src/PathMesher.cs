@@ -137,6 +137,7 @@ public class PathMesher : MonoBehaviour
                 if(!show) {
                     show = true;
                     startIndex = index;
+                    endIndex = index;
                 }
                 else {
                     

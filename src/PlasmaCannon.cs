@@ -66,21 +66,21 @@ public class PlasmaCannon : MonoBehaviour
 				particleHierachy.Emit(1);
 				point = hit.point;
 				var vd = hit.transform.GetComponent(typeof(VidDamage)) as VidDamage;
-				// Damage is scaled by timeScale so paused frames deal none.
-				if (vd) vd.ApplyDamage(damagePerSec*Time.deltaTime* Time.timeScale);
+				// deltaTime is scaled time, so paused frames deal none.
+				if (vd) vd.ApplyDamage(damagePerSec*Time.deltaTime);
 			}
 			line.SetPosition(0, transform.position);
 			line.SetPosition(1, point);
 			var c = color;
 			c.a = (float)f;
 			line.renderer.material.SetColor("_TintColor", c);
-			time += Time.deltaTime * Time.timeScale;
+			time += Time.deltaTime;
 			yield return null;
 		}
 		line.renderer.enabled = false;
 		time = 0;
 		while (time < refactoryTime) {
-			time += Time.deltaTime * Time.timeScale;
+			time += Time.deltaTime;
 			yield return null;
 		}
 		firing = false;

@@ -64,9 +64,9 @@ public class Shield : MonoBehaviour {
 		return Mathf.Sqrt((float)(fadeTime/fadeTimeMax));
 	}
 	public double StartFadeAt(float f) {
-		// Inverts the easing in Fade: for a given eased value it returns the fadeTime that
-		// produces it, so a new hit continues the fade rather than restarting it.
-		double t = ((Mathf.Asin(f) + Mathf.PI/2)/Mathf.PI * 0.5 * 2 - 1);
+		// Inverts the easing in Fade: for the fade amount f it returns the fadeTime on the rising
+		// half that gives the same burn, so a new hit continues the fade rather than restarting it.
+		double t = Mathf.Min(f, 1 - f);
 		t = t * t;
 		t = t * fadeTimeMax;
 		return t;

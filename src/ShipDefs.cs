@@ -78,11 +78,13 @@ public class ShipDefs : MonoBehaviour
       }
 
       // When both type and instance are given, the instance result replaces the object made from
-      // type.
+      // type, which is destroyed.
       string extendInstance = element.GetAttribute("instance");
       if(!string.IsNullOrEmpty(extendInstance))
 			{
         Debug.Log("Instance of: " + extendInstance);
+        if(instance)
+          Destroy(instance);
         instance = InstantiateInstance(extendInstance);
       }
 

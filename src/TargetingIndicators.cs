@@ -305,13 +305,13 @@ public class TargetList : MonoBehaviour
             RootTarget root = (RootTarget) enumerator1.Current;
             Destroy(root.reticule.gameObject);
         }
-        // Removing from Targets happens before the hash is replaced, since the keys are still
-        // needed here.
-        IEnumerator enumerator2 = rootTargets.Keys.GetEnumerator();
+        // Removing from Targets, subtargets included, happens before the hash is replaced, since the
+        // keys are still needed here; RemoveTarget changes the hash, so a copy of the keys is walked.
+        IEnumerator enumerator2 = new List(rootTargets.Keys).GetEnumerator();
         while (enumerator2.MoveNext())
         {
             Transform t = (Transform) enumerator2.Current;
-            list.TMRemove(t);
+            list.RemoveTarget(t);
         }
         rootTargets = new Hash();
     }

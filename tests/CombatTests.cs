@@ -20,6 +20,16 @@ public class CombatTests
 		Assert.Equal(3, Play.Find("ShipA").GetComponent<AutoSteer>().target.y);
 	}
 
+	/// <summary>An order nearest the first point of a new route is snapped onto the line of the route's
+	/// first segment and turned along it.</summary>
+	[Fact]
+	public void OrderNearTheNewRouteStartTurnsAlongIt()
+	{
+		Play.Scene("tactical").Input("10 clickon ShipA\n20 mouse 700 500\n25 hold LeftShift 5\n26 click 0\n70 mouse 636 462\n72 click 0\n90 mouse 300 250\n95 hold LeftShift 5\n96 click 0\n").Play(100);
+		Vector3[] route = Play.Find("ShipA").GetComponent<PathGui>().positions.Cast<Vector3>().ToArray();
+		Assert.Equal(1, Mathf.Abs(Vector3.Dot(Play.Find("Order(Clone)").transform.up, (route[1] - route[0]).normalized)), 2);
+	}
+
 	/// <summary>Job 5: right-clicks mark and unmark ShipB, c clears; a destroyed target drops out of the
 	/// reticules and of the target lists.</summary>
 	[Fact]
@@ -32,6 +42,8 @@ public class CombatTests
 		Assert.Equal(0, Play.Count("/Reticule(Clone)"));
 		host.Play(30);
 		Assert.Equal(0, Play.Count("/Reticule(Clone)"));
+		// c also takes ShipB's subtargets out of ShipA's targets.
+		Assert.Empty(Targets.Instance().GetTargets(Play.Find("ShipA").GetComponent<TargetList>().GetInstanceID().ToString()));
 		host.Play(620);
 		Assert.Equal(1, Play.Count("/Reticule(Clone)"));
 		// The salvos are still on their way: no missile has met another near ShipA.
@@ -82,15 +94,21 @@ public class CombatTests
 		Assert.Equal(1, Play.Count("/Explosion(Clone)"));
 	}
 
-	/// <summary>Job 8: flak chosen on the icon bar launches a flak missile from each tube; they wander off
-	/// and burst at the end of their life.</summary>
+	/// <summary>Job 8: flak chosen on the icon bar launches a flak missile from each tube; they wander about
+	/// their points near the origin and burst at the end of their life.</summary>
 	[Fact]
 	public void FlakMissilesLaunchWanderAndBurst()
 	{
 		Host host = Play.Scene("tactical", "flak.txt").Play(400);
 		Assert.Equal(WeaponTypes.FlakHeadMissile, Play.Find("ShipA").GetComponent<TargetList>().missileType);
 		Assert.Equal(2, Play.Count("/FlakMissile(Clone)"));
-		host.Play(500);
+		host.Play(400);
+		// Launched east (+x) from ShipA at the origin, each re-aim turns the flak toward its point near the
+		// origin, so both fly back west.
+		string[] flak = Engine.Screen().Split('\n').Where(l => l.StartsWith("/FlakMissile(Clone) ")).ToArray();
+		Assert.Equal(2, flak.Length);
+		Assert.All(flak, l => Assert.StartsWith("-", l.Split(" v(")[1]));
+		host.Play(100);
 		Assert.Equal(0, Play.Count("/FlakMissile(Clone)"));
 		Assert.Contains("lightmap-clean", Play.Line("/Ships/ShipB"));
 	}
