@@ -44,14 +44,13 @@ public class AutoSteer : UnityEngine.MonoBehaviour
 
     public void Start()
     {
-        AutoSteer a = this;
         rb = new BRigidBody(((UnityEngine.Component)this).gameObject);
         if ((UnityEngine.Object)pr == (UnityEngine.Object)null)
         {
             pr = (UnityEngine.Transform)UnityEngine.Object.Instantiate(pathRenderer, new UnityEngine.Vector3(0, 0, 0), UnityEngine.Quaternion.identity);
             ((PathMesher)((UnityEngine.Component)pr).GetComponent(typeof(PathMesher))).radius = ((GuiInfo)((UnityEngine.Component)this).GetComponent(typeof(GuiInfo))).radius;
         }
-        a.PrePath();
+        PrePath();
         pathGui = (PathGui)((UnityEngine.Component)this).GetComponent(typeof(PathGui));
     }
 
@@ -68,14 +67,13 @@ public class AutoSteer : UnityEngine.MonoBehaviour
     /// </summary>
     public void CreatePath(UnityEngine.Vector3 _target)
     {
-        AutoSteer g = this;
         targetFound = false;
         float y = target.y;
         target = _target;
         target.y = y;
         // Init resets the simulated body to the real ship's state, so planning always starts from
         // where the ship is now.
-        g.Init();
+        Init();
         pathIndex = 0;
         int ignored;
         int i = 0;
@@ -87,14 +85,14 @@ public class AutoSteer : UnityEngine.MonoBehaviour
         }
         // Runs maxSteps (20000) simulated steps; PlanStep fills positionHistory[0..19999] as it
         // advances pathIndex.
-        for (; i != iterations; i += step, g.PlanStep())
+        for (; i != iterations; i += step, PlanStep())
         {
             ignored = i;
         }
-        g.BuildPath();
+        BuildPath();
         // Planning moved rb far ahead, so it is reset to the real ship before live steering uses
         // it.
-        g.ReInit();
+        ReInit();
         path = true;
         // pathIndex is reused: during planning it counts simulated steps, afterwards it counts
         // real steps matched against positionHistory.
@@ -104,7 +102,6 @@ public class AutoSteer : UnityEngine.MonoBehaviour
 
     public void FixedUpdate()
     {
-        AutoSteer lm = this;
         float currentV = (float)((UnityEngine.Component)((UnityEngine.Component)this).transform).rigidbody.velocity.y;
         // Vertical speed is driven toward the height error, clamped to ±0.5 and changed by at most
         // 0.01 per tick; e.g. 3 units below target gives a goal of 0.5, reached over 50 ticks from
@@ -131,7 +128,7 @@ public class AutoSteer : UnityEngine.MonoBehaviour
             rb.angularVelocity = ((UnityEngine.Component)((UnityEngine.Component)this).transform).rigidbody.angularVelocity;
             rb.position = ((UnityEngine.Component)this).transform.position;
             rb.rotation = ((UnityEngine.Component)this).transform.rotation;
-            lm.Step();
+            Step();
             vx = rb.velocity.x;
             cur2 = ((UnityEngine.Component)((UnityEngine.Component)this).transform).rigidbody.velocity;
             cur2.x = vx;
@@ -155,7 +152,7 @@ public class AutoSteer : UnityEngine.MonoBehaviour
                 {
                     // Replanning resets pathIndex to 0, so the next tick compares against the
                     // first step of the new plan.
-                    lm.CreatePath(target);
+                    CreatePath(target);
                     pathGui.RepositionIgnites();
                 }
                 else
@@ -198,8 +195,7 @@ public class AutoSteer : UnityEngine.MonoBehaviour
 
     public void PlanStep()
     {
-        AutoSteer n = this;
-        n.Seek(target, rb.position);
+        Seek(target, rb.position);
         // A point is appended to the drawn path only when the body has moved at least 1 unit from
         // the last kept point, which keeps the mesh sparse; positionHistory still gets every step.
         if (!((rb.position - (UnityEngine.Vector3)((Boo.Lang.List<object>)pathPositions)[-1]).magnitude < 1))
@@ -217,8 +213,7 @@ public class AutoSteer : UnityEngine.MonoBehaviour
 
     public void Step()
     {
-        AutoSteer a = this;
-        a.Seek(target, rb.position);
+        Seek(target, rb.position);
         rb.Step(UnityEngine.Time.fixedDeltaTime);
     }
 
@@ -288,7 +283,6 @@ public class AutoSteer : UnityEngine.MonoBehaviour
 
     public void Seek(UnityEngine.Vector3 p, UnityEngine.Vector3 position)
     {
-        AutoSteer ct = this;
         UnityEngine.Vector3 local1;
         int mult;
         UnityEngine.Vector3 v;
@@ -312,7 +306,7 @@ public class AutoSteer : UnityEngine.MonoBehaviour
         // Brakes once the horizontal distance falls below 4 × speed²; e.g. at speed 1.02 that is
         // about 4.16 units, so the ship slows near the target instead of circling it.
         if (!(local1.magnitude >= 4 * rb.velocity.sqrMagnitude)) {
-            ct.Decelerate();
+            Decelerate();
         }
         else 
         {
@@ -331,7 +325,7 @@ public class AutoSteer : UnityEngine.MonoBehaviour
             turnRad = (distPerFrame / (0.8 * UnityEngine.Mathf.Sin(changeInAngle)));
             // This assignment replaces the sine-based estimate above; the 1.1 factor adds a 10%
             // margin to the radius.
-            turnRad = ((double)ct.TurningRadius((float)rb.velocity.magnitude, rb.angularVelocity.y) * 1.1);
+            turnRad = ((double)TurningRadius((float)rb.velocity.magnitude, rb.angularVelocity.y) * 1.1);
             thresh = 1;
             maxRadInTime = maxSpeed;
             state.forwardDistance = UnityEngine.Vector3.Dot(v, local1);
@@ -344,10 +338,10 @@ public class AutoSteer : UnityEngine.MonoBehaviour
             if (clearance((float)turnRad))
             {
                 if (clearance((float)turnRad))
-                    ct.Accelerate();
+                    Accelerate();
             }
             else {
-                ct.Decelerate();
+                Decelerate();
             }
             time = accelInTime * UnityEngine.Time.fixedDeltaTime;
             turnsign = 1;
@@ -363,7 +357,7 @@ public class AutoSteer : UnityEngine.MonoBehaviour
             // Torque is inertia times the rate error, so the body reaches the target yaw rate in
             // about one second of steps.
             rb.AddTorque((UnityEngine.Vector3)(rb.inertia * (UnityEngine.Vector4)vx2));
-            ct.Slew();
+            Slew();
         }
     }
 
@@ -381,9 +375,8 @@ public class AutoSteer : UnityEngine.MonoBehaviour
 
     public void DriveToSteeringBPhysics(BRigidBody rBody)
     {
-        AutoSteer ct = this;
-        UnityEngine.Vector3 facing = ct.ToFacingVelocity(rBody.velocity, rBody.rotation);
-        UnityEngine.Vector3 speedForce = ct.ToSpeedForce(rBody.velocity, facing, rBody.mass);
+        UnityEngine.Vector3 facing = ToFacingVelocity(rBody.velocity, rBody.rotation);
+        UnityEngine.Vector3 speedForce = ToSpeedForce(rBody.velocity, facing, rBody.mass);
     }
 
     public UnityEngine.Vector3 SteeringTargetBPhysics(BRigidBody rBody, UnityEngine.Vector3 targetAV)

@@ -32,31 +32,27 @@ public class BPhysics : UnityEngine.MonoBehaviour
 
     public void Start()
     {
-        BPhysics a = this;
-        a.PrecalcPath(UnityEngine.Time.fixedTime);
+        PrecalcPath(UnityEngine.Time.fixedTime);
     }
 
     public void RecalcPath()
     {
-        BPhysics a = this;
-        a.PrecalcPath(UnityEngine.Time.fixedTime);
+        PrecalcPath(UnityEngine.Time.fixedTime);
     }
 
     public void PrecalcPath(object startTime)
     {
-        BPhysics a = this;
         rb = new BRigidBody(((UnityEngine.Component)this).gameObject);
         if ((UnityEngine.Object)pr == (UnityEngine.Object)null)
             pr = (UnityEngine.Transform)UnityEngine.Object.Instantiate(pathRenderer, new UnityEngine.Vector3(0, 0, 0), UnityEngine.Quaternion.identity);
         // Simulates 2000 fixed steps, e.g. 40 seconds at the default 0.02 step.
-        a.PrecalcSteps(2000, Boo.Lang.Runtime.RuntimeServices.UnboxDouble(startTime));
+        PrecalcSteps(2000, Boo.Lang.Runtime.RuntimeServices.UnboxDouble(startTime));
     }
 
     public void Update()
     {
-        BPhysics a = this;
         if (UnityEngine.Input.GetKey("k"))
-            a.PrecalcPath(UnityEngine.Time.fixedTime);
+            PrecalcPath(UnityEngine.Time.fixedTime);
     }
 
     public UnityEngine.Quaternion qSub(UnityEngine.Quaternion q1, UnityEngine.Quaternion q2) =>
@@ -64,7 +60,6 @@ public class BPhysics : UnityEngine.MonoBehaviour
 
     public void PrecalcSteps(int steps, double startTime)
     {
-        BPhysics s = this;
         ShipInstructions inst = (ShipInstructions)((UnityEngine.Component)this).GetComponent(typeof(ShipInstructions));
         Instruction lastInst = inst.GetInstruction(0);
         UnityEngine.Vector3 lastPos = rb.position;
@@ -117,8 +112,8 @@ public class BPhysics : UnityEngine.MonoBehaviour
                     enginePower = lastInst.engineOutput;
                 }
             }
-            s.SteerToBPhysics(rb, lastInst.steerRate);
-            s.DriveToSteeringBPhysics(rb);
+            SteerToBPhysics(rb, lastInst.steerRate);
+            DriveToSteeringBPhysics(rb);
         }
         PathMesher pathRender;
         pathRender = (PathMesher)((UnityEngine.Component)pr).GetComponent(typeof(PathMesher));
@@ -131,7 +126,6 @@ public class BPhysics : UnityEngine.MonoBehaviour
 
     public void FixedUpdate()
     {
-        BPhysics left = this;
         ShipInstructions inst = (ShipInstructions)((UnityEngine.Component)this).GetComponent(typeof(ShipInstructions));
         Instruction newInstr = inst.FindClosest(UnityEngine.Time.fixedTime);
         // The live ship adopts an order only once its time has come, and never steps back to an
@@ -145,8 +139,8 @@ public class BPhysics : UnityEngine.MonoBehaviour
             }
         if (myInstr != null)
         {
-            left.SteerTo(((UnityEngine.Component)this).rigidbody, myInstr.steerRate);
-            left.DriveToSteering(((UnityEngine.Component)this).rigidbody);
+            SteerTo(((UnityEngine.Component)this).rigidbody, myInstr.steerRate);
+            DriveToSteering(((UnityEngine.Component)this).rigidbody);
         }
     }
 
@@ -163,9 +157,8 @@ public class BPhysics : UnityEngine.MonoBehaviour
 
     public void DriveToSteeringBPhysics(BRigidBody rBody)
     {
-        BPhysics left = this;
-        UnityEngine.Vector3 facing = left.ToFacingVelocity(rBody.velocity, rBody.rotation);
-        UnityEngine.Vector3 speedForce = left.ToSpeedForce(rBody.velocity, facing, rBody.mass);
+        UnityEngine.Vector3 facing = ToFacingVelocity(rBody.velocity, rBody.rotation);
+        UnityEngine.Vector3 speedForce = ToSpeedForce(rBody.velocity, facing, rBody.mass);
         // The speed force pulls velocity onto the facing axis, removing sideways slip, while
         // engine power pushes along the facing.
         rBody.AddForce(speedForce + rBody.rotation * new UnityEngine.Vector3(0, 0, (float)enginePower));
@@ -173,9 +166,8 @@ public class BPhysics : UnityEngine.MonoBehaviour
 
     public void DriveToSteering(UnityEngine.Rigidbody rBody)
     {
-        BPhysics left = this;
-        UnityEngine.Vector3 facing = left.ToFacingVelocity(rBody.velocity, rBody.rotation);
-        UnityEngine.Vector3 speedForce = left.ToSpeedForce(rBody.velocity, facing, rBody.mass);
+        UnityEngine.Vector3 facing = ToFacingVelocity(rBody.velocity, rBody.rotation);
+        UnityEngine.Vector3 speedForce = ToSpeedForce(rBody.velocity, facing, rBody.mass);
         rBody.AddForce(speedForce + rBody.rotation * new UnityEngine.Vector3(0, 0, (float)enginePower));
     }
 

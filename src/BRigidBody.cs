@@ -22,20 +22,17 @@ public class BRigidBody
 
     public BRigidBody(UnityEngine.GameObject gameObject)
     {
-        BRigidBody a = this;
-        a.Init(gameObject);
+        Init(gameObject);
     }
 
     public BRigidBody(BRigidBody rb)
     {
-        BRigidBody a = this;
-        a.Init(rb);
+        Init(rb);
     }
 
     public BRigidBody()
     {
-        BRigidBody a = this;
-        a.Init();
+        Init();
     }
 
     public void Init(UnityEngine.GameObject gameObject)
@@ -45,10 +42,9 @@ public class BRigidBody
         velocity = gameObject.rigidbody.velocity;
         angularVelocity = gameObject.rigidbody.angularVelocity;
         mass = gameObject.rigidbody.mass;
-        BRigidBody f = this;
         UnityEngine.Matrix4x4 a;
         a = default(UnityEngine.Matrix4x4);
-        f.inertia = a;
+        inertia = a;
         // Only the diagonal of the inertia tensor is used; inertiaTensorRotation is ignored, and
         // slot [3,3] is 1 so the matrix can be inverted.
         inertia[0, 0] = gameObject.rigidbody.inertiaTensor.x;

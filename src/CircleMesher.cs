@@ -30,8 +30,7 @@ public class CircleMesher : MonoBehaviour
 	// Use this for initialization
 	public void Start ()
 	{
-		CircleMesher cm = this;
-		cm.CreateCircleMesh();
+		CreateCircleMesh();
 	}
 	
 	

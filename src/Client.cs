@@ -24,9 +24,8 @@ public class Client : MonoBehaviour
 	
 	public void OnGUI ()
 	{
-		Client client = this;
 		// Button is laid out every GUI pass; a click connects once.
 		if (GUILayout.Button("Connect"))
-			client.ConnectToServer();
+			ConnectToServer();
 	}
 }

@@ -21,8 +21,7 @@ public class ControlMarker : MonoBehaviour
 	}
 	
 	public void SetShip (object _ship){
-		ControlMarker c = this;
-		c.ship = (GameObject)_ship;
+		ship = (GameObject)_ship;
 	}
 	
 	/// <summary>

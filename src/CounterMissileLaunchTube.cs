@@ -72,7 +72,6 @@ public class CounterMissileLaunchTube : MonoBehaviour
 	
 	public void StartSensing ()
 	{
-		CounterMissileLaunchTube cmlt = this;
-		cmlt.StartCoroutine(cmlt.Sense());
+		StartCoroutine(Sense());
 	}
 }

@@ -26,8 +26,7 @@ public class Cursor : MonoBehaviour
 		// Same mode returned means no switch and no bleed lock.
 		if (mode != _mode)
 		{
-			Cursor c = this;
-			c.mode = (BaseControlMode)_mode;
+			mode = (BaseControlMode)_mode;
 			// Bleed lock swallows the release of the click that changed mode, so the new mode
 			// never sees that UnClick.
 			bleedLock = true;
@@ -37,7 +36,6 @@ public class Cursor : MonoBehaviour
 	// Update is called once per frame
 	public void Update ()
 	{
-		Cursor c = this;
 		
 		Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 		float pt;
@@ -46,15 +44,14 @@ public class Cursor : MonoBehaviour
 		// Cursor follows the mouse on the ground plane with no rotation.
 		transform.position = ray.GetPoint(pt);
 		transform.rotation = Quaternion.identity;
-		c.Inputs(ray.GetPoint(pt));
+		Inputs(ray.GetPoint(pt));
 	}
 		
 	public void Inputs (Vector3 p)
 	{
-		Cursor c = this;
 		if (Input.GetMouseButtonDown(0)){ // lmb pressed
 			// Mode change from a click goes through NextMode so the lock is set.
-			c.NextMode(mode.Click(p));
+			NextMode(mode.Click(p));
 			lmDown = true;
 		}
 		if (Input.GetMouseButtonUp(0))	// lmb raised
@@ -68,7 +65,7 @@ public class Cursor : MonoBehaviour
 				lmDown = false;
 			}
 		if (Input.GetMouseButtonDown(1)) // rmb pressed
-			c.NextMode(mode.RightClick(p));
+			NextMode(mode.RightClick(p));
 		if (Input.GetMouseButtonDown(2)) // mmb pressed
 		{
 		}

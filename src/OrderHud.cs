@@ -55,7 +55,6 @@ public class OrderHud : MonoBehaviour
 
     public void Update()
     {
-        OrderHud viewer = this;
         mp = (Vector2) Input.mousePosition;
         // Input has its origin at the bottom left and GUI at the top left, so y is flipped to
         // compare against GUI rects.
@@ -63,7 +62,7 @@ public class OrderHud : MonoBehaviour
         // Any frame with the left button up ends the menu, applying the hovered icon if there is
         // one; the pick is made on release.
         if (! Input.GetMouseButton(0))
-            viewer.ActionEvent(buttonIndex);
+            ActionEvent(buttonIndex);
     }
 
     public void Activate(Vector2 position, Order _order)

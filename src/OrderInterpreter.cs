@@ -38,7 +38,6 @@ public class OrderInterpreter : MonoBehaviour {
     /// Does nothing when the transform carries no Order; otherwise acts on the order's role.
     /// </summary>
     public void Interpret(Transform t) {
-        OrderInterpreter me = this;
 
         Order o = (Order)t.GetComponent(typeof (Order));
 
@@ -48,19 +47,19 @@ public class OrderInterpreter : MonoBehaviour {
         OrderRole r = o.Role;
 
         if(r == OrderRole.LaserHeadLaunch)
-            me.FireMissile(WeaponTypes.LaserHeadMissile);
+            FireMissile(WeaponTypes.LaserHeadMissile);
         if(r == OrderRole.WarHeadLaunch)
-            me.FireMissile(WeaponTypes.WarHeadMissile);
+            FireMissile(WeaponTypes.WarHeadMissile);
         if(r == OrderRole.FlakHeadLaunch)
-            me.FireMissile(WeaponTypes.FlakHeadMissile);
+            FireMissile(WeaponTypes.FlakHeadMissile);
         if(r == OrderRole.PlasmaFire)
-            me.FirePlasma();
+            FirePlasma();
         if(r == OrderRole.EWarSize0)
-            me.EWarResize(0);
+            EWarResize(0);
         if(r == OrderRole.EWarSize1)
-            me.EWarResize(1);
+            EWarResize(1);
         if(r == OrderRole.EWarSize2)
-            me.EWarResize(2);
+            EWarResize(2);
         if(r == OrderRole.MoveUp)
             selector.UpLevel();
         if(r == OrderRole.MoveDown)

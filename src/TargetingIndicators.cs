@@ -47,8 +47,7 @@ public class FireOrderMarker : MonoBehaviour
 
     public void Start()
     {
-        FireOrderMarker marker = this;
-        marker.ResizeEvent();
+        ResizeEvent();
     }
 
     public IEnumerator _Collapse()
@@ -90,8 +89,7 @@ public class FireOrderMarker : MonoBehaviour
 
     public void Collapse()
     {
-        FireOrderMarker marker = this;
-        StartCoroutine(marker._Collapse());
+        StartCoroutine(_Collapse());
     }
 
     public void Update()
@@ -126,13 +124,12 @@ public class Reticule : MonoBehaviour
 
     public void Start()
     {
-        Reticule reticule = this;
         GuiInfo info = (GuiInfo) target.GetComponent(typeof(GuiInfo));
         if (info)
             radius = info.radius;
         else
             radius = (target.localScale.x * 0.5) + 1;
-        reticule.ResizeEvent();
+        ResizeEvent();
         line = (LineRenderer) GetComponent(typeof(LineRenderer));
     }
 
@@ -247,33 +244,30 @@ public class TargetList : MonoBehaviour
 
     public void Update()
     {
-        TargetList list = this;
         if (selected)
         {
             if (Input.GetKeyDown("m"))
-                list.ExternalLaunch(missileType);
+                ExternalLaunch(missileType);
             if (Input.GetKeyDown("n"))
-                list.ExternalLaunch(WeaponTypes.Plasma);
+                ExternalLaunch(WeaponTypes.Plasma);
             if (Input.GetKeyDown("c"))
-                list.ClearTargets();
+                ClearTargets();
             if (Input.GetMouseButtonDown(1))
-                list.ClickToAddTarget();
+                ClickToAddTarget();
         }
     }
 
     public void AddTarget(Transform t)
     {
-        TargetList list = this;
         // TargetDestroyed is passed along so the reticule can be dropped when Targets reports the
         // target gone.
-        list.TMAdd(t, new CallableAction<Transform>(TargetDestroyed));
-        list.AddSubTargets(t);
-        list.HighlightTarget(t);
+        TMAdd(t, new CallableAction<Transform>(TargetDestroyed));
+        AddSubTargets(t);
+        HighlightTarget(t);
     }
 
     public void AddSubTargets(Transform t)
     {
-        TargetList list = this;
         TargetList li = (TargetList) t.GetComponent(typeof(TargetList));
         if (li)
         {
@@ -286,7 +280,7 @@ public class TargetList : MonoBehaviour
                     print("Adding subtarget");
                     // Subtargets are registered without a callback, so they get no reticule and no
                     // notice of destruction.
-                    list.TMAdd(s, null);
+                    TMAdd(s, null);
                 }
             }
             finally
@@ -298,7 +292,6 @@ public class TargetList : MonoBehaviour
 
     public void ClearTargets()
     {
-        TargetList list = this;
         IEnumerator enumerator1 = rootTargets.Values.GetEnumerator();
         while (enumerator1.MoveNext())
         {
@@ -311,20 +304,19 @@ public class TargetList : MonoBehaviour
         while (enumerator2.MoveNext())
         {
             Transform t = (Transform) enumerator2.Current;
-            list.RemoveTarget(t);
+            RemoveTarget(t);
         }
         rootTargets = new Hash();
     }
 
     public void RemoveTarget(Transform t)
     {
-        TargetList list = this;
         if ((RootTarget) RuntimeServices.Coerce(rootTargets[t], typeof(RootTarget)) != null)
         {
             Destroy(((RootTarget) RuntimeServices.Coerce(rootTargets[t], typeof(RootTarget))).reticule.gameObject);
             rootTargets.Remove(t);
         }
-        list.TMRemove(t);
+        TMRemove(t);
         TargetList li = (TargetList) t.GetComponent(typeof(TargetList));
         if (li)
         {
@@ -334,7 +326,7 @@ public class TargetList : MonoBehaviour
                 while (enumerator1.MoveNext())
                 {
                     Transform s = (Transform) enumerator1.Current;
-                    list.TMRemove(s);
+                    TMRemove(s);
                 }
             }
             finally
@@ -385,17 +377,15 @@ public class TargetList : MonoBehaviour
 
     public void ExternalLaunch(WeaponTypes launchType)
     {
-        TargetList list = this;
-        if (list.HaveTargets())
-            list.TargetedLaunch(new List(new object[] {strId}, true), launchType);
+        if (HaveTargets())
+            TargetedLaunch(new List(new object[] {strId}, true), launchType);
         else
-            list.TargetedLaunch(new List(new object[] {opponent}, true), launchType);
+            TargetedLaunch(new List(new object[] {opponent}, true), launchType);
     }
 
     public void ExternalLaunchMissiles(WeaponTypes launchType)
     {
-        TargetList list = this;
-        if (list.HaveTargets())
+        if (HaveTargets())
             LaunchFn.Call(new object[] {new List(new object[] {strId}, true), launchType});
         else
             LaunchFn.Call(new object[] {new List(new object[] {opponent}, true), launchType});
@@ -419,9 +409,8 @@ public class TargetList : MonoBehaviour
 
     public void FirePlasma()
     {
-        TargetList list = this;
         List cats = new List(new object[] {opponent}, true);
-        if (list.HaveTargets())
+        if (HaveTargets())
             cats = new List(new object[] {strId}, true);
         int _hi_4 = 0;
         PlasmaCannon[] _arr_5 = cannon;
@@ -434,7 +423,6 @@ public class TargetList : MonoBehaviour
 
     public void ClickToAddTarget()
     {
-        TargetList list = this;
         Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         RaycastHit hit = new RaycastHit();
         if (Physics.Raycast(ray, out hit, 1000f, (int) layerMask))
@@ -446,9 +434,9 @@ public class TargetList : MonoBehaviour
                 ht = ht.parent;
             // Clicking an already marked target removes it instead.
             if (RuntimeServices.ToBool(rootTargets[ht]))
-                list.RemoveTarget(ht);
+                RemoveTarget(ht);
             else
-                list.AddTarget(ht);
+                AddTarget(ht);
         }
     }
 
@@ -465,16 +453,14 @@ public class TargetList : MonoBehaviour
 
     public void OnSelect()
     {
-        TargetList list = this;
         selected = true;
-        list.SetVisible(true);
+        SetVisible(true);
     }
 
     public void OnDeselect()
     {
-        TargetList list = this;
         selected = false;
-        list.SetVisible(false);
+        SetVisible(false);
     }
 
     public void SetVisible(bool b)
