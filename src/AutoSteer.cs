@@ -44,14 +44,14 @@ public class AutoSteer : UnityEngine.MonoBehaviour
 
     public void Start()
     {
-        rb = new BRigidBody(((UnityEngine.Component)this).gameObject);
-        if ((UnityEngine.Object)pr == (UnityEngine.Object)null)
+        rb = new BRigidBody(gameObject);
+        if (pr == null)
         {
             pr = (UnityEngine.Transform)UnityEngine.Object.Instantiate(pathRenderer, new UnityEngine.Vector3(0, 0, 0), UnityEngine.Quaternion.identity);
-            ((PathMesher)((UnityEngine.Component)pr).GetComponent(typeof(PathMesher))).radius = ((GuiInfo)((UnityEngine.Component)this).GetComponent(typeof(GuiInfo))).radius;
+            ((PathMesher)pr.GetComponent(typeof(PathMesher))).radius = ((GuiInfo)GetComponent(typeof(GuiInfo))).radius;
         }
         PrePath();
-        pathGui = (PathGui)((UnityEngine.Component)this).GetComponent(typeof(PathGui));
+        pathGui = (PathGui)GetComponent(typeof(PathGui));
     }
 
     public void PrePath()
@@ -75,20 +75,10 @@ public class AutoSteer : UnityEngine.MonoBehaviour
         // where the ship is now.
         Init();
         pathIndex = 0;
-        int ignored;
-        int i = 0;
-        int iterations = maxSteps;
-        int step = 1;
-        if (iterations < i)
-        {
-            step = -1;
-        }
         // Runs maxSteps (20000) simulated steps; PlanStep fills positionHistory[0..19999] as it
         // advances pathIndex.
-        for (; i != iterations; i += step, PlanStep())
-        {
-            ignored = i;
-        }
+        for (int i = 0; i < maxSteps; i++)
+            PlanStep();
         BuildPath();
         // Planning moved rb far ahead, so it is reset to the real ship before live steering uses
         // it.
@@ -102,49 +92,44 @@ public class AutoSteer : UnityEngine.MonoBehaviour
 
     public void FixedUpdate()
     {
-        float currentV = (float)((UnityEngine.Component)((UnityEngine.Component)this).transform).rigidbody.velocity.y;
+        float currentV = transform.rigidbody.velocity.y;
         // Vertical speed is driven toward the height error, clamped to ±0.5 and changed by at most
         // 0.01 per tick; e.g. 3 units below target gives a goal of 0.5, reached over 50 ticks from
         // rest.
-        float delta = -(((UnityEngine.Component)this).transform.position.y - target.y);
-        delta = UnityEngine.Mathf.Clamp(delta, -0.5f, (float)0.5);
+        float delta = -(transform.position.y - target.y);
+        delta = UnityEngine.Mathf.Clamp(delta, -0.5f, 0.5f);
         UnityEngine.Vector3 p;
         UnityEngine.Vector3 cur;
         float vy = UnityEngine.Mathf.MoveTowards(currentV, delta, 0.01f);
-        UnityEngine.Vector3 r = ((UnityEngine.Component)((UnityEngine.Component)this).transform).rigidbody.velocity;
+        UnityEngine.Vector3 r = transform.rigidbody.velocity;
         UnityEngine.Vector3 cur2;
         UnityEngine.Vector3 p3;
-        float vx;
-        float vz;
         r.y = vy;
-        ((UnityEngine.Component)((UnityEngine.Component)this).transform).rigidbody.velocity = r;
+        transform.rigidbody.velocity = r;
         // The simulated body is synced from the real rigidbody, one steering step is run on it,
         // and only its x/z velocity and angular velocity are copied back, so vertical motion stays
         // with the height controller above.
         if (path)
         {
-            rb.velocity.x = ((UnityEngine.Component)((UnityEngine.Component)this).transform).rigidbody.velocity.x;
-            rb.velocity.z = ((UnityEngine.Component)((UnityEngine.Component)this).transform).rigidbody.velocity.z;
-            rb.angularVelocity = ((UnityEngine.Component)((UnityEngine.Component)this).transform).rigidbody.angularVelocity;
-            rb.position = ((UnityEngine.Component)this).transform.position;
-            rb.rotation = ((UnityEngine.Component)this).transform.rotation;
+            rb.velocity.x = transform.rigidbody.velocity.x;
+            rb.velocity.z = transform.rigidbody.velocity.z;
+            rb.angularVelocity = transform.rigidbody.angularVelocity;
+            rb.position = transform.position;
+            rb.rotation = transform.rotation;
             Step();
-            vx = rb.velocity.x;
-            cur2 = ((UnityEngine.Component)((UnityEngine.Component)this).transform).rigidbody.velocity;
-            cur2.x = vx;
-            ((UnityEngine.Component)((UnityEngine.Component)this).transform).rigidbody.velocity = cur2;
-            vz = rb.velocity.z;
-            p3 = ((UnityEngine.Component)((UnityEngine.Component)this).transform).rigidbody.velocity;
-            p3.z = vz;
-            ((UnityEngine.Component)((UnityEngine.Component)this).transform).rigidbody.velocity = p3;
-            ((UnityEngine.Component)((UnityEngine.Component)this).transform).rigidbody.angularVelocity = rb.angularVelocity;
+            cur2 = transform.rigidbody.velocity;
+            cur2.x = rb.velocity.x;
+            transform.rigidbody.velocity = cur2;
+            p3 = transform.rigidbody.velocity;
+            p3.z = rb.velocity.z;
+            transform.rigidbody.velocity = p3;
+            transform.rigidbody.angularVelocity = rb.angularVelocity;
             // Once the ship has passed all 20000 recorded steps no drift check is done and no
             // replan happens.
-            if (pathIndex < ((System.Array)positionHistory).Length)
+            if (pathIndex < positionHistory.Length)
             {
                 cur = rb.position;
-                UnityEngine.Vector3[] items = positionHistory;
-                p = items[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(items, pathIndex)];
+                p = positionHistory[pathIndex];
                 // Drift is measured in the horizontal plane only.
                 cur.y = 0;
                 p.y = 0;
@@ -163,21 +148,21 @@ public class AutoSteer : UnityEngine.MonoBehaviour
 
     public void Update()
     {
-        PathMesher a = (PathMesher)((UnityEngine.Component)pr).GetComponent(typeof(PathMesher));
-        int kIndex = a.KillPosition(((UnityEngine.Component)this).transform.position);
-        PathGui g = (PathGui)((UnityEngine.Component)this).GetComponent(typeof(PathGui));
+        PathMesher a = (PathMesher)pr.GetComponent(typeof(PathMesher));
+        int kIndex = a.KillPosition(transform.position);
+        PathGui g = (PathGui)GetComponent(typeof(PathGui));
         g.killIndex = kIndex;
     }
 
     public void OnSelect()
     {
-        PathMesher a = (PathMesher)((UnityEngine.Component)pr).GetComponent(typeof(PathMesher));
+        PathMesher a = (PathMesher)pr.GetComponent(typeof(PathMesher));
         a.Show();
     }
 
     public void OnDeselect()
     {
-        PathMesher a = (PathMesher)((UnityEngine.Component)pr).GetComponent(typeof(PathMesher));
+        PathMesher a = (PathMesher)pr.GetComponent(typeof(PathMesher));
         a.Hide();
     }
 
@@ -185,29 +170,25 @@ public class AutoSteer : UnityEngine.MonoBehaviour
     {
         pathPositions = new Boo.Lang.List();
         pathVelocities = new Boo.Lang.List();
-        rb.Init(((UnityEngine.Component)this).gameObject);
-        ((Boo.Lang.List<object>)pathPositions).Add(rb.position);
-        ((Boo.Lang.List<object>)pathVelocities).Add(rb.velocity);
+        rb.Init(gameObject);
+        pathPositions.Add(rb.position);
+        pathVelocities.Add(rb.velocity);
     }
 
     public void ReInit() =>
-        rb.Init(((UnityEngine.Component)this).gameObject);
+        rb.Init(gameObject);
 
     public void PlanStep()
     {
         Seek(target, rb.position);
         // A point is appended to the drawn path only when the body has moved at least 1 unit from
         // the last kept point, which keeps the mesh sparse; positionHistory still gets every step.
-        if (!((rb.position - (UnityEngine.Vector3)((Boo.Lang.List<object>)pathPositions)[-1]).magnitude < 1))
-            ((Boo.Lang.List<object>)pathPositions).Add(rb.position);
-        UnityEngine.Vector3[] items = positionHistory;
-        UnityEngine.Vector3[] items2 = items;
+        if (!((rb.position - (UnityEngine.Vector3)pathPositions[-1]).magnitude < 1))
+            pathPositions.Add(rb.position);
         // The index is advanced first and the old value used to store, so step k is written to
         // positionHistory[k].
         pathIndex = pathIndex + 1;
-        int index = pathIndex - 1;
-        ref UnityEngine.Vector3 reference = ref items[Boo.Lang.Runtime.RuntimeServices.NormalizeArrayIndex(items2, index)];
-        reference = rb.position;
+        positionHistory[pathIndex - 1] = rb.position;
         rb.Step(UnityEngine.Time.fixedDeltaTime);
     }
 
@@ -221,11 +202,10 @@ public class AutoSteer : UnityEngine.MonoBehaviour
     {
         Boo.Lang.List p = new Boo.Lang.List();
         foreach (UnityEngine.Vector3 pos in pathPositions)
-            ((Boo.Lang.List<object>)p).Add(new UnityEngine.Vector3(pos.x, 0, pos.z));
-        PathMesher pm;
-        pm = (PathMesher)((UnityEngine.Component)pr).GetComponent(typeof(PathMesher));
+            p.Add(new UnityEngine.Vector3(pos.x, 0, pos.z));
+        PathMesher pm = (PathMesher)pr.GetComponent(typeof(PathMesher));
         pm.ChangeMesh(p, pathVelocities);
-        pathGui = (PathGui)((UnityEngine.Component)this).GetComponent(typeof(PathGui));
+        pathGui = (PathGui)GetComponent(typeof(PathGui));
         pathGui.SetPositions(p, target.y);
     }
 
@@ -390,15 +370,13 @@ public class AutoSteer : UnityEngine.MonoBehaviour
     public UnityEngine.Vector4 SteeringTarget(UnityEngine.Rigidbody rBody, UnityEngine.Vector3 targetAV)
     {
         UnityEngine.Vector3 dAV = targetAV - rBody.angularVelocity;
-        UnityEngine.Matrix4x4 inertia;
-        inertia = default(UnityEngine.Matrix4x4);
-        UnityEngine.Matrix4x4 matrix4x = inertia;
-        matrix4x[0, 0] = rBody.inertiaTensor.x;
-        matrix4x[1, 1] = rBody.inertiaTensor.y;
-        matrix4x[2, 2] = rBody.inertiaTensor.z;
-        matrix4x[3, 3] = 1f;
-        UnityEngine.Vector4 torque = matrix4x * (UnityEngine.Vector4)dAV;
-        UnityEngine.Vector3 gyroTorque = UnityEngine.Vector3.Cross(rBody.angularVelocity, (UnityEngine.Vector3)(matrix4x * (UnityEngine.Vector4)rBody.angularVelocity));
+        UnityEngine.Matrix4x4 inertia = default(UnityEngine.Matrix4x4);
+        inertia[0, 0] = rBody.inertiaTensor.x;
+        inertia[1, 1] = rBody.inertiaTensor.y;
+        inertia[2, 2] = rBody.inertiaTensor.z;
+        inertia[3, 3] = 1f;
+        UnityEngine.Vector4 torque = inertia * (UnityEngine.Vector4)dAV;
+        UnityEngine.Vector3 gyroTorque = UnityEngine.Vector3.Cross(rBody.angularVelocity, (UnityEngine.Vector3)(inertia * (UnityEngine.Vector4)rBody.angularVelocity));
         return torque + (UnityEngine.Vector4)gyroTorque;
     }
 
@@ -420,20 +398,12 @@ public class AutoSteer : UnityEngine.MonoBehaviour
     public void DrawCircle(UnityEngine.Vector3 p, float r, UnityEngine.Color c)
     {
         bool started = false;
-        UnityEngine.Vector3 last;
-        last = default(UnityEngine.Vector3);
-        int ang;
-        float i;
-        float j;
-        UnityEngine.Vector3 pos;
-        int i2 = 0;
-        while (i2 < 360)
+        UnityEngine.Vector3 last = default(UnityEngine.Vector3);
+        for (int ang = 0; ang < 360; ang++)
         {
-            ang = i2;
-            i2 += 1;
-            i = UnityEngine.Mathf.Sin(0.017453292f * (float)ang) * r;
-            j = UnityEngine.Mathf.Cos(0.017453292f * (float)ang) * r;
-            pos = new UnityEngine.Vector3(i, 0, j) + p;
+            float i = UnityEngine.Mathf.Sin(0.017453292f * ang) * r;
+            float j = UnityEngine.Mathf.Cos(0.017453292f * ang) * r;
+            UnityEngine.Vector3 pos = new UnityEngine.Vector3(i, 0, j) + p;
             if (started)
                 UnityEngine.Debug.DrawLine(pos, last, c);
             last = pos;
@@ -443,8 +413,8 @@ public class AutoSteer : UnityEngine.MonoBehaviour
 
     public void OnDestroy()
     {
-        if ((bool)(UnityEngine.Object)pr)
-            UnityEngine.Object.Destroy((UnityEngine.Object)((UnityEngine.Component)pr).gameObject);
+        if (pr)
+            UnityEngine.Object.Destroy(pr.gameObject);
     }
 
     [System.Serializable]

@@ -42,8 +42,8 @@ public class BPhysics : UnityEngine.MonoBehaviour
 
     public void PrecalcPath(object startTime)
     {
-        rb = new BRigidBody(((UnityEngine.Component)this).gameObject);
-        if ((UnityEngine.Object)pr == (UnityEngine.Object)null)
+        rb = new BRigidBody(gameObject);
+        if (pr == null)
             pr = (UnityEngine.Transform)UnityEngine.Object.Instantiate(pathRenderer, new UnityEngine.Vector3(0, 0, 0), UnityEngine.Quaternion.identity);
         // Simulates 2000 fixed steps, e.g. 40 seconds at the default 0.02 step.
         PrecalcSteps(2000, Boo.Lang.Runtime.RuntimeServices.UnboxDouble(startTime));
@@ -60,39 +60,29 @@ public class BPhysics : UnityEngine.MonoBehaviour
 
     public void PrecalcSteps(int steps, double startTime)
     {
-        ShipInstructions inst = (ShipInstructions)((UnityEngine.Component)this).GetComponent(typeof(ShipInstructions));
+        ShipInstructions inst = (ShipInstructions)GetComponent(typeof(ShipInstructions));
         Instruction lastInst = inst.GetInstruction(0);
         UnityEngine.Vector3 lastPos = rb.position;
-        ((Boo.Lang.List<object>)positions).Clear();
-        ((Boo.Lang.List<object>)timeStamps).Clear();
-        ((Boo.Lang.List<object>)velocities).Clear();
+        positions.Clear();
+        timeStamps.Clear();
+        velocities.Clear();
         steerFrom = rb.rotation;
         steerTime = 0;
         enginePower = lastInst.engineOutput;
         steerTimeReal = 0;
-        steerFromReal = ((UnityEngine.Component)this).rigidbody.rotation;
+        steerFromReal = rigidbody.rotation;
         double time = startTime;
-        int ignored;
-        int i = 0;
-        int iterations = steps;
-        int step = 1;
-        if (iterations < i)
+        for (int i = 0; i < steps; i++)
         {
-            step = -1;
-        }
-        while (i != iterations)
-        {
-            ignored = i;
-            i += step;
             // Records the first and last step and otherwise only points more than 6 units from the
             // last recorded one, keeping timestamps aligned with positions.
-            if (ignored == 0 || ignored == steps - 1 || 
+            if (i == 0 || i == steps - 1 || 
                     !((lastPos - rb.position).magnitude <= 6))
             {
                 lastPos = rb.position;
-                ((Boo.Lang.List<object>)positions).Add(rb.position);
-                ((Boo.Lang.List<object>)timeStamps).Add(time);
-                ((Boo.Lang.List<object>)velocities).Add(rb.velocity);
+                positions.Add(rb.position);
+                timeStamps.Add(time);
+                velocities.Add(rb.velocity);
             }
             rb.Step(UnityEngine.Time.fixedDeltaTime);
             time += UnityEngine.Time.fixedDeltaTime;
@@ -101,7 +91,7 @@ public class BPhysics : UnityEngine.MonoBehaviour
             {
                 // The order's marker is moved to the step nearest its time.
                 if (inst.Dist(inst1.timeStamp, time) < UnityEngine.Time.fixedDeltaTime / 2)
-                    ((UnityEngine.Component)inst1.widget).transform.position = rb.position;
+                    inst1.widget.transform.position = rb.position;
                 // Switches only to an order later than the current one and not in the future;
                 // steering then restarts from the present rotation.
                 if (!(inst1.timeStamp <= lastInst.timeStamp) && !(inst1.timeStamp > time))
@@ -115,10 +105,9 @@ public class BPhysics : UnityEngine.MonoBehaviour
             SteerToBPhysics(rb, lastInst.steerRate);
             DriveToSteeringBPhysics(rb);
         }
-        PathMesher pathRender;
-        pathRender = (PathMesher)((UnityEngine.Component)pr).GetComponent(typeof(PathMesher));
+        PathMesher pathRender = (PathMesher)pr.GetComponent(typeof(PathMesher));
         pathRender.ChangeMesh(positions, velocities);
-        NavPath nav = (NavPath)((UnityEngine.Component)this).GetComponent(typeof(NavPath));
+        NavPath nav = (NavPath)GetComponent(typeof(NavPath));
         nav.SetPositions(positions);
         nav.SetTimeStamps(timeStamps);
         nav.SetVelocities(velocities);
@@ -126,7 +115,7 @@ public class BPhysics : UnityEngine.MonoBehaviour
 
     public void FixedUpdate()
     {
-        ShipInstructions inst = (ShipInstructions)((UnityEngine.Component)this).GetComponent(typeof(ShipInstructions));
+        ShipInstructions inst = (ShipInstructions)GetComponent(typeof(ShipInstructions));
         Instruction newInstr = inst.FindClosest(UnityEngine.Time.fixedTime);
         // The live ship adopts an order only once its time has come, and never steps back to an
         // earlier one; steering then restarts from the present rotation, as in PrecalcSteps.
@@ -135,12 +124,12 @@ public class BPhysics : UnityEngine.MonoBehaviour
             {
                 myInstr = newInstr;
                 steerTimeReal = 0;
-                steerFromReal = ((UnityEngine.Component)this).rigidbody.rotation;
+                steerFromReal = rigidbody.rotation;
             }
         if (myInstr != null)
         {
-            SteerTo(((UnityEngine.Component)this).rigidbody, myInstr.steerRate);
-            DriveToSteering(((UnityEngine.Component)this).rigidbody);
+            SteerTo(rigidbody, myInstr.steerRate);
+            DriveToSteering(rigidbody);
         }
     }
 
@@ -182,15 +171,13 @@ public class BPhysics : UnityEngine.MonoBehaviour
     public UnityEngine.Vector4 SteeringTarget(UnityEngine.Rigidbody rBody, UnityEngine.Vector3 targetAV)
     {
         UnityEngine.Vector3 dAV = targetAV - rBody.angularVelocity;
-        UnityEngine.Matrix4x4 inertia;
-        inertia = default(UnityEngine.Matrix4x4);
-        UnityEngine.Matrix4x4 matrix4x = inertia;
-        matrix4x[0, 0] = rBody.inertiaTensor.x;
-        matrix4x[1, 1] = rBody.inertiaTensor.y;
-        matrix4x[2, 2] = rBody.inertiaTensor.z;
-        matrix4x[3, 3] = 1f;
-        UnityEngine.Vector4 torque = matrix4x * (UnityEngine.Vector4)dAV;
-        UnityEngine.Vector3 gyroTorque = UnityEngine.Vector3.Cross(rBody.angularVelocity, (UnityEngine.Vector3)(matrix4x * (UnityEngine.Vector4)rBody.angularVelocity));
+        UnityEngine.Matrix4x4 inertia = default(UnityEngine.Matrix4x4);
+        inertia[0, 0] = rBody.inertiaTensor.x;
+        inertia[1, 1] = rBody.inertiaTensor.y;
+        inertia[2, 2] = rBody.inertiaTensor.z;
+        inertia[3, 3] = 1f;
+        UnityEngine.Vector4 torque = inertia * (UnityEngine.Vector4)dAV;
+        UnityEngine.Vector3 gyroTorque = UnityEngine.Vector3.Cross(rBody.angularVelocity, (UnityEngine.Vector3)(inertia * (UnityEngine.Vector4)rBody.angularVelocity));
         return torque + (UnityEngine.Vector4)gyroTorque;
     }
 

@@ -42,9 +42,7 @@ public class BRigidBody
         velocity = gameObject.rigidbody.velocity;
         angularVelocity = gameObject.rigidbody.angularVelocity;
         mass = gameObject.rigidbody.mass;
-        UnityEngine.Matrix4x4 a;
-        a = default(UnityEngine.Matrix4x4);
-        inertia = a;
+        inertia = default(UnityEngine.Matrix4x4);
         // Only the diagonal of the inertia tensor is used; inertiaTensorRotation is ignored, and
         // slot [3,3] is 1 so the matrix can be inverted.
         inertia[0, 0] = gameObject.rigidbody.inertiaTensor.x;

@@ -7,5 +7,5 @@ public class Background : UnityEngine.MonoBehaviour
     /// Rotation is reset every frame so the background never turns with its parent.
     /// </summary>
     public void Update() =>
-        ((UnityEngine.Component)this).transform.rotation = UnityEngine.Quaternion.identity;
+        transform.rotation = UnityEngine.Quaternion.identity;
 }
