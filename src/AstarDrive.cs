@@ -114,7 +114,7 @@ public class AstarDrive : MonoBehaviour
 
 	public void Accelerate()
 	{
-		rb.velocity = (rb.rotation * Vector3.forward * (float)10);
+		rb.velocity = (rb.rotation * Vector3.forward * 10);
 	}
 	
 	public void Decelerate()

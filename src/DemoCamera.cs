@@ -125,7 +125,7 @@ public class DemoCamera : MonoBehaviour {
         this.rotation = Quaternion.Slerp(transform.rotation, rotation, 0.055f);
         // Rebuilds the rotation from its forward vector with world up so that no roll builds up.
         this.rotation = Quaternion.LookRotation((this.rotation * Vector3.forward), Vector3.up);
-        var d = (this)        .SphereMove();
+        var d = SphereMove();
         var negDistance = new Vector3(0, 0, -d);
         // The adjustment is added after the orbit offset, so the orbit centres on the collider
         // surface and not the pivot.

@@ -84,14 +84,14 @@ public class DemoGui : MonoBehaviour {
     /// the main camera's listener.
     /// </summary>
     public void ToggleSound() {
-        this.ol = ((AudioListener)(Camera.main).gameObject.GetComponent(typeof(AudioListener)));
+        this.ol = ((AudioListener)Camera.main.gameObject.GetComponent(typeof(AudioListener)));
         if (soundOn) {
             sndStateTex = sndOnTex;
-            ol.enabled = !true;
+            ol.enabled = false;
             AudioListener.volume = 0;
         } else {
             sndStateTex = sndOffTex;
-            ol.enabled = !false;
+            ol.enabled = true;
             AudioListener.volume = 1;
         }
         soundOn = !soundOn;

@@ -29,13 +29,13 @@ public class DemoShip : MonoBehaviour {
             BroadcastMessage("HatchToggle");
             // Drops any pending HatchOpen/HatchClose so that only the newest transition completes.
             CancelInvoke();
-            Invoke("HatchOpen", ((float)4));
+            Invoke("HatchOpen", 4);
         }
         if ((hatchState == eHatchState.Open)) {
             hatchState = eHatchState.Moving;
             BroadcastMessage("HatchToggle");
             CancelInvoke();
-            Invoke("HatchClose", ((float)4));
+            Invoke("HatchClose", 4);
         }
     }
     public void HatchOpen() {

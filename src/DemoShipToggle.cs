@@ -37,7 +37,7 @@ public class DemoShipToggle : MonoBehaviour {
             activeIndex = 0;
         }
         activeShip = ((Transform)elements[activeIndex]);
-        ((DemoCamera)(cameraNode).GetComponent(typeof(DemoCamera))).SetTarget(activeShip);
+        ((DemoCamera)cameraNode.GetComponent(typeof(DemoCamera))).SetTarget(activeShip);
     }
     /// <summary>
     /// Distinct categories of every ship not in the active ship's category.
@@ -45,15 +45,15 @@ public class DemoShipToggle : MonoBehaviour {
     public Boo.Lang.List GetOpponentCategory() {
         Boo.Lang.List ret = new Boo.Lang.List();
         foreach (Transform t in elements) {
-            var ds = ((DemoShip)(t).GetComponent(typeof(DemoShip)));
-            if (ds.category != ((DemoShip)(activeShip).GetComponent(typeof(DemoShip))).category && ds) {
+            var ds = ((DemoShip)t.GetComponent(typeof(DemoShip)));
+            if (ds.category != ((DemoShip)activeShip.GetComponent(typeof(DemoShip))).category && ds) {
                 ret.AddUnique(ds.category);
             }
         }
         return ret;
     }
     public void HatchToggle() {
-        var ds = ((DemoShip)(activeShip).GetComponent(typeof(DemoShip)));
+        var ds = ((DemoShip)activeShip.GetComponent(typeof(DemoShip)));
         var cat = ds.category;
         foreach (Transform t in elements) {
             // Toggles every ship's hatch, not only the active ship's.
@@ -66,11 +66,11 @@ public class DemoShipToggle : MonoBehaviour {
                 }, true)));
     }
     public void LaunchMissilesShip() {
-        var ds = ((DemoShip)(activeShip).GetComponent(typeof(DemoShip)));
+        var ds = ((DemoShip)activeShip.GetComponent(typeof(DemoShip)));
         var cat = ds.category;
         foreach (Transform t in elements) {
             // Every ship in the active ship's category fires at the opposing categories.
-            if (cat == ((DemoShip)(t).GetComponent(typeof(DemoShip))).category) {
+            if (cat == ((DemoShip)t.GetComponent(typeof(DemoShip))).category) {
                 t.BroadcastMessage("DemoLaunchMissiles", GetOpponentCategory());
             }
         }
@@ -81,7 +81,7 @@ public class DemoShipToggle : MonoBehaviour {
         table["Ship2"] = "Ship1";
         table["Ship1"] = "Ship2";
         foreach (Transform t in elements) {
-            var t1 = ((DemoShip)(t).GetComponent(typeof(DemoShip)));
+            var t1 = ((DemoShip)t.GetComponent(typeof(DemoShip)));
             var c = t1.category;
             t.BroadcastMessage("DemoLaunchMissiles", new Boo.Lang.List(new object[] {
                         ((Boo.Lang.Hash)table)[c]
@@ -97,23 +97,23 @@ public class DemoShipToggle : MonoBehaviour {
         this.mode = eDemoFocusMode.followMissile;
         var elements = new Boo.Lang.List();
         foreach (UnityEngine.Transform t in Missiles.me) {
-            var m = ((Missile)(t).GetComponent(typeof(Missile)));
+            var m = ((Missile)t.GetComponent(typeof(Missile)));
             elements.Add(t);
         }
         var count = elements.Count;
         if (count > 0) {
             // Random.value may be 1, so count-1 keeps the index valid.
             count = Mathf.Clamp((count - 1), 0, count);
-            var cam = ((DemoCamera)(cameraNode).GetComponent(typeof(DemoCamera)));
+            var cam = ((DemoCamera)cameraNode.GetComponent(typeof(DemoCamera)));
             cam.SetTarget(((UnityEngine.Transform)elements[Mathf.Min((int)(UnityEngine.Random.value * elements.Count), count)]));
         }
     }
     public void ModeUpdate() {
         // When a followed missile is destroyed the target becomes null; the camera moves to
         // another missile, or back to a ship when none is left.
-        if (((mode == eDemoFocusMode.followMissile) && !((DemoCamera)(cameraNode).GetComponent(typeof(DemoCamera))).GetTarget())) {
+        if (((mode == eDemoFocusMode.followMissile) && !((DemoCamera)cameraNode.GetComponent(typeof(DemoCamera))).GetTarget())) {
             MissileFollow();
-            if (!((DemoCamera)(cameraNode).GetComponent(typeof(DemoCamera))).GetTarget()) {
+            if (!((DemoCamera)cameraNode.GetComponent(typeof(DemoCamera))).GetTarget()) {
                 ToggleShip();
             }
         }

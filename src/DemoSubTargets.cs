@@ -8,13 +8,13 @@ using Boo.Lang.Runtime;
 public class DemoSubTargets : MonoBehaviour {
     public void Start() {
         // Needs a parent transform; Damageables are added only when that parent has a VidDamage.
-        var bVid = ((VidDamage)(((Transform)transform.parent)).GetComponent(typeof(VidDamage)));
+        var bVid = ((VidDamage)transform.parent.GetComponent(typeof(VidDamage)));
         if (bVid) {
             var tr = transform;
             System.Collections.IEnumerator enumerator = tr.GetEnumerator();
             while (enumerator.MoveNext()) {
                 var t = (UnityEngine.Transform)enumerator.Current;
-                var dmg = ((Damageable)(t).gameObject.AddComponent(typeof(Damageable)));
+                var dmg = ((Damageable)t.gameObject.AddComponent(typeof(Damageable)));
                 dmg.SetMaster(bVid);
             }
         }
@@ -24,7 +24,7 @@ public class DemoSubTargets : MonoBehaviour {
         System.Collections.IEnumerator enumerator = tr.GetEnumerator();
         while (enumerator.MoveNext()) {
             var t = (UnityEngine.Transform)enumerator.Current;
-            ((Targets)Targets.Instance()).AddTarget(((string)category), t, null);
+            Targets.Instance().AddTarget(((string)category), t, null);
         }
     }
     public void Update() {
@@ -34,7 +34,7 @@ public class DemoSubTargets : MonoBehaviour {
         System.Collections.IEnumerator enumerator = tr.GetEnumerator();
         while (enumerator.MoveNext()) {
             var t = (UnityEngine.Transform)enumerator.Current;
-            UnityEngine.Object.Destroy(((UnityEngine.Object)(t).gameObject));
+            UnityEngine.Object.Destroy(t.gameObject);
         }
     }
     public void FatalEventRegister(VidDamage vd) {

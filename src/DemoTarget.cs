@@ -19,8 +19,8 @@ public class DemoTarget : MonoBehaviour {
         System.Collections.IEnumerator enumerator = tr.GetEnumerator();
         while (enumerator.MoveNext()) {
             var t = (UnityEngine.Transform)enumerator.Current;
-            (t).gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
-            t.gameObject.rigidbody.useGravity = !true;
+            t.gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
+            t.gameObject.rigidbody.useGravity = false;
             t.gameObject.rigidbody.mass = 33.33F;
             t.gameObject.rigidbody.drag = 0F;
         }

@@ -15,7 +15,7 @@ public class DragRing : MonoBehaviour {
     protected double epsilon = 0.003;
     
     public void Start() {
-        this.circleMesher = ((CircleMesher)(this).GetComponent(typeof(CircleMesher)));
+        this.circleMesher = ((CircleMesher)GetComponent(typeof(CircleMesher)));
     }
     
     public void Update() {
@@ -28,9 +28,8 @@ public class DragRing : MonoBehaviour {
     }
     
     public void GuiTap() {
-        Ray ray = (Camera.main).ScreenPointToRay(Input.mousePosition);
+        Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         float enter;
-        enter = default(float);
         plane.Raycast(ray, out enter);
         // The grab band widens with camera height: at height 300 the tolerance is √0.9 ≈ 0.95.
         this.epsilon = Mathf.Sqrt(((float)(this.epsilonBase * Camera.main.transform.position.y)));

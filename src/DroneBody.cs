@@ -20,13 +20,13 @@ public class DroneBody : MonoBehaviour {
 		// oscillate by up to that step around it.
 		if (transform.localPosition.magnitude > radius) {
 			Vector3 nudge;
-		 	nudge = transform.localPosition.normalized * (float)0.01;
+		 	nudge = transform.localPosition.normalized * 0.01f;
 		 	transform.localPosition -= nudge;
 		}
 		
 		if (transform.localPosition.magnitude < radius) {
 			Vector3 nudge;
-		 	nudge = transform.localPosition.normalized * (float)0.01;
+		 	nudge = transform.localPosition.normalized * 0.01f;
 		 	transform.localPosition += nudge;
 		}
 

@@ -31,17 +31,17 @@ public class GPWaypoint {
 	
 	public void Imprint(GPWaypoint src) {
 		// Weight 0.99 moves almost fully onto the source value: 0 toward 100 gives 99.
-		acceleration = Mathf.Lerp(acceleration, src.acceleration, (float)0.99);
-		torque = Mathf.Lerp(torque, src.torque, (float)0.99);
+		acceleration = Mathf.Lerp(acceleration, src.acceleration, 0.99f);
+		torque = Mathf.Lerp(torque, src.torque, 0.99f);
 	}
 	
 	public void Mutate() {
         double acc = (Rand()-0.5) * maxAcceleration * 2;
         // Only a 1% pull toward a fresh random value, so mutation drifts slowly rather than
         // resetting.
-        acceleration = Mathf.Lerp(acceleration, (float)acc, (float)0.01);
+        acceleration = Mathf.Lerp(acceleration, (float)acc, 0.01f);
         double trq = (Rand()-0.5) * maxTorque * 2;
-        torque = Mathf.Lerp(torque, (float)trq, (float)0.01);     
+        torque = Mathf.Lerp(torque, (float)trq, 0.01f);     
 	}
 }
 
@@ -204,7 +204,7 @@ public class GeneticPathGenerator  {
 		int distance = Mathf.Max(0,(int)(((destBody.position- rb.position).magnitude)-0.01));
 	    if(score[0] > distance*1000){
 		    score[0] = (float)(distance*1000);
-		    score[1] = (float)Mathf.Max((int)(((double)(destBody.velocity - rb.velocity).magnitude)-(double)0), 0)*10000;
+		    score[1] = (float)Mathf.Max((int)((destBody.velocity - rb.velocity).magnitude - 0), 0)*10000;
 		    score[2] = (float)(Math.Pow(rb.angularVelocity.y, 2) * 10000);
 		    // Later arrival is penalised: reaching closest at step 2000 of 4000 adds 5.
 		    score[3] = (float)(step / maxSteps) * 10f;

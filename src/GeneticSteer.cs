@@ -112,7 +112,7 @@ public class GeneticSteer : MonoBehaviour {
 		// Redirects all speed along the facing direction at the current magnitude.
 		var desired = rb.rotation * new Vector3(0, 0, v.magnitude);
 		// Blends 90% toward the facing direction each step, so sideways drift decays fast.
-		var desired_v = Vector3.Lerp(v, desired, (float)0.9);
+		var desired_v = Vector3.Lerp(v, desired, 0.9f);
 		rb.velocity = desired_v;
 	}
 
@@ -293,7 +293,7 @@ public class GeneticSteer : MonoBehaviour {
 
     public IEnumerator EvaluatePopulation() {
     	
-		target = new Vector3((float)25, (float)0, (float)30);
+		target = new Vector3(25, 0, 30);
 		for(int i = 0; i < population.Count; i++) {
 			int ip = i;
 			EvaluateIndividual(ip, true);

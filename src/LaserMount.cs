@@ -72,7 +72,7 @@ public class LaserMount : MonoBehaviour {
                     Missile missile = ((Missile)currentTransform.GetComponent(typeof(Missile)));
                     if(HasUsAsTarget(missile))
                     {
-                        Vector3 v = ((Transform)currentTransform).position - transform.position;
+                        Vector3 v = currentTransform.position - transform.position;
 
                         if(!(v.magnitude >= engagementRange))
                         {

@@ -37,9 +37,9 @@ public class LevelSelectHud : MonoBehaviour {
 		
 		
 		// With nothing selected, icon, level and target keep their previous values.
-		if ((bool)t){
+		if (t){
 			GuiInfo gi = ((GuiInfo)(t.gameObject.GetComponent(typeof(GuiInfo))));
-			if ((bool)gi){
+			if (gi){
 				shipIcon = gi.iconTexture;
 			}	
 			// Height is shown in levels of three world units: a y of 6 gives level 2.
@@ -47,8 +47,8 @@ public class LevelSelectHud : MonoBehaviour {
 			
 			AutoSteer a = ((AutoSteer)(t.gameObject.GetComponent(typeof(AutoSteer))));
 			
-			if ((bool)a){
-				target = (((AutoSteer)(t.gameObject.GetComponent(typeof(AutoSteer))))).target.y;
+			if (a){
+				target = a.target.y;
 				// The autopilot target height uses the same three-unit scale; without AutoSteer
 				// the target equals the current level.
 				target /= 3.0;

@@ -269,10 +269,10 @@ public class Missile : MonoBehaviour
 
     public void GeneralDestruct()
     {
-        var c = (Transform)null;
+        Transform c = null;
         if(destructEffect)
             c = (Transform)Instantiate(destructEffect, transform.position, transform.rotation);
-        Kill((Transform)c);
+        Kill(c);
     }
     
     /// <summary>

@@ -12,7 +12,7 @@ public class MissileEWarDetarget : MonoBehaviour {
     /// A missile entering the field loses its lock unless its stamp matches this field's category.
     /// </summary>
     public void OnTriggerEnter(Collider collision) {
-        Missile missile = ((Missile)(((Component)(collision)).gameObject.gameObject.GetComponent(typeof(Missile))));
+        Missile missile = ((Missile)collision.gameObject.GetComponent(typeof(Missile)));
         if(missile && ValidMissile(collision.transform))
             Detarget(collision.transform);
     }
@@ -20,7 +20,7 @@ public class MissileEWarDetarget : MonoBehaviour {
     /// Leaving the field restores the lock under the same stamp rule.
     /// </summary>
     public void OnTriggerExit(Collider collision) {
-        Missile missile = ((Missile)(((Component)(collision)).gameObject.gameObject.GetComponent(typeof(Missile))));
+        Missile missile = ((Missile)collision.gameObject.GetComponent(typeof(Missile)));
         if(missile && ValidMissile(collision.transform))
             Retarget(collision.transform);
     }

@@ -62,7 +62,7 @@ public class NavPath : MonoBehaviour
     public void GuiTap()
     {
         Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-        var hit = default(float);
+        float hit;
         // If the ray misses the plane, hit is 0 and the projected point is the ray's origin.
         plane.Raycast(ray, out hit);
         Vector3 besty = ray.GetPoint(hit);
@@ -76,7 +76,7 @@ public class NavPath : MonoBehaviour
         int counter = 0;
         foreach(Vector3 pos in positions)
         {
-            hit = (float)Dist(pos, besty);
+            hit = Dist(pos, besty);
             if(!found || hit < lastBest)
             {
                 lastBest = hit;
@@ -84,7 +84,7 @@ public class NavPath : MonoBehaviour
                 touched = pos;
                 // timeStamps and velocities are indexed in step with positions, so all three lists
                 // must be the same length.
-                time = (double)((List)timeStamps)[counter];
+                time = (double)timeStamps[counter];
                 closest = counter;
             }
             counter ++;
@@ -94,7 +94,7 @@ public class NavPath : MonoBehaviour
         {
             marker.transform.position = touched;
             TextMesh text = (TextMesh)markerText.GetComponent(typeof(TextMesh));
-            text.text = ((List)velocities)[closest].ToString();
+            text.text = velocities[closest].ToString();
 
             //if player touches....
             if((touched - besty).magnitude < 1)

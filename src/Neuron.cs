@@ -18,7 +18,7 @@ public class Neuron : NeuroInput
         // inputs.
         weights = new float[_inputs.Length + 1];
         data = new float[_inputs.Length + 1];
-        data[0] = (float)1;
+        data[0] = 1;
         	for(int i=0; i<weights.Length; i++)
             weights[i] = (float)((UnityEngine.Random.value - 0.5) * 3);
         inputs = _inputs;
@@ -52,7 +52,7 @@ public class Neuron : NeuroInput
 
     public void Sum()
     {
-        float total = (float)(double)0;
+        float total = 0;
         for(int i=0; i < bandwidth; i++)
             total = total + (weights[i] * data[i]);
         // ReLU: a negative weighted sum gives 0.

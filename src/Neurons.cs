@@ -125,7 +125,7 @@ public class Neurons : UnityEngine.MonoBehaviour {
 	/// </summary>
 	public System.Collections.IEnumerator RBMUpdate() {
 		if (pr == null) {
-			pr = (UnityEngine.Transform)UnityEngine.Object.Instantiate((UnityEngine.Object)pathRenderer, new UnityEngine.Vector3(0, 0, 0), UnityEngine.Quaternion.identity);
+			pr = (UnityEngine.Transform)UnityEngine.Object.Instantiate(pathRenderer, new UnityEngine.Vector3(0, 0, 0), UnityEngine.Quaternion.identity);
 		}
 		int lastWinner = -1;
 		NeuroInput[] inputs = new NeuroInput[5];

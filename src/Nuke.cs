@@ -14,7 +14,7 @@ public class Nuke : UnityEngine.MonoBehaviour {
 	}
 	
 	public void Update() {
-		if ((bool)(UnityEngine.Object)this.light) {
+		if (this.light) {
 			// Shrinks intensity by 10 percent per frame, so the fade speed follows the frame rate.
 			this.light.intensity = (float)(this.light.intensity * 0.9);
 		}

@@ -27,7 +27,7 @@ public class Order : MonoBehaviour {
         foreach(OrderIcon oti in info)
         {
             print(oti.role);
-            textureDictionary[(int)(OrderRole)oti.role] = oti.texture;
+            textureDictionary[(int)oti.role] = oti.texture;
         }
     }
 

@@ -30,7 +30,7 @@ public class PathFollower : UnityEngine.MonoBehaviour {
 	/// prefab must carry.
 	/// </summary>
 	public void CreateMarker( UnityEngine.Vector3 p ) {
-		UnityEngine.Transform t = (UnityEngine.Transform)UnityEngine.Object.Instantiate((UnityEngine.Object)markerType, p, UnityEngine.Quaternion.identity);
+		UnityEngine.Transform t = (UnityEngine.Transform)UnityEngine.Object.Instantiate(markerType, p, UnityEngine.Quaternion.identity);
 		ControlMarker controller = (ControlMarker)t.GetComponent(typeof(ControlMarker));
 		controller.SetShip(this.gameObject);
 		markers.Add(t);

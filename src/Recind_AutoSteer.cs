@@ -108,11 +108,11 @@ public class Recind_AutoSteer : MonoBehaviour {
 		// Radius falls between 10 and 110 so the target is never at the origin where the body
 		// resets.
 		double radius = (UnityEngine.Random.value + 0.1) * 100;
-		double angle = UnityEngine.Random.value * (float)Math.PI * 2;
+		double angle = UnityEngine.Random.value * Mathf.PI * 2;
 		
 		double x = Mathf.Sin((float)angle)*radius;
 		double z = Mathf.Cos((float)angle)*radius;
-		target = new Vector3((float)x, (float)0, (float)z);
+		target = new Vector3((float)x, 0, (float)z);
 	}
 	public void UseOutput(Phenotype p) {
 		float[] outValues = p.GetOutput();

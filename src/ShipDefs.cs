@@ -15,7 +15,7 @@ public class ShipDefs : MonoBehaviour
 		XmlElement baseElement = xmlUtil.Root();
 
 		Debug.Log(baseElement.Name);
-		ProcessElement(baseElement, null as Transform);
+		ProcessElement(baseElement, null);
 	}
 
   /// <summary>
@@ -35,7 +35,7 @@ public class ShipDefs : MonoBehaviour
     if(!string.IsNullOrEmpty(locY))
       loc.y = (float)double.Parse(locY);
     if(!string.IsNullOrEmpty(locZ))
-      loc.z = (float)float.Parse(locZ);
+      loc.z = float.Parse(locZ);
 
     // Read out the rotation attibutes
     string rotX = element.GetAttribute("RotX");
@@ -46,7 +46,7 @@ public class ShipDefs : MonoBehaviour
     if(!string.IsNullOrEmpty(rotY))
       rot.y = (float)double.Parse(rotY);
     if(!string.IsNullOrEmpty(rotZ))
-      rot.z = (float)float.Parse(rotZ);
+      rot.z = float.Parse(rotZ);
 
     // Set transform data
     g.transform.localPosition = loc / 100;
@@ -107,7 +107,7 @@ public class ShipDefs : MonoBehaviour
 				ReadMatrix(element, instance);
 			return instance;
 		}
-		return null as GameObject;
+		return null;
 	}
 
   /// <summary>
@@ -121,7 +121,7 @@ public class ShipDefs : MonoBehaviour
 		if(valid)
     {
 			XmlElement baseElement = xmlUtil.Root();
-			return ProcessElement(baseElement, null as Transform);
+			return ProcessElement(baseElement, null);
 		}
 		return InstantiateType(name);
 	}

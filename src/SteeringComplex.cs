@@ -117,7 +117,7 @@ public class SteeringComplex : MonoBehaviour {
 		////////////// Create Mesh here /////////////
 		///    positions has all the path data   ////
 		
-		PathMesher pm = ((PathMesher)(((Transform)pr).GetComponent(typeof(PathMesher))));
+		PathMesher pm = ((PathMesher)pr.GetComponent(typeof(PathMesher)));
 		
 		pm.ChangeMesh(positions, new Boo.Lang.List() );
 	}
