@@ -332,7 +332,7 @@ public class AutoSteer : UnityEngine.MonoBehaviour
             // dividing by π and scaling by turningSpeed sets the target yaw rate, e.g. a 90° error
             // with 0.01 gives 0.005.
             vec3 = new UnityEngine.Vector3(0, UnityEngine.Mathf.Atan2(vx.y, dot), 0);
-            vx = vec3 / 3.1415927f * (float)mult * (float)turningSpeed;
+            vx = vec3 / UnityEngine.Mathf.PI * (float)mult * (float)turningSpeed;
             vx2 = vx - rb.angularVelocity;
             // Torque is inertia times the rate error, so the body reaches the target yaw rate in
             // about one second of steps.
@@ -401,8 +401,8 @@ public class AutoSteer : UnityEngine.MonoBehaviour
         UnityEngine.Vector3 last = default(UnityEngine.Vector3);
         for (int ang = 0; ang < 360; ang++)
         {
-            float i = UnityEngine.Mathf.Sin(0.017453292f * ang) * r;
-            float j = UnityEngine.Mathf.Cos(0.017453292f * ang) * r;
+            float i = UnityEngine.Mathf.Sin(UnityEngine.Mathf.Deg2Rad * ang) * r;
+            float j = UnityEngine.Mathf.Cos(UnityEngine.Mathf.Deg2Rad * ang) * r;
             UnityEngine.Vector3 pos = new UnityEngine.Vector3(i, 0, j) + p;
             if (started)
                 UnityEngine.Debug.DrawLine(pos, last, c);

@@ -145,8 +145,8 @@ public class DemoCamera : MonoBehaviour {
                 this.track -= Time.deltaTime * 0.3;
                 // Weight is (sin((0.5 - track)·π) + 1)/2: 0 at track=1, 0.5 at track=0.5, 1 at
                 // track=0, giving an ease-in/ease-out move.
-                this.targetPosition = Vector3.Lerp((this.oldTargetPosition), (this.target.position), (float)((Mathf.Sin((float)((0.5 - track) * 3.1415927F)) + 1) * 0.5));
-                this.adjustPosition = Vector3.Lerp((this.oldAdjustPosition), (this.newAdjustPosition), (float)((Mathf.Sin((float)((0.5 - track) * 3.1415927F)) + 1) * 0.5));
+                this.targetPosition = Vector3.Lerp((this.oldTargetPosition), (this.target.position), (float)((Mathf.Sin((float)((0.5 - track) * Mathf.PI)) + 1) * 0.5));
+                this.adjustPosition = Vector3.Lerp((this.oldAdjustPosition), (this.newAdjustPosition), (float)((Mathf.Sin((float)((0.5 - track) * Mathf.PI)) + 1) * 0.5));
             } else {
                 this.targetPosition = target.position;
             }

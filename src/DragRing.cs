@@ -23,7 +23,7 @@ public class DragRing : MonoBehaviour {
         this.circleMesher.innerRadius = radius - epsilon;
         this.circleMesher.outerRadius = radius + epsilon;
         // About one segment per unit of circumference, 2πr; radius 3 gives 18.
-        this.circleMesher.segments = Mathf.Floor(((float)(6.2831854820251465d * radius)));
+        this.circleMesher.segments = Mathf.Floor(((float)(2 * Mathf.PI * radius)));
         this.circleMesher.CreateCircleMesh();
     }
     

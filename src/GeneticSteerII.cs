@@ -193,9 +193,9 @@ public class GeneticSteerII		 : MonoBehaviour {
 		var first	 = false;
 		var last	 = new Vector3();
 		for(int n = 0; n < 360; n++){
-			// 0.017453292 converts degrees to radians, giving one segment per degree.
-			var x	 = Mathf.Sin(0.017453292f*n)*r;
-			var z	 = Mathf.Cos(0.017453292f*n)*r;
+			// One segment per degree.
+			var x	 = Mathf.Sin(Mathf.Deg2Rad*n)*r;
+			var z	 = Mathf.Cos(Mathf.Deg2Rad*n)*r;
 			var cur	 = (new Vector3(x, 0, z) + p);
 			// The first point has no predecessor, so drawing starts from the second.
 			if(first)

@@ -15,7 +15,7 @@ public class LaserMount : MonoBehaviour {
     /// The arc is about a quarter of pi radians, 45 degrees; engagement range is 20 world units.
     /// </summary>
     public LaserMount() {
-        arc = 0.7853981852531433;
+        arc = Mathf.PI * 0.25;
         engagementRange = 20.0;
     }
 

@@ -142,7 +142,7 @@ public class Neurons : UnityEngine.MonoBehaviour {
 		
 		// The target lies 10 to 110 units from the origin, e.g. value 0.4 gives 50.
 		double r = (UnityEngine.Random.value + 0.1) * 100;
-		float angle = UnityEngine.Random.value * 3.1415927f * 2;
+		float angle = UnityEngine.Random.value * UnityEngine.Mathf.PI * 2;
 		UnityEngine.Vector3 target = new UnityEngine.Vector3(UnityEngine.Mathf.Sin(angle), 0, UnityEngine.Mathf.Cos(angle)) * (float)r;
 		
 		for (; ; ) {
@@ -233,8 +233,8 @@ public class Neurons : UnityEngine.MonoBehaviour {
 		
 		UnityEngine.Vector3 last = default(UnityEngine.Vector3);
 		for (int i = 0; i < 360; i++) {
-			float tx = UnityEngine.Mathf.Sin(0.017453292f * i) * r;
-			float tz = UnityEngine.Mathf.Cos(0.017453292f * i) * r;
+			float tx = UnityEngine.Mathf.Sin(UnityEngine.Mathf.Deg2Rad * i) * r;
+			float tz = UnityEngine.Mathf.Cos(UnityEngine.Mathf.Deg2Rad * i) * r;
 			UnityEngine.Vector3 p_ = new UnityEngine.Vector3(tx, 0, tz) + p;
 			if (first) {
 				UnityEngine.Debug.DrawLine(p_, last, c);

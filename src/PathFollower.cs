@@ -118,8 +118,8 @@ public class PathFollower : UnityEngine.MonoBehaviour {
 		
 		UnityEngine.Vector3 last = default(UnityEngine.Vector3);
 		for (int i = 0; i < 360; i++) {
-			float tx = UnityEngine.Mathf.Sin(0.017453292f * i) * r;
-			float tz = UnityEngine.Mathf.Cos(0.017453292f * i) * r;
+			float tx = UnityEngine.Mathf.Sin(UnityEngine.Mathf.Deg2Rad * i) * r;
+			float tz = UnityEngine.Mathf.Cos(UnityEngine.Mathf.Deg2Rad * i) * r;
 			UnityEngine.Vector3 p_ = new UnityEngine.Vector3(tx, 0, tz) + p;
 			if (first) {
 				UnityEngine.Debug.DrawLine(p_, last, UnityEngine.Color.red);
