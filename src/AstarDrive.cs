@@ -246,10 +246,9 @@ public class AstarDrive : MonoBehaviour
 	{
 		RouteState[] neighbours = new RouteState[actions.Count];
 		
-		for(int j=0;j<actions.Count;j++)
+		for(int i=0;i<actions.Count;i++)
 		{
 			// Each move restarts from the same parent state, so the results do not compound.
-			int i = j;
 			InitFromRouteState(routeState);
 			PerformAction((List)actions[i]);
 			neighbours[i] = new RouteState(rb);

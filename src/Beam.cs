@@ -55,8 +55,7 @@ public class Beam : MonoBehaviour
 		beam = Quaternion.Euler(0,-90,0) * beam; 
 		beam.Normalize();
 		
-		for (int i = 0; i != dividers; ++i) {
-			int index = i;
+		for (int index = 0; index != dividers; ++index) {
 			Vector3 P = (Vector3)positions[index];
 			
 			

@@ -51,8 +51,7 @@ public class CircleMesher : MonoBehaviour
 		
 		newColors = new Color[(int)(verts * 2)];
 		Vector3 J = new Vector3(1,0,0);
-		for (int i = 0; i != (int)verts; ++i){
-			int I = i;
+		for (int I = 0; I != (int)verts; ++I){
 			// Angle is 360*I/segments degrees about y; with 50 segments pair 10 sits at 72
 			// degrees.
 			J = Quaternion.AngleAxis((float)(360 * I / segments), Vector3.up)

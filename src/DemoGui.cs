@@ -57,17 +57,13 @@ public class DemoGui : MonoBehaviour {
         var screenSpace = new Rect(0, 0, Screen.width, Screen.height);
         GUI.DrawTexture(screenSpace, texture, ScaleMode.StretchToFill, true, 1f);
         var offset = 0;
-        {
-            GuiPair[] buttonList = buttons;
-            for (var index = 0; index < buttonList.Length; ++index) {
-                GuiPair btn = buttonList[index];
-                screenSpace = new Rect((Screen.width - 60), ((Screen.height / 2) - 270) + offset, 49, 49);
-                offset += 60;
+        foreach (GuiPair btn in buttons) {
+            screenSpace = new Rect((Screen.width - 60), ((Screen.height / 2) - 270) + offset, 49, 49);
+            offset += 60;
+            GUI.DrawTexture(screenSpace, btn.texture, ScaleMode.ScaleToFit, true, 1f);
+            // GUI space has y down, so the mouse y is flipped to match.
+            if (screenSpace.Contains((new Vector2(Input.mousePosition.x, (Screen.height - Input.mousePosition.y))))) {
                 GUI.DrawTexture(screenSpace, btn.texture, ScaleMode.ScaleToFit, true, 1f);
-                // GUI space has y down, so the mouse y is flipped to match.
-                if (screenSpace.Contains((new Vector2(Input.mousePosition.x, (Screen.height - Input.mousePosition.y))))) {
-                    GUI.DrawTexture(screenSpace, btn.texture, ScaleMode.ScaleToFit, true, 1f);
-                }
             }
         }
         // The sound button sits 200 px below the last regular button.
@@ -99,15 +95,11 @@ public class DemoGui : MonoBehaviour {
     
     public void Update() {
         var offset = 0;
-        {
-            GuiPair[] buttonList = buttons;
-            for (var index = 0; index < buttonList.Length; ++index) {
-                var btn = buttonList[index];
-                var screenSpace = new Rect((Screen.width - 60), ((Screen.height / 2) - 270) + offset, 49, 49);
-                offset += 60;
-                if (screenSpace.Contains((new Vector2(Input.mousePosition.x, (Screen.height - Input.mousePosition.y)))) && Input.GetMouseButtonDown(0)) {
-                    ((Boo.Lang.ICallable)RuntimeServices.Coerce(operands[(btn.function)], typeof(Boo.Lang.ICallable))).Call(new object[0]);
-                }
+        foreach (GuiPair btn in buttons) {
+            var screenSpace = new Rect((Screen.width - 60), ((Screen.height / 2) - 270) + offset, 49, 49);
+            offset += 60;
+            if (screenSpace.Contains((new Vector2(Input.mousePosition.x, (Screen.height - Input.mousePosition.y)))) && Input.GetMouseButtonDown(0)) {
+                ((Boo.Lang.ICallable)RuntimeServices.Coerce(operands[(btn.function)], typeof(Boo.Lang.ICallable))).Call(new object[0]);
             }
         }
         offset = offset + 200;

@@ -12,8 +12,7 @@ public class DemoShipToggle : MonoBehaviour {
     public Transform cameraNode;
     protected eDemoFocusMode mode = eDemoFocusMode.targetShip;
     public void Start() {
-        var tr = transform;
-        foreach (Transform t in tr) {
+        foreach (Transform t in transform) {
             available++;
             elements.Add(t);
         }

@@ -10,30 +10,21 @@ public class DemoSubTargets : MonoBehaviour {
         // Needs a parent transform; Damageables are added only when that parent has a VidDamage.
         var bVid = ((VidDamage)transform.parent.GetComponent(typeof(VidDamage)));
         if (bVid) {
-            var tr = transform;
-            System.Collections.IEnumerator enumerator = tr.GetEnumerator();
-            while (enumerator.MoveNext()) {
-                var t = (UnityEngine.Transform)enumerator.Current;
+            foreach (UnityEngine.Transform t in transform) {
                 var dmg = ((Damageable)t.gameObject.AddComponent(typeof(Damageable)));
                 dmg.SetMaster(bVid);
             }
         }
     }
     public void SubTargetAdd(object category) {
-        var tr = transform;
-        System.Collections.IEnumerator enumerator = tr.GetEnumerator();
-        while (enumerator.MoveNext()) {
-            var t = (UnityEngine.Transform)enumerator.Current;
+        foreach (UnityEngine.Transform t in transform) {
             Targets.Instance().AddTarget(((string)category), t, null);
         }
     }
     public void Update() {
     }
     public void Deactivation() {
-        var tr = transform;
-        System.Collections.IEnumerator enumerator = tr.GetEnumerator();
-        while (enumerator.MoveNext()) {
-            var t = (UnityEngine.Transform)enumerator.Current;
+        foreach (UnityEngine.Transform t in transform) {
             UnityEngine.Object.Destroy(t.gameObject);
         }
     }
@@ -42,10 +33,7 @@ public class DemoSubTargets : MonoBehaviour {
         vd.Register(new CompilerGenerated.cn(Deactivation));
     }
     public void SubTargetCollect(Boo.Lang.ICallable collectFn) {
-        var tr = transform;
-        System.Collections.IEnumerator enumerator = tr.GetEnumerator();
-        while (enumerator.MoveNext()) {
-            var t = (UnityEngine.Transform)enumerator.Current;
+        foreach (UnityEngine.Transform t in transform) {
             collectFn.Call(new object[] {
                         t
                     });

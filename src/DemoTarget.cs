@@ -15,19 +15,13 @@ public class DemoTarget : MonoBehaviour {
     /// loop over a copy of the children, so that no enumeration runs over a changing hierarchy.
     /// </summary>
     public void _OnCollisionEnter(UnityEngine.Collision collision) {
-        var tr = transform;
-        System.Collections.IEnumerator enumerator = tr.GetEnumerator();
-        while (enumerator.MoveNext()) {
-            var t = (UnityEngine.Transform)enumerator.Current;
+        foreach (UnityEngine.Transform t in transform) {
             t.gameObject.AddComponent(typeof(UnityEngine.Rigidbody));
             t.gameObject.rigidbody.useGravity = false;
             t.gameObject.rigidbody.mass = 33.33F;
             t.gameObject.rigidbody.drag = 0F;
         }
-        tr = transform;
-        enumerator = new Boo.Lang.List(tr).GetEnumerator();
-        while (enumerator.MoveNext()) {
-            var t2 = (UnityEngine.Transform)enumerator.Current;
+        foreach (UnityEngine.Transform t2 in new Boo.Lang.List(transform)) {
             t2.parent = null;
         }
     }

@@ -295,8 +295,7 @@ public class GeneticSteer : MonoBehaviour {
     	
 		target = new Vector3(25, 0, 30);
 		for(int i = 0; i < population.Count; i++) {
-			int ip = i;
-			EvaluateIndividual(ip, true);
+			EvaluateIndividual(i, true);
 			yield return null;
 		}
 		

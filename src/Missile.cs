@@ -282,11 +282,8 @@ public class Missile : MonoBehaviour
     public void Kill(Transform np)
     {
 
-        var children = new Boo.Lang.List(transform).GetEnumerator();
-        while(children.MoveNext())
+        foreach(Transform t in new Boo.Lang.List(transform))
         {
-            var o = children.Current;
-            var t = (Transform)o;
             var trend = (TrailRenderer)t.GetComponent(typeof(TrailRenderer));
             if(trend)
             {

@@ -208,15 +208,11 @@ public class Neurons : UnityEngine.MonoBehaviour {
 			
 			lastWinner = lastWin;
 			Boo.Lang.List lw = (Boo.Lang.List)RBMS[lastWinner];
-			object other;
-			{
-				// Range's upper bound is exclusive, so the offset is 0 to Count-2; adding
-				// lastWinner mod Count can pick the winner itself when the offset is 0, in which
-				// case it imprints onto itself and is perturbed.
-				int i = (UnityEngine.Random.Range(0, RBMS.Count - 1) + lastWinner) % RBMS.Count;
-				other = RBMS[i];
-			}
-			Boo.Lang.List il = (Boo.Lang.List)other;
+			// Range's upper bound is exclusive, so the offset is 0 to Count-2; adding
+			// lastWinner mod Count can pick the winner itself when the offset is 0, in which
+			// case it imprints onto itself and is perturbed.
+			int other = (UnityEngine.Random.Range(0, RBMS.Count - 1) + lastWinner) % RBMS.Count;
+			Boo.Lang.List il = (Boo.Lang.List)RBMS[other];
 			ImprintRBM(lw, il);
 		}
 	}

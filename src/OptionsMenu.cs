@@ -150,7 +150,7 @@ public class OptionsMenu : MonoBehaviour
         masterVolume = GUILayout.HorizontalSlider((float) masterVolume, 0f, 1f);
         AudioListener.volume = (float) masterVolume;
         AudioSource music = (AudioSource) GetComponent(typeof(AudioSource));
-        if (GUILayout.Button(((string) RuntimeServices.Coerce(("Music: " + musicStrings[musicOn]), typeof(string)))))
+        if (GUILayout.Button("Music: " + musicStrings[musicOn]))
         {
             musicOn = ! musicOn;
             // Disabling the AudioSource stops the music; the volume slider still changes its level

@@ -49,9 +49,7 @@ public class PathMesher : MonoBehaviour
         offset = Quaternion.Euler(0, -90, 0) * offset;
         offset.Normalize();
         
-        // The loop steps forward by one from 0 to dividers-1.
-        for (int i = 0, c = dividers; i != c; i += (c < i ? -1 : 1)) {
-            var index = i;
+        for (int index = 0; index < dividers; index++) {
             var pos = (Vector3)positions[index];
             
             if (index < (dividers - 1)) {
@@ -81,8 +79,7 @@ public class PathMesher : MonoBehaviour
         }
         // Two triangles per quad between points i-1 and i. For example, i2=0 gives (0,1,2) and
         // (3,2,1).
-        for (int i = 1, c = dividers; i != c; i += (c < i ? -1 : 1)) {
-            var index = i;
+        for (int index = 1; index < dividers; index++) {
             var i2 = index - 1;
 
             newTriangles[0 + i2 * 6] = 0 + i2*2;

@@ -166,14 +166,12 @@ public class Recind_AutoSteer : MonoBehaviour {
 				}
 			}
 
-			int j;
 			for(int i = 0; i < pop.Count; i++) {
-				j = i;
-				if(this.Pop(j) != bestPhenotype) {
+				if(this.Pop(i) != bestPhenotype) {
 					// Every slot except the winner's is replaced with a mutated copy of it, so the
 					// winner survives unchanged.
-					pop[j] = bestPhenotype.Copy();
-					this.Pop(j).Mutate();
+					pop[i] = bestPhenotype.Copy();
+					this.Pop(i).Mutate();
 				}
 			}
 			individualIndex = 0;

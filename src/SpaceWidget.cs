@@ -18,7 +18,6 @@ public class SpaceWidget : MonoBehaviour
 
   public virtual void Update()
   {
-    bool initial = true;
     // Click runs before the release check, so a press and release in the same frame ends as not
     // clicked.
     if(Input.GetMouseButtonDown(0))
@@ -26,7 +25,7 @@ public class SpaceWidget : MonoBehaviour
     if(Input.GetMouseButtonUp(0))
       clicked = false;
 
-    if(clicked == initial)
+    if(clicked)
       Drag();
 
     positionChanged = clicked;

@@ -74,10 +74,8 @@ public class FireOrderMarker : MonoBehaviour
             radius = startRadius * (1 - (0.2 * (1 - (time / maxTime))));
             ResizeEvent();
             color.a = (float) (time / maxTime);
-            IEnumerator enumerator1 = transform.GetEnumerator();
-            while (enumerator1.MoveNext())
+            foreach (Transform child in transform)
             {
-                Transform child = (Transform) enumerator1.Current;
                 // Every child's material is accessed, so each child needs a renderer with a
                 // _TintColor property.
                 child.renderer.material.SetColor("_TintColor", color);
@@ -204,13 +202,10 @@ public class TargetList : MonoBehaviour
         Component[] temp = GetComponentsInChildren(typeof(PlasmaCannon));
         cannon = new PlasmaCannon[temp.Length];
         int count = 0;
-        Component[] tempArray = temp;
-        int i = 0;
-        while (i < tempArray.Length)
+        foreach (Component c in temp)
         {
-            cannon[count] = (PlasmaCannon) tempArray[i];
+            cannon[count] = (PlasmaCannon) c;
             count++;
-            i++;
         }
         // Children get callbacks to register their launcher and to report their subtargets back to
         // this list.
@@ -271,68 +266,40 @@ public class TargetList : MonoBehaviour
         TargetList li = (TargetList) t.GetComponent(typeof(TargetList));
         if (li)
         {
-            System.Collections.Generic.IEnumerator<object> enumerator1 = li.mySubtargets.GetEnumerator();
-            try
+            foreach (Transform s in li.mySubtargets)
             {
-                while (enumerator1.MoveNext())
-                {
-                    Transform s = (Transform) enumerator1.Current;
-                    print("Adding subtarget");
-                    // Subtargets are registered without a callback, so they get no reticule and no
-                    // notice of destruction.
-                    TMAdd(s, null);
-                }
-            }
-            finally
-            {
-                enumerator1.Dispose();
+                print("Adding subtarget");
+                // Subtargets are registered without a callback, so they get no reticule and no
+                // notice of destruction.
+                TMAdd(s, null);
             }
         }
     }
 
     public void ClearTargets()
     {
-        IEnumerator enumerator1 = rootTargets.Values.GetEnumerator();
-        while (enumerator1.MoveNext())
-        {
-            RootTarget root = (RootTarget) enumerator1.Current;
+        foreach (RootTarget root in rootTargets.Values)
             Destroy(root.reticule.gameObject);
-        }
         // Removing from Targets, subtargets included, happens before the hash is replaced, since the
         // keys are still needed here; RemoveTarget changes the hash, so a copy of the keys is walked.
-        IEnumerator enumerator2 = new List(rootTargets.Keys).GetEnumerator();
-        while (enumerator2.MoveNext())
-        {
-            Transform t = (Transform) enumerator2.Current;
+        foreach (Transform t in new List(rootTargets.Keys))
             RemoveTarget(t);
-        }
         rootTargets = new Hash();
     }
 
     public void RemoveTarget(Transform t)
     {
-        if ((RootTarget) RuntimeServices.Coerce(rootTargets[t], typeof(RootTarget)) != null)
+        if ((RootTarget) rootTargets[t] != null)
         {
-            Destroy(((RootTarget) RuntimeServices.Coerce(rootTargets[t], typeof(RootTarget))).reticule.gameObject);
+            Destroy(((RootTarget) rootTargets[t]).reticule.gameObject);
             rootTargets.Remove(t);
         }
         TMRemove(t);
         TargetList li = (TargetList) t.GetComponent(typeof(TargetList));
         if (li)
         {
-            System.Collections.Generic.IEnumerator<object> enumerator1 = li.mySubtargets.GetEnumerator();
-            try
-            {
-                while (enumerator1.MoveNext())
-                {
-                    Transform s = (Transform) enumerator1.Current;
-                    TMRemove(s);
-                }
-            }
-            finally
-            {
-                enumerator1.Dispose();
-            }
+            foreach (Transform s in li.mySubtargets)
+                TMRemove(s);
         }
     }
 
@@ -342,9 +309,9 @@ public class TargetList : MonoBehaviour
         // skips that case.
         if (this)
         {
-            if ((RootTarget) RuntimeServices.Coerce(rootTargets[t], typeof(RootTarget)) != null)
+            if ((RootTarget) rootTargets[t] != null)
             {
-                Destroy(((RootTarget) RuntimeServices.Coerce(rootTargets[t], typeof(RootTarget))).reticule.gameObject);
+                Destroy(((RootTarget) rootTargets[t]).reticule.gameObject);
                 rootTargets.Remove(t);
             }
         }
@@ -363,10 +330,8 @@ public class TargetList : MonoBehaviour
     public bool HaveTargets()
     {
         int n = 0;
-        IEnumerator enumerator1 = rootTargets.Keys.GetEnumerator();
-        while (enumerator1.MoveNext())
+        foreach (object x in rootTargets.Keys)
         {
-            object x = enumerator1.Current;
             // Destroyed Transforms test false here, so targets whose objects are gone do not
             // count.
             if (RuntimeServices.ToBool(x))
@@ -395,13 +360,8 @@ public class TargetList : MonoBehaviour
     {
         if (launchType == WeaponTypes.Plasma)
         {
-            int _hi_2 = 0;
-            PlasmaCannon[] _arr_3 = cannon;
-            for (; _hi_2 < _arr_3.Length; _hi_2++)
-            {
-                PlasmaCannon weapon = _arr_3[_hi_2];
+            foreach (PlasmaCannon weapon in cannon)
                 weapon.Fire(cats);
-            }
         }
         else
             LaunchFn.Call(new object[] {cats, launchType});
@@ -412,13 +372,8 @@ public class TargetList : MonoBehaviour
         List cats = new List(new object[] {opponent}, true);
         if (HaveTargets())
             cats = new List(new object[] {strId}, true);
-        int _hi_4 = 0;
-        PlasmaCannon[] _arr_5 = cannon;
-        for (; _hi_4 < _arr_5.Length; _hi_4++)
-        {
-            PlasmaCannon cannon_1 = _arr_5[_hi_4];
-            cannon_1.Fire(cats);
-        }
+        foreach (PlasmaCannon weapon in cannon)
+            weapon.Fire(cats);
     }
 
     public void ClickToAddTarget()
@@ -465,10 +420,8 @@ public class TargetList : MonoBehaviour
 
     public void SetVisible(bool b)
     {
-        IEnumerator enumerator1 = rootTargets.Values.GetEnumerator();
-        while (enumerator1.MoveNext())
+        foreach (RootTarget root in rootTargets.Values)
         {
-            RootTarget root = (RootTarget) enumerator1.Current;
             // Reticules are shown only while this ship is selected.
             root.reticule.active = b;
         }

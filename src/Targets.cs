@@ -28,8 +28,7 @@ public class Targets : MonoBehaviour{
 			
 			
 			// Only the first model is ever spawned, so models beyond index 0 are ignored.
-			int t = 0;
-			Transform trans = Transform.Instantiate(models[t], new Vector3(1000, 1000, 1000), Quaternion.identity) as Transform;
+			Transform trans = Transform.Instantiate(models[0], new Vector3(1000, 1000, 1000), Quaternion.identity) as Transform;
 			
 			Quaternion rot = Quaternion.Euler((Random.value-0.5f)*30, Random.value * 360, (Random.value-0.5f)*30);
 			Vector3 dir = new Vector3(0, 0, 0.5f + Random.value * 0.5f);
