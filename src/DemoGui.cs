@@ -28,7 +28,7 @@ public class DemoGui : MonoBehaviour {
     public Texture sndOnTex;
     public Texture sndOffTex;
     protected Texture sndStateTex;
-    protected CompilerGenerated.cn func = new CompilerGenerated.cn(() => {});
+    protected ActionCallable func = new ActionCallable(() => {});
     public Texture texture;
     protected bool soundOn = true;
     

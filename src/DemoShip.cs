@@ -82,7 +82,7 @@ public class DemoShip : MonoBehaviour {
     public void RegisterFireControl(Boo.Lang.ICallable f) {
         {
             // Hands fire control a delegate so that it can launch salvos through this ship.
-            f.Call(new object[] { new CompilerGenerated.co(DemoLaunchMissiles) });
+            f.Call(new object[] { new LaunchCallable(DemoLaunchMissiles) });
         }
     }
 }

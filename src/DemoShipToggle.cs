@@ -18,11 +18,11 @@ public class DemoShipToggle : MonoBehaviour {
         }
         // Needs at least one child ship; otherwise the indexing throws.
         activeShip = ((Transform)elements[0]);
-        DemoGui.Register(new CompilerGenerated.cn(ToggleShip), eDemoGuiFunction.SwitchShips);
-        DemoGui.Register(new CompilerGenerated.cn(LaunchMissilesShip), eDemoGuiFunction.FireMissilesShip);
-        DemoGui.Register(new CompilerGenerated.cn(LaunchMissilesShipAsteroid), eDemoGuiFunction.FireMissilesShipAsteroid);
-        DemoGui.Register(new CompilerGenerated.cn(LaunchMissilesAsteroid), eDemoGuiFunction.FireMissilesAsteroid);
-        DemoGui.Register(new CompilerGenerated.cn(MissileFollow), eDemoGuiFunction.FollowMissiles);
+        DemoGui.Register(new ActionCallable(ToggleShip), eDemoGuiFunction.SwitchShips);
+        DemoGui.Register(new ActionCallable(LaunchMissilesShip), eDemoGuiFunction.FireMissilesShip);
+        DemoGui.Register(new ActionCallable(LaunchMissilesShipAsteroid), eDemoGuiFunction.FireMissilesShipAsteroid);
+        DemoGui.Register(new ActionCallable(LaunchMissilesAsteroid), eDemoGuiFunction.FireMissilesAsteroid);
+        DemoGui.Register(new ActionCallable(MissileFollow), eDemoGuiFunction.FollowMissiles);
         HatchToggle();
     }
     public void ToggleShip() {

@@ -30,7 +30,7 @@ public class DemoSubTargets : MonoBehaviour {
     }
     public void FatalEventRegister(VidDamage vd) {
         // The child objects are destroyed when VidDamage calls back.
-        vd.Register(new CompilerGenerated.cn(Deactivation));
+        vd.Register(new ActionCallable(Deactivation));
     }
     public void SubTargetCollect(Boo.Lang.ICallable collectFn) {
         foreach (UnityEngine.Transform t in transform) {

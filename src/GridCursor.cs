@@ -80,8 +80,8 @@ public class GridCursor : MonoBehaviour {
     }
 
     public void RegisterWithGUI() {
-        GUIMaster.Instance.RegisterOnBusy(new CompilerGenerated.cn(OnGUIBusy));
-        GUIMaster.Instance.RegisterOnBail(new CompilerGenerated.cn(OnGUIBail));
+        GUIMaster.Instance.RegisterOnBusy(new ActionCallable(OnGUIBusy));
+        GUIMaster.Instance.RegisterOnBail(new ActionCallable(OnGUIBail));
     }
 
     /// <summary>

@@ -128,7 +128,7 @@ public class MissileTube : MonoBehaviour
     public void TubeRegister(DemoShip ds)
     {
         // Hands DemoLaunch to the ship as a callback.
-        ds.RegisterTube(new CompilerGenerated.co(DemoLaunch));
+        ds.RegisterTube(new LaunchCallable(DemoLaunch));
     }
     public void SetCategory(string _category)
     {

@@ -75,7 +75,7 @@ public class TurretGun : MonoBehaviour {
     active = false;
   }
   public void FatalEventRegister (VidDamage vd) {
-    vd.Register (new CompilerGenerated.cn(delegate() {
+    vd.Register (new ActionCallable(delegate() {
       Deactivation ();
     }));
     
