@@ -64,7 +64,7 @@ public class Astar : UnityEngine.Object {
 		
 		while (openset.Count > 0)
 		{	
-			AstarNode current = get_lowest() as AstarNode;
+			AstarNode current = get_lowest();
 			
 			// Goal match goes through Hashtable hashing and equality of the nodes, not reference
 			// identity.

@@ -239,7 +239,7 @@ public class AstarDrive : MonoBehaviour
 		rb.position = routeState.GetPosition();
 		rb.velocity = routeState.velocity;
 		rb.angularVelocity.y = (float)routeState.r;
-		rb.rotation = Quaternion.Euler(0, (float)routeState.GetAngle(), 0);
+		rb.rotation = Quaternion.Euler(0, routeState.GetAngle(), 0);
 	}
 	
 	public RouteState[] GetNeighbours(RouteState routeState)

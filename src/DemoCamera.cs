@@ -87,7 +87,7 @@ public class DemoCamera : MonoBehaviour {
         }
         // Scroll input moves the desired distance by 20 units per axis step, kept within
         // distanceMin..distanceMax.
-        this.newDistance = Mathf.Clamp((((float)this.newDistance) - (Input.GetAxis("Mouse ScrollWheel") * 20)), this.distanceMin, this.distanceMax);
+        this.newDistance = Mathf.Clamp(((this.newDistance) - (Input.GetAxis("Mouse ScrollWheel") * 20)), this.distanceMin, this.distanceMax);
         this.distance = Mathf.Lerp(this.distance, this.newDistance, 0.05f);
         return this.distance;
     }

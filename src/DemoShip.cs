@@ -80,9 +80,7 @@ public class DemoShip : MonoBehaviour {
         tubes.Add(tube);
     }
     public void RegisterFireControl(Boo.Lang.ICallable f) {
-        {
-            // Hands fire control a delegate so that it can launch salvos through this ship.
-            f.Call(new object[] { new LaunchCallable(DemoLaunchMissiles) });
-        }
+        // Hands fire control a delegate so that it can launch salvos through this ship.
+        f.Call(new object[] { new LaunchCallable(DemoLaunchMissiles) });
     }
 }

@@ -83,7 +83,7 @@ public class DemoShipToggle : MonoBehaviour {
             var t1 = ((DemoShip)t.GetComponent(typeof(DemoShip)));
             var c = t1.category;
             t.BroadcastMessage("DemoLaunchMissiles", new Boo.Lang.List(new object[] {
-                        ((Boo.Lang.Hash)table)[c]
+                        table[c]
                     }, true));
         }
     }

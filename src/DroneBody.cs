@@ -1,6 +1,5 @@
 using System;
 
-using System.Security.Cryptography;
 using UnityEngine;
 
 [System.Serializable]
@@ -19,14 +18,12 @@ public class DroneBody : MonoBehaviour {
 		// Each frame moves 0.01 units toward the set radius, so a drone can overshoot and
 		// oscillate by up to that step around it.
 		if (transform.localPosition.magnitude > radius) {
-			Vector3 nudge;
-		 	nudge = transform.localPosition.normalized * 0.01f;
+			Vector3 nudge = transform.localPosition.normalized * 0.01f;
 		 	transform.localPosition -= nudge;
 		}
 		
 		if (transform.localPosition.magnitude < radius) {
-			Vector3 nudge;
-		 	nudge = transform.localPosition.normalized * 0.01f;
+			Vector3 nudge = transform.localPosition.normalized * 0.01f;
 		 	transform.localPosition += nudge;
 		}
 

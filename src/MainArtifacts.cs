@@ -89,7 +89,7 @@ public class MainArtifacts : MonoBehaviour {
 		
 		if (Input.GetKeyDown(KeyCode.Escape)) {
 			OptionsMenu o = ((OptionsMenu)(GetComponent(typeof(OptionsMenu))));
-			((Behaviour)o).enabled = true;
+			o.enabled = true;
 		}
 	}
 	

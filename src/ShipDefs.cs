@@ -135,7 +135,7 @@ public class ShipDefs : MonoBehaviour
 		return g;
 	}
 
-  public new void Update()
+  public void Update()
   {
   }
 }

@@ -104,7 +104,7 @@ public class SteerShip : MonoBehaviour
   /// Covers deltaTime*10 units per frame along the samples, e.g. 0.16 units at 60 fps, and can pass
   /// several close samples in one frame.
   /// </summary>
-  public new void Update()
+  public void Update()
   {
     float deltaTime = Time.deltaTime;
     // Overrides the speed used by the path simulation, so paths computed after the first frame use
