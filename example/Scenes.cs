@@ -1,4 +1,4 @@
-// The scenes the example builds in code: only the objects and prefabs each job needs, wired the way
+// The scenes the example builds in code: only the objects and prefabs the scripts need, wired the way
 // the scripts expect. Objects are built inactive, then activated, as a scene loads.
 using System;
 using System.Collections.Generic;

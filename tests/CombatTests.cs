@@ -4,7 +4,7 @@ using Xunit;
 
 public class CombatTests
 {
-	/// <summary>Job 4: an order held open gets its role from the HUD, a quick one keeps the default and a
+	/// <summary>An order held open gets its role from the HUD, a quick one keeps the default and a
 	/// right-click removes it; the ship performs the first when it passes it.</summary>
 	[Fact]
 	public void FireOrdersArePlacedSetRemovedAndPerformed()
@@ -30,7 +30,7 @@ public class CombatTests
 		Assert.Equal(1, Mathf.Abs(Vector3.Dot(Play.Find("Order(Clone)").transform.up, (route[1] - route[0]).normalized)), 2);
 	}
 
-	/// <summary>Job 5: right-clicks mark and unmark ShipB, c clears; a destroyed target drops out of the
+	/// <summary>Right-clicks mark and unmark ShipB, c clears; a destroyed target drops out of the
 	/// reticules and of the target lists.</summary>
 	[Fact]
 	public void TargetsAreMarkedClearedAndDropOutWhenDestroyed()
@@ -55,7 +55,7 @@ public class CombatTests
 		Assert.Equal(2, Play.Count("/Destruct(Clone)/Wreck/Part"));
 	}
 
-	/// <summary>Job 6: m with the hatch closed opens it; m again launches a missile from each tube, and
+	/// <summary>Pressing m with the hatch closed opens it; m again launches a missile from each tube, and
 	/// they reach ShipB, explode and damage it.</summary>
 	[Fact]
 	public void SalvoOpensTheHatchThenHitsTheOpponent()
@@ -80,7 +80,7 @@ public class CombatTests
 		Play.NoExceptions();
 	}
 
-	/// <summary>Job 7: a laser-head missile in range of ShipB fires its beam at it, damages it and
+	/// <summary>A laser-head missile in range of ShipB fires its beam at it, damages it and
 	/// self-destructs.</summary>
 	[Fact]
 	public void LaserHeadFiresItsBeamAndSelfDestructs()
@@ -94,7 +94,7 @@ public class CombatTests
 		Assert.Equal(1, Play.Count("/Explosion(Clone)"));
 	}
 
-	/// <summary>Job 8: flak chosen on the icon bar launches a flak missile from each tube; they wander about
+	/// <summary>Flak chosen on the icon bar launches a flak missile from each tube; they wander about
 	/// their points near the origin and burst at the end of their life.</summary>
 	[Fact]
 	public void FlakMissilesLaunchWanderAndBurst()
@@ -113,7 +113,7 @@ public class CombatTests
 		Assert.Contains("lightmap-clean", Play.Line("/Ships/ShipB"));
 	}
 
-	/// <summary>Job 11: n fires the plasma cannon at ShipB: the beam reaches it, the burn effect moves
+	/// <summary>Pressing n fires the plasma cannon at ShipB: the beam reaches it, the burn effect moves
 	/// there and the damage shows; the cannon then cools down.</summary>
 	[Fact]
 	public void PlasmaCannonBurnsTheTargetInArc()
@@ -125,7 +125,7 @@ public class CombatTests
 		Assert.StartsWith("/BurnEffect(Clone) (19.0", Engine.Screen().Split('\n').First(l => l.StartsWith("/BurnEffect(Clone) ")));
 	}
 
-	/// <summary>Job 14: the EWAR icon resizes the selected ship's disk, switches it off and on again, e
+	/// <summary>The EWAR icon resizes the selected ship's disk, switches it off and on again, e
 	/// hides the disks, and a missile in the enemy field loses its lock; one that leaves it unburnt
 	/// hides its detarget effect again.</summary>
 	[Fact]
@@ -149,7 +149,7 @@ public class CombatTests
 		Assert.Contains("_Color=RGBA(1.000, 0.000", Play.Line("/Missiles/Missile(Clone)/DetargetEffect"));
 	}
 
-	/// <summary>Job 37: dragging the ring widens it and the drone bodies follow; Shift+click sends the
+	/// <summary>Dragging the ring widens it and the drone bodies follow; Shift+click sends the
 	/// selected drone to the point.</summary>
 	[Fact]
 	public void DroneRingFollowsTheDragAndTheDroneMoves()

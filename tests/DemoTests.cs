@@ -5,7 +5,7 @@ using Xunit;
 
 public class DemoTests
 {
-	/// <summary>Job 20: t switches ships, the fire button with Ship2 active launches nothing, m fires Ship1's
+	/// <summary>Pressing t switches ships, the fire button with Ship2 active launches nothing, m fires Ship1's
 	/// tubes, f follows a missile, a fires every ship, the sound button mutes and unmutes, r reloads.</summary>
 	[Fact]
 	public void DemoControlsSwitchFireFollowMuteAndReload()
@@ -35,7 +35,7 @@ public class DemoTests
 		Assert.Empty(Targets.Instance().GetTargets("Missile"));
 	}
 
-	/// <summary>Job 21: the camera eases to the new target, a drag orbits it, the wheel zooms it out and o
+	/// <summary>The camera eases to the new target, a drag orbits it, the wheel zooms it out and o
 	/// captures a screenshot under the file name DemoCamera numbers.</summary>
 	[Fact]
 	public void OrbitCameraEasesOrbitsZoomsAndCapturesTheScreen()
@@ -53,7 +53,7 @@ public class DemoTests
 		File.Delete("DemoScreenshot0.png");
 	}
 
-	/// <summary>Job 21: f right after a launch follows a missile whose collider is not yet armed, so the
+	/// <summary>Pressing f right after a launch follows a missile whose collider is not yet armed, so the
 	/// camera's sphere cast misses it; the camera keeps its offset and eases to the missile.</summary>
 	[Fact]
 	public void CameraFollowsAnUnarmedMissile()
@@ -63,7 +63,7 @@ public class DemoTests
 		Play.NoExceptions();
 	}
 
-	/// <summary>Job 22: any key in the splash loads the demo; the splash texture fades out, hands over to
+	/// <summary>Any key in the splash loads the demo; the splash texture fades out, hands over to
 	/// the demo buttons, and the music plays.</summary>
 	[Fact]
 	public void SplashLoadsTheDemoAndFadesOut()
@@ -82,7 +82,7 @@ public class DemoTests
 		Assert.Contains("texture \"button-SwitchShips\"", Engine.Screen());
 	}
 
-	/// <summary>Job 23: fifty asteroids of sizes 1 to 2 are spawned around the origin and listed under
+	/// <summary>Fifty asteroids of sizes 1 to 2 are spawned around the origin and listed under
 	/// Asteroid.</summary>
 	[Fact]
 	public void AsteroidFieldIsSpawnedAndRegistered()
@@ -101,7 +101,7 @@ public class DemoTests
 		Assert.Null(Play.Find("Asteroid(Clone)"));
 	}
 
-	/// <summary>Jobs 9 and 10: Ship2's turret tracks Ship1's missiles and its guns fire, its laser mount
+	/// <summary>Ship2's turret tracks Ship1's missiles and its guns fire, its laser mount
 	/// lazes one, and its counter-missile tube fires at an incoming missile.</summary>
 	[Fact]
 	public void PointDefenceTracksLazesAndCounters()
@@ -120,7 +120,7 @@ public class DemoTests
 		Assert.Contains("emission off", Play.Line("/Fleet/Ship1/TurretMount/Turret/Pivot/Gun/Emitter"));
 	}
 
-	/// <summary>Job 12: hits darken Ship2's lightmap step by step; at its maximum damage its wreck replaces
+	/// <summary>Hits darken Ship2's lightmap step by step; at its maximum damage its wreck replaces
 	/// it, the wreck's parts fly apart with the wreck's lightmap, and its sub-targets are gone.</summary>
 	[Fact]
 	public void DamageGrowsUntilTheWreckReplacesTheShip()
@@ -138,8 +138,8 @@ public class DemoTests
 		Assert.Contains("_LightMap=wreck-lightmap", Play.Line("/Destruct(Clone)/Wreck/Part"));
 	}
 
-	/// <summary>Job 13: s switches the shields off in pairs after a flicker and on again; a missile hit
-	/// burns a shield at the impact point (the damage it passes to the ship is job 12's test).</summary>
+	/// <summary>Pressing s switches the shields off in pairs after a flicker and on again; a missile hit
+	/// burns a shield at the impact point (DamageGrowsUntilTheWreckReplacesTheShip tests the damage it passes on).</summary>
 	[Fact]
 	public void ShieldsSwitchInPairsAndBurnWhenHit()
 	{
@@ -157,7 +157,7 @@ public class DemoTests
 		Assert.Contains("_BurnPointX=12.4", Play.Line("/Fleet/Ship2/Shields/Shield (12.5, 0.0, -3.0)"));
 	}
 
-	/// <summary>Job 39: the planet spins, the sun faces the camera, billboards copy its orientation, the
+	/// <summary>The planet spins, the sun faces the camera, billboards copy its orientation, the
 	/// background stays level and the thruster flares dim with distance.</summary>
 	[Fact]
 	public void SceneryFollowsTheCamera()

@@ -15,7 +15,7 @@ public class LabTests
 
 	static int PathVertices() { return Play.Find("PathRenderer(Clone)").GetComponent<MeshFilter>().mesh.vertices.Length; }
 
-	/// <summary>Job 30: the A* search matches the goal within the states' tolerance and draws the path
+	/// <summary>The A* search matches the goal within the states' tolerance and draws the path
 	/// from the start to (100, 0, 100). Each move starts from its parent state, so a turn keeps the
 	/// parent's speed.</summary>
 	[Fact]
@@ -33,7 +33,7 @@ public class LabTests
 		Assert.Equal(10, Play.Find("Ship").GetComponent<AstarDrive>().GetNeighbours(moving)[0].velocity.magnitude, 3);
 	}
 
-	/// <summary>Job 31: opening the widgets gives the order power and redraws the path; dragging the needle
+	/// <summary>Opening the widgets gives the order power and redraws the path; dragging the needle
 	/// turns and powers the order and redraws the path again.</summary>
 	[Fact]
 	public void NavWidgetsOpenRevealAndTheirNeedleChangesTheOrder()
@@ -53,7 +53,7 @@ public class LabTests
 		Assert.Equal(266, PathVertices());
 	}
 
-	/// <summary>Job 32: once the population is scored, evolution lowers the best score and the paths are drawn.</summary>
+	/// <summary>Once the population is scored, evolution lowers the best score and the paths are drawn.</summary>
 	[Fact]
 	public void GeneticSteeringLowersTheBestScore()
 	{
@@ -65,7 +65,7 @@ public class LabTests
 		Assert.True(((IEnumerable)Field(steer, "population")).Cast<SteeringIndividual>().Min(i => i.score) < first);
 	}
 
-	/// <summary>Job 33: after scoring the population the best individual's path is replayed and drawn.</summary>
+	/// <summary>After scoring the population the best individual's path is replayed and drawn.</summary>
 	[Fact]
 	public void GeneticWaypointSteeringDrawsTheBestPath()
 	{
@@ -77,7 +77,7 @@ public class LabTests
 		Assert.Equal(5000, steer.ScoreIt(null, new float[] { 5000, 0, 0, 0 }, 1)[0]);
 	}
 
-	/// <summary>Job 34: a click on the ship and one on the ground start the worker thread; when it ends the
+	/// <summary>A click on the ship and one on the ground start the worker thread; when it ends the
 	/// evolved path is drawn and handed to PathGui.</summary>
 	[Fact]
 	public void SteeringComplexDrawsThePathWhenTheThreadEnds()
@@ -99,7 +99,7 @@ public class LabTests
 		Assert.Equal(1000, gpg.ScoreIt(null, new float[] { 1000, 0, 0, 0 }, 1)[0]);
 	}
 
-	/// <summary>Job 35: each generation flies every network and draws a path; the networks' weights evolve.</summary>
+	/// <summary>Each generation flies every network and draws a path; the networks' weights evolve.</summary>
 	[Fact]
 	public void NeuralNetworksEvolveAndDrawTheirPaths()
 	{
@@ -114,7 +114,7 @@ public class LabTests
 		Assert.NotEqual(before, weights());
 	}
 
-	/// <summary>Job 36: every individual is flown and scored, then the others become mutated copies of the
+	/// <summary>Every individual is flown and scored, then the others become mutated copies of the
 	/// best, one generation on.</summary>
 	[Fact]
 	public void CartesianProgramsAreScoredAndMutated()

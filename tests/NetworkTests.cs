@@ -4,7 +4,7 @@ using Xunit;
 
 public class NetworkTests
 {
-	/// <summary>Job 27: Start Server starts the stand-in server on the typed port, and the Connect button
+	/// <summary>Start Server starts the stand-in server on the typed port, and the Connect button
 	/// under it takes no part of that click; a port that is not a number is reported and the scene goes
 	/// on; a right-click on the ground spawns a networked ship.</summary>
 	[Fact]
@@ -21,7 +21,7 @@ public class NetworkTests
 		Assert.True(Vector3.Distance(ship.position, new Vector3(12, 0, -11.7f)) < 0.5f);
 	}
 
-	/// <summary>Job 28: released clicks add waypoints that the followers fly to, and a follower waits for its
+	/// <summary>Released clicks add waypoints that the followers fly to, and a follower waits for its
 	/// first; a dragged spline marker reshapes the spline, which turns smoothly through its control
 	/// points; w and q move and turn the camera; a waypoint added after arrival is flown to.</summary>
 	[Fact]
@@ -60,7 +60,7 @@ public class NetworkTests
 		Assert.True(Vector3.Distance(Play.Find("Steerer").transform.position, new Vector3(12, 0, -15)) < 0.5f);
 	}
 
-	/// <summary>Job 29: a right-click with the Launcher selected launches one missile from each tube as one
+	/// <summary>A right-click with the Launcher selected launches one missile from each tube as one
 	/// salvo, aimed at the clicked point.</summary>
 	[Fact]
 	public void RightClickLaunchesASalvoAtThePoint()

@@ -4,7 +4,7 @@ using Xunit;
 
 public class ShipyardTests
 {
-	/// <summary>Job 24: the tagged nodes are fitted with turrets, guns, hatches, plasma tubes and a gun
+	/// <summary>The tagged nodes are fitted with turrets, guns, hatches, plasma tubes and a gun
 	/// emitter; the hatch doors register with the ship and OpenHatches turns them; FitoutHull makes the
 	/// hatch nodes missile hatches too.</summary>
 	[Fact]
@@ -29,7 +29,7 @@ public class ShipyardTests
 		Assert.NotNull(hull.Find("HatchStarboard").GetComponent<MissileTube>());
 	}
 
-	/// <summary>Job 25: the ship is built from BattleShip_04 under Ships with its nodes where the XML puts
+	/// <summary>The ship is built from BattleShip_04 under Ships with its nodes where the XML puts
 	/// them (divided by 100); a definition with no XML file becomes an empty object.</summary>
 	[Fact]
 	public void ShipIsBuiltFromItsXmlDefinition()
@@ -52,7 +52,7 @@ public class ShipyardTests
 		Assert.NotNull(frame.transform.Find("Mast"));
 	}
 
-	/// <summary>Job 26: the prefabs are lined up along x, spacing apart, from the line-up's position.</summary>
+	/// <summary>The prefabs are lined up along x, spacing apart, from the line-up's position.</summary>
 	[Fact]
 	public void ShipsAreLinedUpAlongX()
 	{
@@ -62,7 +62,7 @@ public class ShipyardTests
 		Assert.Equal(new Vector3(20, 0, 40), Play.Find("Cruiser(Clone)").transform.position);
 	}
 
-	/// <summary>Job 38: the beam's mesh grows as its points travel out, and goes on once the ring
+	/// <summary>The beam's mesh grows as its points travel out, and goes on once the ring
 	/// start has passed all 100 points (frame 612).</summary>
 	[Fact]
 	public void LaserBeamGrows()
@@ -78,7 +78,7 @@ public class ShipyardTests
 		Play.NoExceptions();
 	}
 
-	/// <summary>Job 41: the child positions are listed on screen; the shield burn point follows the mouse;
+	/// <summary>The child positions are listed on screen; the shield burn point follows the mouse;
 	/// the level cursor radiates and collapses.</summary>
 	[Fact]
 	public void TestRigsShowLabelsAndMaterialValues()

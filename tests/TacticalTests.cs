@@ -4,7 +4,7 @@ using Xunit;
 
 public class TacticalTests
 {
-	/// <summary>Job 1: w pans the rig, t tabs to ShipB, p pauses and resumes, h swings ShipB's hatch.</summary>
+	/// <summary>W pans the rig, t tabs to ShipB, p pauses and resumes, h swings ShipB's hatch.</summary>
 	[Fact]
 	public void CameraRigPansTabsPausesAndOpensTheHatch()
 	{
@@ -22,7 +22,7 @@ public class TacticalTests
 		Assert.Equal(Quaternion.identity, Play.Find("ShipA").transform.Find("Hatch").localRotation);
 	}
 
-	/// <summary>Job 2: a click selects ShipA; f f v leave its target one level up; the HUD arrow follows.</summary>
+	/// <summary>A click selects ShipA; f f v leave its target one level up; the HUD arrow follows.</summary>
 	[Fact]
 	public void ClickSelectsAndLevelKeysMoveTheTargetHeight()
 	{
@@ -36,7 +36,7 @@ public class TacticalTests
 		Assert.Contains("texture \"arrow\" (x:932, y:632", Engine.Screen());
 	}
 
-	/// <summary>Job 3: Shift+click on the ground builds the path mesh and the ship flies to the point.</summary>
+	/// <summary>Shift+click on the ground builds the path mesh and the ship flies to the point.</summary>
 	[Fact]
 	public void ShiftClickPlansAPathAndTheShipArrives()
 	{
@@ -71,7 +71,7 @@ public class TacticalTests
 		Play.NoExceptions();
 	}
 
-	/// <summary>Job 15: hovering shows the label; a click turns the icon and performs its new role.</summary>
+	/// <summary>Hovering shows the label; a click turns the icon and performs its new role.</summary>
 	[Fact]
 	public void IconBarTurnsIconsAndPerformsTheirRoles()
 	{
@@ -85,7 +85,7 @@ public class TacticalTests
 		Assert.Equal(3, Play.Find("ShipA").GetComponent<AutoSteer>().target.y);
 	}
 
-	/// <summary>Job 16: Escape opens the options, Sound its window; the slider and the music button act; Reset reloads.</summary>
+	/// <summary>Escape opens the options, Sound its window; the slider and the music button act; Reset reloads.</summary>
 	[Fact]
 	public void OptionsMenuSwitchesWindowsAndResetsTheScene()
 	{
@@ -104,7 +104,7 @@ public class TacticalTests
 		Assert.DoesNotContain("window", Engine.Screen());
 	}
 
-	/// <summary>Job 17: a new ship follows the mouse in its box, turns with '.', and drops with physics on.</summary>
+	/// <summary>A new ship follows the mouse in its box, turns with '.', and drops with physics on.</summary>
 	[Fact]
 	public void NewShipIsPlacedAndReleased()
 	{
@@ -121,7 +121,7 @@ public class TacticalTests
 		Assert.Equal(30, ship.eulerAngles.y, 0);
 	}
 
-	/// <summary>Job 18: grids above level 0 fade out; the cursor follows the mouse and radiates with Shift.</summary>
+	/// <summary>Grids above level 0 fade out; the cursor follows the mouse and radiates with Shift.</summary>
 	[Fact]
 	public void GridsFadeAndTheCursorFollowsTheMouse()
 	{
@@ -136,7 +136,7 @@ public class TacticalTests
 		Assert.Equal(3, cursor.localScale.x);
 	}
 
-	/// <summary>Job 19: the battle music rises while a missile flies and falls back when it is gone.</summary>
+	/// <summary>The battle music rises while a missile flies and falls back when it is gone.</summary>
 	[Fact]
 	public void BattleMusicFollowsTheMissiles()
 	{

@@ -4,7 +4,7 @@ using Xunit;
 
 public class TempTests
 {
-	/// <summary>Job 40: the transition percentages Temp prints for the repeating A B A A A B input.</summary>
+	/// <summary>The transition percentages Temp prints for the repeating A B A A A B input.</summary>
 	[Fact]
 	public void PrintsTransitionPercentages()
 	{
