@@ -99,7 +99,7 @@ public class DemoGui : MonoBehaviour {
             var screenSpace = new Rect((Screen.width - 60), ((Screen.height / 2) - 270) + offset, 49, 49);
             offset += 60;
             if (screenSpace.Contains((new Vector2(Input.mousePosition.x, (Screen.height - Input.mousePosition.y)))) && Input.GetMouseButtonDown(0)) {
-                ((Boo.Lang.ICallable)RuntimeServices.Coerce(operands[(btn.function)], typeof(Boo.Lang.ICallable))).Call(new object[0]);
+                ((Boo.Lang.ICallable)operands[btn.function]).Call(new object[0]);
             }
         }
         offset = offset + 200;

@@ -63,7 +63,7 @@ public class DemoShip : MonoBehaviour {
             DemoHatchToggle();
         } else {
             foreach (object tube in tubes) {
-                ((Boo.Lang.ICallable)RuntimeServices.Coerce(tube, typeof(Boo.Lang.ICallable))).Call(new object[] { targetCategories, launchType });
+                ((Boo.Lang.ICallable)tube).Call(new object[] { targetCategories, launchType });
             }
             StartCoroutine(SnapCount());
         }

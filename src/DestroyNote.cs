@@ -5,7 +5,7 @@ using Boo.Lang.Runtime;
 public delegate void odAction();
 
 [Serializable]
-public partial class DestroyNote : MonoBehaviour {
+public class DestroyNote : MonoBehaviour {
     public void Start() {
     }
     public void Update() {

@@ -114,7 +114,7 @@ public class OrderHud : MonoBehaviour
     {
         if (overButton)
         {
-            OrderRole role = icons[RuntimeServices.NormalizeArrayIndex(icons, index)].role;
+            OrderRole role = icons[index].role;
             order.SetRole(role);
         }
         GUIMaster.Instance.Bail();
