@@ -263,7 +263,7 @@ public class AutoSteer : UnityEngine.MonoBehaviour
 
     public void Seek(UnityEngine.Vector3 p, UnityEngine.Vector3 position)
     {
-        UnityEngine.Vector3 local1;
+        UnityEngine.Vector3 offset;
         int mult;
         UnityEngine.Vector3 v;
         float dot;
@@ -281,25 +281,25 @@ public class AutoSteer : UnityEngine.MonoBehaviour
         UnityEngine.Vector3 vx2;
 
         SeekState state = new SeekState();
-        local1 = p - position;
-        local1.y = 0;
+        offset = p - position;
+        offset.y = 0;
         // Brakes once the horizontal distance falls below 4 × speed²; e.g. at speed 1.02 that is
         // about 4.16 units, so the ship slows near the target instead of circling it.
-        if (!(local1.magnitude >= 4 * rb.velocity.sqrMagnitude)) {
+        if (!(offset.magnitude >= 4 * rb.velocity.sqrMagnitude)) {
             Decelerate();
         }
         else 
         {
             // Aims at the target minus one second of current velocity to lead for momentum; if
             // they cancel exactly the raw offset is used so the checks still have a direction.
-            state.toTarget = local1 - rb.velocity;
+            state.toTarget = offset - rb.velocity;
             if (state.toTarget.magnitude == 0)
-                state.toTarget = local1;
+                state.toTarget = offset;
             mult = 1;
             v = rb.rotation * UnityEngine.Vector3.forward;
             state.right = rb.rotation * UnityEngine.Vector3.right;
             state.left = -state.right;
-            dot = UnityEngine.Vector3.Dot(v, local1.normalized);
+            dot = UnityEngine.Vector3.Dot(v, offset.normalized);
             distPerFrame = rb.velocity.magnitude * UnityEngine.Time.fixedDeltaTime;
             changeInAngle = UnityEngine.Mathf.Abs(rb.angularVelocity.y) * UnityEngine.Time.fixedDeltaTime;
             turnRad = (distPerFrame / (0.8 * UnityEngine.Mathf.Sin(changeInAngle)));
@@ -308,8 +308,8 @@ public class AutoSteer : UnityEngine.MonoBehaviour
             turnRad = ((double)TurningRadius((float)rb.velocity.magnitude, rb.angularVelocity.y) * 1.1);
             thresh = 1;
             maxRadInTime = maxSpeed;
-            state.forwardDistance = UnityEngine.Vector3.Dot(v, local1);
-            state.sideDistance = UnityEngine.Mathf.Abs(UnityEngine.Vector3.Dot(state.right, local1));
+            state.forwardDistance = UnityEngine.Vector3.Dot(v, offset);
+            state.sideDistance = UnityEngine.Mathf.Abs(UnityEngine.Vector3.Dot(state.right, offset));
             clearance = new ClearanceCheck(state).Invoke;
             accelInTime = 0;
             // Accelerates only if the target lies outside both turning circles and is either
@@ -325,9 +325,9 @@ public class AutoSteer : UnityEngine.MonoBehaviour
             }
             time = accelInTime * UnityEngine.Time.fixedDeltaTime;
             turnsign = 1;
-            if (!(UnityEngine.Vector3.Cross(v, local1).y >= 0))
+            if (!(UnityEngine.Vector3.Cross(v, offset).y >= 0))
                 turnsign = -1;
-            vx = UnityEngine.Vector3.Cross(v, local1.normalized);
+            vx = UnityEngine.Vector3.Cross(v, offset.normalized);
             // Atan2 of the cross y and dot gives the signed heading error in radians, up to ±π;
             // dividing by π and scaling by turningSpeed sets the target yaw rate, e.g. a 90° error
             // with 0.01 gives 0.005.
