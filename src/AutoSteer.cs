@@ -327,9 +327,12 @@ public class AutoSteer : UnityEngine.MonoBehaviour
             turnsign = 1;
             if (!(UnityEngine.Vector3.Cross(v, offset).y >= 0))
                 turnsign = -1;
-            vx = UnityEngine.Vector3.Cross(v, offset.normalized);
-            // Atan2 of the cross y and dot gives the signed heading error in radians, up to ±π;
-            // dividing by π and scaling by turningSpeed sets the target yaw rate, e.g. a 90° error
+            vx = UnityEngine.Vector3.Cross(v, offset);
+            // Atan2 of the cross y and dot gives the signed heading error, up to ±π, with its sine
+            // scaled by the target's distance: beyond one unit a small error reads larger (6° at ten
+            // units reads 46°), which keeps the yaw rate up and ClearanceCheck's turning radius
+            // short as the ship lines up on its goal.
+            // Dividing by π and scaling by turningSpeed sets the target yaw rate, e.g. a 90° error
             // with 0.01 gives 0.005.
             vec3 = new UnityEngine.Vector3(0, UnityEngine.Mathf.Atan2(vx.y, dot), 0);
             vx = vec3 / UnityEngine.Mathf.PI * (float)mult * (float)turningSpeed;

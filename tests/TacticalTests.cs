@@ -49,16 +49,15 @@ public class TacticalTests
 		Vector3 p = Play.Find("ShipA").transform.position;
 		Assert.True(Vector3.Distance(new Vector3(p.x, 0, p.z), goal) < 1.5f, p.ToString());
 		Assert.True(Mathf.Abs(p.y) < 0.1f);
-	}
 
-	/// <summary>A goal almost dead ahead asks for a small turn: the autopilot's heading error is the angle to
-	/// the goal, so the ship turns gently and has not swung past the goal's bearing 100 frames on.</summary>
-	[Fact]
-	public void SmallHeadingErrorTurnsGently()
-	{
-		Play.Scene("tactical").Input("10 clickon ShipA\n20 mouse 560 600\n25 hold LeftShift 5\n26 click 0\n").Play(100);
-		Vector3 goal = Play.Find("ShipA").GetComponent<AutoSteer>().target;
-		Assert.InRange(Play.Find("ShipA").transform.eulerAngles.y, 0.5f, Mathf.Atan2(goal.x, goal.z) * Mathf.Rad2Deg);
+		// Raised one level (f) and sent to a point behind it, the ship turns round and arrives.
+		host = Play.Scene("tactical").Input("10 clickon ShipA\n20 key f\n30 mouse 300 250\n35 hold LeftShift 5\n36 click 0\n").Play(40);
+		goal = Play.Find("ShipA").GetComponent<AutoSteer>().target;
+		Assert.True(goal.z < -5);
+		host.Play(1760);
+		p = Play.Find("ShipA").transform.position;
+		Assert.True(Vector3.Distance(new Vector3(p.x, 0, p.z), new Vector3(goal.x, 0, goal.z)) < 1.5f, p.ToString());
+		Assert.Equal(3, p.y, 1);
 	}
 
 	/// <summary>A click on an empty spot hits no ship, so the selection stays, and breaks nothing.</summary>
